@@ -1,0 +1,69 @@
+using UnityEngine;
+
+/// <summary>
+/// Registers itself under panelType in Awake, so the controller can open it by type.
+/// </summary>
+public class GameDialogPanel : MonoBehaviour {
+
+    public GameDialogPanelType panelType;
+    GameState _previousGameState;
+
+    public GameObject contentContainer;
+
+    public TweenElement tweenElement;
+
+    public DialogInfo dialogInfo;
+
+    public Renderer dialogBg;
+
+    void Awake()
+    {
+        GameController.RegisterManagePanel(panelType, this);
+    }
+
+    /// <summary>
+    /// Defaults to the Hide tween.
+    /// </summary>
+    public void enable(bool b)
+    {
+        enable(b, TweeningType.Hide, true);
+    }
+
+    public void enable(bool b, TweeningType tt)
+    {
+        enable(b, tt, true);
+    }
+
+    public void enable(bool b, TweeningType tt, bool isReturnGameState)
+    {
+        // Does nothing when the content is already in the requested state, so repeated calls
+        // neither re-tween nor add the dialog twice.
+        if (b == contentContainer.activeInHierarchy)
+            return;
+
+        if (tt == TweeningType.Move)
+            TweenController.TweenMovement(tweenElement, b ? TweenType.MoveIn : TweenType.MoveOut);
+        else if (tt == TweeningType.Scale)
+            TweenController.TweenMovement(tweenElement, b ? TweenType.ScaleIn : TweenType.ScaleOut);
+        else if (tt == TweeningType.Hide)
+            TweenController.NoTweenMovementDispaly(tweenElement, b ? TweenType.AutoShow : TweenType.AlphaOut);   
+
+        // Opening adds the dialog to the controller. Closing removes it and drops the background
+        // material.
+        if (b)
+            GameController.AddDialog(gameObject);
+        else
+        {
+            GameController.DeductDialog(gameObject);
+            if(dialogBg != null)
+                dialogBg.material = null;
+        }
+    }
+
+    public void removeListener()
+    {
+        dialogInfo.yesAction = null;
+        dialogInfo.noAction = null;
+    }
+
+}

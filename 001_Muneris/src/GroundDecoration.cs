@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker type. All its behaviour comes from NormalFacility.
+/// </summary>
+public class GroundDecoration : NormalFacility {}

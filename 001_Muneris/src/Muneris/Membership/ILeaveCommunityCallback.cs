@@ -1,0 +1,18 @@
+namespace Muneris.Membership {
+
+    /**
+     * @brief Composes a method to be run in another context when a certain task that MUST have a callback has completed.
+     * @ingroup Muneris_components_CSharp_Membership
+     */
+	public interface ILeaveCommunityCallback : ICallback
+	{
+		/**
+         * @brief Called when the certain task that MUST have a callback has completed.
+         *
+	     * @param callbackContext @copydoc Muneris::CallbackContext
+	     * @param exception @copydoc Muneris::MunerisException
+	     */
+		void onLeaveCommunity(CallbackContext callbackContext, MunerisException exception);
+	}
+
+}

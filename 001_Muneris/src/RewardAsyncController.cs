@@ -1,0 +1,48 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+
+public class RewardAsyncController : MonoBehaviour {
+
+	/// <summary>
+	/// Three parallel queues, always enqueued and dequeued together so entries stay aligned by
+	/// position. They are static, so rewards can be queued before any instance exists.
+	/// </summary>
+	public static Queue<string> _textRwdList = new Queue<string>();
+	public static Queue<string> _textRwd2List = new Queue<string>();
+	public static Queue<int> _valueRwdList = new Queue<int>();
+
+	void Awake()
+	{
+		UnityEngine.Object _Object = (UnityEngine.Object)this;
+		DontDestroyOnLoad(_Object);
+	}
+	
+	public static void AddAsyncReward(int  value, string text, string text2)
+	{
+		_textRwdList.Enqueue(text);
+		_textRwd2List.Enqueue(text2);
+		_valueRwdList.Enqueue(value);
+	}
+	/// <summary>
+	/// Grants the oldest queued reward, one per call, and only once a GameController exists.
+	/// </summary>
+	public static void ShowLatestReward()
+	{
+		if(GameController.GetInstance() != null && _textRwdList.Count > 0 && _textRwdList.Count > 0
+		   && _valueRwdList.Count > 0)
+		{
+			string text = _textRwdList.Dequeue();
+			string text2 = _textRwd2List.Dequeue();
+			int quantity = _valueRwdList.Dequeue();
+			GameController.ShowManagePanel(GameDialogPanelType.BonusNotice, text, text2);
+			GameController.AddCoins(CurrencyType.PremiumCoin, quantity);
+		}
+	}
+	public static bool DoWeHaveAsyncRewards()
+	{
+		return (_textRwdList.Count > 0);
+	}
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker type with no behaviour.
+/// </summary>
+public class Tile : MonoBehaviour {}
