@@ -245,6 +245,13 @@ public class AudioController : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// For the sound-id enums (AudioType, GlobalAudioElementType, AudioResourceList, AudioManager), whose values are SFXs indexes.
+	/// </summary>
+	public static void PlayOneShot(System.Enum sfx){
+		PlayOneShot(System.Convert.ToInt32(sfx));
+	}
+	
 	public static void PlayOneShot(AudioClip ac){
         if (GetAudioController().isSoundOn) {
             GetSFXAudioSource().PlayOneShot(ac, GetSFXAudioSource().volume);

@@ -314,7 +314,7 @@ public class ConvertPetCafeSaveToDinerCity : MonoBehaviour
 	private string getUDID(){
 		string uniqueID = SystemInfo.deviceUniqueIdentifier;
 		
-		if(CurrentPlatformSetting.currentPlatform == Platform.Android || CurrentPlatformSetting.currentPlatform == Platform.iOS)
+		if(CurrentPlatformSetting.currentPlatform == Platform.Android || CurrentPlatformSetting.currentPlatform == Platform.IPhone)
 			uniqueID = SecurityUtils.Encrypt( uniqueID );
 			
 		if(testingUDID != string.Empty){

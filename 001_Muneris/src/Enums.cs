@@ -323,19 +323,22 @@ public enum QuestBtnType
 {
     RefreshQuest = 0,
     CloseQuestDialog = 1,
-    CloseQuestCompleteDialog = 2
+    CloseQuestCompleteDialog = 2,
+    OpenQuestDialog = 3
 }
 
 public enum RewardType
 {
     Online,
-    Offline
+    Offline,
+    PressCoin
 }
 
 public enum RemindIconType
 {
     InteractiveEvent,
-    VIP
+    VIP,
+    DailyQuest
 }
 
 public enum ServiceType

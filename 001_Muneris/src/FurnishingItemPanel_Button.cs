@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Utility;
 
 public class FurnishingItemPanel_Button : GUI3D_Button {
     public FurishingItemPanel_ButtonType furishingItemPanel_BtnType;

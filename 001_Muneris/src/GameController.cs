@@ -1188,10 +1188,10 @@ public class GameController : MonoBehaviour {
 			return;
 		}
 		
-		// Both delegates are added to yesAction, so noAction also runs when yes is chosen.
+		// Each delegate goes to its own button: yesAction for Yes, noAction for No.
 		// Handlers add up across calls and are never removed here.
 		ManagePanelMaps[gdpt].dialogInfo.yesAction += yesAction;
-		ManagePanelMaps[gdpt].dialogInfo.yesAction += noAction;
+		ManagePanelMaps[gdpt].dialogInfo.noAction += noAction;
 		
 		ShowManagePanel(gdpt, 0, msg, msg2, TweeningType.Hide);
 	}

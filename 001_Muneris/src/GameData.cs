@@ -79,7 +79,7 @@ public class GameData
         {
             InteractiveEventNextActiveData = ServerSyncController.GetInstanceFromVersionedSave<InteractiveEventSaveData> ("interactiveEvent_versioned.xml");
         }
-        else if (!System.IO.File.Exists(CrossPlatformManager.DocumentRoot() + "interactiveEvent_versioned.xml"))
+        else if (!System.IO.File.Exists(CrossPlatformManager.DocumentRoot() + "interactiveEvent.xml"))
         {
             InteractiveEventNextActiveData = new InteractiveEventSaveData();
             InteractiveEventNextActiveData.nextInteractiveEventDateTime = System.DateTime.Now;
@@ -281,6 +281,7 @@ public class GameData
         if (TimedRewardDatas == null)
         {
             ServerSyncController.MarkVersionedSaveAsDirty ("TimedRewardDatas_versioned.xml");
+            TimedRewardDatas = new System.Collections.Generic.List<TimedReward>();
             GameSerializer.SerializeObject (TimedRewardDatas, CrossPlatformManager.DocumentRoot () + "TimedRewardDatas_versioned.xml", useEncryption: true);
         }
 

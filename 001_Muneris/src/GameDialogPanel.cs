@@ -42,11 +42,11 @@ public class GameDialogPanel : MonoBehaviour {
             return;
 
         if (tt == TweeningType.Move)
-            TweenController.TweenMovement(tweenElement, b ? TweenType.MoveIn : TweenType.MoveOut);
+            TweenController.TweenMovement(tweenElement, b ? TweenType.MoveDisplay : TweenType.MoveHide);
         else if (tt == TweeningType.Scale)
-            TweenController.TweenMovement(tweenElement, b ? TweenType.ScaleIn : TweenType.ScaleOut);
+            TweenController.TweenMovement(tweenElement, b ? TweenType.ScaleDisplay : TweenType.ScaleHide);
         else if (tt == TweeningType.Hide)
-            TweenController.NoTweenMovementDispaly(tweenElement, b ? TweenType.AutoShow : TweenType.AlphaOut);   
+            TweenController.NoTweenMovementDispaly(tweenElement, b ? TweenType.ActiveDisplay : TweenType.DeactiveDisplay);   
 
         // Opening adds the dialog to the controller. Closing removes it and drops the background
         // material.

@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
-using DC.DCJSON ;
 using System.Text;
 /// <summary>
 /// Saves are host-only. Each save is written as a VersionedSave wrapper holding the (optionally

@@ -512,7 +512,7 @@ public class GameView : MonoBehaviour {
 					if( VIPSystem.CurrentVIPDatasInEffect.Count > 0){
 						
 						//当前店内存在VIP员工,进入装修将会有VIP被赶
-						GameController.ShowManagePanel(GameDialogPanelType.YesNoPanel, Language.Get("STORE_KICK_VIP_ALERT"),string.Empty,InventorySystem.OpenMarketInventory);//inventory
+						GameController.ShowManagePanel(GameDialogPanelType.YesNoPanel, Language.Get("STORE_KICK_VIP_ALERT"),string.Empty,InventorySystem.OpenMarketInventory, null);//inventory
 					
 					}
 					else {

@@ -349,7 +349,7 @@ public class InventoryBookController : MonoBehaviour {
 	//select item from the selectability  in inventory book
 	public void selectedMarketItem(InventoryItemInfo iif) {
 		//basically the type of show the name of InventoryItem on screen
-		if (iif.inventoryItemType == InventoryItemType.MarketItem || iif.inventoryItemType == InventoryItemType.HostTable) {
+		if (iif.inventoryItemType == InventoryItemType.Normal || iif.inventoryItemType == InventoryItemType.HostTable) {
 				//call the InventorySystem to pick up the item
 			InventorySystem.SelectedMarketItem(iif.categoryIndex, iif.itemIndex);
 		} else if (iif.inventoryItemType ==InventoryItemType.ExchangeCurrency) {//if select the item asked to payMoney

@@ -90,6 +90,7 @@ public class InventoryLimitedItemLock : MonoBehaviour {
 		if (GameController.SpendCoins(CurrencyType.PremiumCoin, buyProductCreatorLimit))
         {
             GameData.CurrentPlayerData.ownProductCreatorSlot++;
+            GameController.SavePlayerData();
             showManagePanel(GameDialogPanelType.MsgDialog, Language.Get("STORE_MAX_STOVE_UP"));
             inventoryBookController.changeCategory(InventoryPage.ProductCreator);
         }

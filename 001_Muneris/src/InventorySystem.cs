@@ -606,7 +606,7 @@ public class InventorySystem : MonoBehaviour
 	public static void DeleteData()
 	{
 		XMLCleaner.DeleteXMLData("InventoryStoreDatas", "Inventory");
-		XMLCleaner.DeleteXMLData("OwnExpansionDatas_versioned", "Own Expansion");
+		XMLCleaner.DeleteXMLData("OwnExpansionDatas", "Own Expansion");
 	}
 
 	public static void CloseMarketInventory()

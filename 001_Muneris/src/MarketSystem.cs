@@ -2,12 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-public class UnlockSlotReq
-{
-	public int level;
-	public int UnlockProductCreator;
-}
-
 public class MarketSystem : MonoBehaviour {
 	public static MarketSystem _Instance;
 	public static int ProductCreatorLimit;

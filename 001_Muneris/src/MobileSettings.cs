@@ -6,7 +6,7 @@ public class MobileSettings : MonoBehaviour
 		
 	void Awake()
 	{
-		if (CurrentPlatformSetting.currentPlatform != Platform.Amazon)
+		if (CurrentPlatformSetting.currentPlatform != Platform.Kindle)
 		{
 			// A sleep timeout of zero keeps the screen awake, except on Amazon.
 			Screen.sleepTimeout = 0;

@@ -115,6 +115,9 @@ public class QuestDialogViewController : MonoBehaviour
 			case QuestBtnType.RefreshQuest:
 				refreshQuest();
 				break;
+			case QuestBtnType.OpenQuestDialog:
+				openQuestDialog();
+				break;
 		}
 	}
 	

@@ -90,7 +90,7 @@ public class QuestSystem : MonoBehaviour
 		bool loadSuccess = true;
 		
 		/* read information from file */
-		QuestInfos = XMLSerializer.DeserializeObject2< SerializableDictionary<string, QuestInfo> >( ( (TextAsset)Resources.Load( _Instance.defaultResDataPath ) ).text );
+		QuestInfos = GameSerializer.DeserializeObject2< SerializableDictionary<string, QuestInfo> >( ( (TextAsset)Resources.Load( _Instance.defaultResDataPath ) ).text );
 		
 		/* populate all quests */
 		SerializableDictionary<string, Quest> defaultQuests = new SerializableDictionary<string, Quest>();

@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
-using DC.DCJSON ;
 
 /// <summary>
 /// Persists across scenes; only the first instance is kept. Most network coroutines only log, but

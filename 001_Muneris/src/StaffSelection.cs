@@ -1,14 +1,4 @@
 using UnityEngine; 
-using Utility;
-using EventControl;
-
-public enum StaffSelectionBtnType{
-    Hire,
-    Recover,
-    Train,
-    Duty,
-    WakeUp
-}
 
 /// <summary>
 /// Forwards a touch to its StaffSelection card with the button type set in the Inspector.
@@ -312,7 +302,7 @@ public class StaffSelection : MonoBehaviour {
 
                 trainBtn.SetActive(true);
 
-                if(currentStaffData.staffLvData[ssd.currentLv].currencyType == CurrencyType.Coin){
+                if(currentStaffData.staffLvData[ssd.currentLv].currencyType == CurrencyType.BasicCoin){
                     trainByCoinIcon.SetActive(true);
                     trainByPCoinIcon.SetActive(false);
                 }
@@ -342,7 +332,7 @@ public class StaffSelection : MonoBehaviour {
                 int remainValue = StaffBookController.RecoverPrice(currentStaffData);
                 int refillToPowerPrice =  0;
 
-                if(currentStaffData.recoverCurrenyType == CurrencyType.Coin){
+                if(currentStaffData.recoverCurrenyType == CurrencyType.BasicCoin){
                     refillToPowerPrice = currentStaffData.recoverPrice / 5;
                 }
                 else if(currentStaffData.recoverCurrenyType == CurrencyType.PremiumCoin){
@@ -366,7 +356,7 @@ public class StaffSelection : MonoBehaviour {
                         refillPowerBtn.SetActive(true);
                         refillPriceText.text = remainValue.ToString();
 
-                        if(currentStaffData.recoverCurrenyType == CurrencyType.Coin){
+                        if(currentStaffData.recoverCurrenyType == CurrencyType.BasicCoin){
                             recoverByCoinIcon.SetActive(true);
                             recoverByPCoinIcon.SetActive(false);
                         }
@@ -397,7 +387,7 @@ public class StaffSelection : MonoBehaviour {
         if(ssd == null){
             hireBtn.SetActive(true);
 
-            if(currentStaffData.currencyType == CurrencyType.Coin){
+            if(currentStaffData.currencyType == CurrencyType.BasicCoin){
                 hireByCoinIcon.SetActive(true);
                 hireByPCoinIcon.SetActive(false);
             }

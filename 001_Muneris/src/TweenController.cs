@@ -90,6 +90,10 @@ public class TweenController : MonoBehaviour
 
     public static void TweenMovement(TweenElement te, TweenType tt)
     {
+        // MoveDisplay is the slide-in, the same tween as ActiveDisplay.
+        if (tt == TweenType.MoveDisplay)
+            tt = TweenType.ActiveDisplay;
+
         if (GlobalControlTable == null)
         {
             GlobalControlTable = new Dictionary<string, List<TweenController>>();

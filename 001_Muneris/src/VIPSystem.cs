@@ -120,7 +120,7 @@ public class VIPSystem : MonoBehaviour {
 	/// passed and room under MaxSimultaneousVIP.
 	/// </summary>
 	public bool canGenerateVIP(){
-        return GameController.State == GameController.GAME_STATE.Idle 
+        return GameController.State == GameState.InProgress 
         && Store.CurrentStore.availableChairs.Count > 0 
         && TimeManager.GetRemainingTime(VIPSave.nextVIPTime) <= 0 
         && Time.time > _additionalTimeToGenVIPFromStart 
@@ -223,7 +223,7 @@ public class VIPSystem : MonoBehaviour {
             // 1.
             VIPData vipData = CurrentVIPDatasInEffect[0];
             if (DidVIPEverAppear(vipData.assetPath) && VIPSave.numAppearances[vipData.assetPath] == 1) {
-                if (GameController.State == GameController.GAME_STATE.Idle) {
+                if (GameController.State == GameState.InProgress) {
                     GameController.EnableCamInteraction(true);
                 }
 				FreeCamController.SaveAfterEdit = true;

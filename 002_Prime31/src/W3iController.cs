@@ -15,7 +15,8 @@ public enum Platform
 	IPad,
 	Android,
 	Universal,
-	Kindle
+	Kindle,
+	Vendor
 }
 
 public class W3iController

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class BackUpSpendMoney
+{
+	public int coins;
+	public int pcoins;
+}

@@ -1,0 +1,7 @@
+public static class MathUtils
+{
+	public static bool Equals(float a, float b, float epsilon)
+	{
+		return System.Math.Abs(a - b) <= epsilon;
+	}
+}

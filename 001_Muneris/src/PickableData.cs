@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PickableData
+{
+	public DateTime lastTimeGenPickableItem;
+	public DateTime lastTimeVisitNeighbour;
+}
