@@ -35,8 +35,9 @@ public static class Wire
 		return v == null || (v is UnityEngine.Object o && o == null);
 	}
 
-	public static void Fill(Component c, int depth = 2)
+	public static void Fill(Component c, int depth = 2, Transform under = null)
 	{
+		Transform at = under != null ? under : c.transform;
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)) {
 			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
 				continue;
@@ -44,15 +45,15 @@ public static class Wire
 				continue;
 			Type t = f.FieldType;
 			if (t == typeof(GameObject))
-				f.SetValue(c, Obj(f.Name, c.transform));
+				f.SetValue(c, Obj(f.Name, at));
 			else if (t == typeof(Transform))
-				f.SetValue(c, Obj(f.Name, c.transform).transform);
+				f.SetValue(c, Obj(f.Name, at).transform);
 			else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface) {
 				if (Shared.TryGetValue(t, out Component s)) {
 					f.SetValue(c, s);
 					continue;
 				}
-				Component made = Obj(f.Name, c.transform).AddComponent(t);
+				Component made = Obj(f.Name, at).AddComponent(t);
 				f.SetValue(c, made);
 				if (depth > 0)
 					Fill(made, depth - 1);

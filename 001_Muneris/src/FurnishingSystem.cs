@@ -246,7 +246,7 @@ public class FurnishingSystem : MonoBehaviour {
 			}
 			break;
 		case FurishingItemPanel_ButtonType.Place:
-			if (go != _pending || !_isPendingFromStorage) {
+			if (go != _pending || !_isPendingFromStorage || InventorySystem.NumOfStoredItem(GameData.GetFullItemID(itemData.categoryIndex, itemData.itemIndex)) <= 0) {
 				break;
 			}
 			InventorySystem.ReleaseStoreItem(itemData.categoryIndex, itemData.itemIndex);

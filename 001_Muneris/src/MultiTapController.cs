@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Counts taps of one finger that come down quickly near each other, and reports the count from
-/// the second tap on (2 = a double tap) with the tap's screen position.
+/// Counts taps of one finger that come down quickly near each other without dragging, and reports
+/// the count from the second tap on (2 = a double tap) with the tap's screen position.
 /// </summary>
 public class MultiTapController : MonoBehaviour {
 
@@ -18,11 +18,19 @@ public class MultiTapController : MonoBehaviour {
 
 	void Update() {
 		Touch[] touches = FingerManagerSystem.GetTouches();
-		if (touches.Length != 1 || touches[0].phase != TouchPhase.Began) {
+		if (touches.Length != 1) {
 			return;
 		}
 
 		Vector2 pos = touches[0].position;
+		// A finger that drags away is no tap, so the next one starts a new count.
+		if (touches[0].phase == TouchPhase.Moved && Vector2.Distance(pos, _lastTapPos) > maxTapDistance) {
+			_tapCount = 0;
+		}
+		if (touches[0].phase != TouchPhase.Began) {
+			return;
+		}
+
 		if (Time.time - _lastTapTime <= maxTapInterval && Vector2.Distance(pos, _lastTapPos) <= maxTapDistance) {
 			++_tapCount;
 		}

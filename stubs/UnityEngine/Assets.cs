@@ -304,7 +304,7 @@ namespace UnityEngine
 		public static bool isDebugBuild => false;
 	}
 
-	// A flat image written as PNG (stored, uncompressed deflate blocks).
+	// A plain white image encoded as PNG.
 	static class Png
 	{
 		internal static byte[] Blank(int w, int h)

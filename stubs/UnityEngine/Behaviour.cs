@@ -98,19 +98,17 @@ namespace UnityEngine
 
 		// ---------- messages ----------
 		static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
+		// Methods of that name with zero or one parameter, the most derived first, public or private.
 		static MethodInfo[] Methods(Type t, string name)
 		{
-			lock (cache)
-			{
-				if (cache.TryGetValue((t, name), out var ms)) return ms;
-				var l = new List<MethodInfo>();
-				for (var b = t; b != null && b != typeof(MonoBehaviour) && b != typeof(object); b = b.BaseType)
-					foreach (var m in b.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (m.Name == name && m.GetParameters().Length <= 1 && !m.ContainsGenericParameters
-							&& !l.Exists(x => x.GetParameters().Length == m.GetParameters().Length))
-							l.Add(m);
-				return cache[(t, name)] = l.ToArray();
-			}
+			if (cache.TryGetValue((t, name), out var ms)) return ms;
+			var l = new List<MethodInfo>();
+			for (var b = t; b != null && b != typeof(MonoBehaviour) && b != typeof(object); b = b.BaseType)
+				foreach (var m in b.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (m.Name == name && m.GetParameters().Length <= 1 && !m.ContainsGenericParameters
+						&& !l.Exists(x => x.GetParameters().Length == m.GetParameters().Length))
+						l.Add(m);
+			return cache[(t, name)] = l.ToArray();
 		}
 		internal static MethodInfo Method(Type t, string name, int argc)
 		{
@@ -142,6 +140,7 @@ namespace UnityEngine
 		}
 		internal static void SendMessage(GameObject g, string name, object arg, bool hasArg, SendMessageOptions o)
 		{
+			if (!g.activeInHierarchy) return;
 			bool any = false;
 			foreach (var c in g.comps.ToArray())
 				if (c is MonoBehaviour mb && !mb._destroyed && Send(mb, name, arg, hasArg)) any = true;
@@ -232,12 +231,12 @@ namespace UnityEngine
 					foreach (var c in x.comps.ToArray())
 						if (c is MonoBehaviour mb && mb.awoken && !mb._destroyed) Send(mb, "OnDestroy");
 				if (g._destroyed) return;
-				g.tr._parent?.kids.Remove(g.tr);
+				if (g.tr._parent is not null) Drop(g.tr._parent.kids, g.tr);
 				g.tr._parent = null;
 				foreach (var x in list)
 				{
 					x._destroyed = true;
-					world.Remove(x);
+					Drop(world, x);
 					foreach (var c in x.comps) Kill(c);
 				}
 			}
@@ -248,16 +247,22 @@ namespace UnityEngine
 					if (mb._enabled && mb.go.activeInHierarchy) Send(mb, "OnDisable");
 					Send(mb, "OnDestroy");
 				}
-				c.go?.comps.Remove(c);
+				if (c.go is not null) Drop(c.go.comps, c);
 				Kill(c);
 			}
 			else o._destroyed = true;
+		}
+		// Removes by reference: a destroyed Object equals every other destroyed one, as in Unity.
+		internal static void Drop<T>(List<T> l, T x) where T : class
+		{
+			var i = l.FindIndex(e => ReferenceEquals(e, x));
+			if (i >= 0) l.RemoveAt(i);
 		}
 		static void Kill(Component c)
 		{
 			c._destroyed = true;
 			if (c is not MonoBehaviour mb) return;
-			behaviours.Remove(mb);
+			Drop(behaviours, mb);
 			StopCoroutines(k => k.owner == mb);
 			timers.RemoveAll(t => t.owner == mb);
 		}
@@ -409,8 +414,9 @@ namespace UnityEngine
 			frames++;
 			now += Time.deltaTime;
 			Input.BeginFrame();
-			foreach (var (o, at) in doomedLater.ToArray())
-				if (now >= at) { doomedLater.Remove((o, at)); Destroy(o, 0f); }
+			var due = doomedLater.FindAll(x => now >= x.at);
+			doomedLater.RemoveAll(x => now >= x.at);
+			foreach (var (o, _) in due) Destroy(o, 0f);
 			foreach (var mb in behaviours.ToArray())
 				if (!mb.started && mb.awoken && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start"); }
 			foreach (var mb in behaviours.ToArray())
@@ -463,6 +469,16 @@ namespace UnityEngine
 			try { EngineHost.scenes[index].build(); }
 			finally { EndDefer(); }
 			SendAll("OnLevelWasLoaded", index, true);
+		}
+		internal static void Reset()
+		{
+			inFrame = true;
+			foreach (var g in world.ToArray()) if (g.tr._parent is null) DestroyNow(g);
+			inFrame = false;
+			world.Clear(); behaviours.Clear(); coroutines.Clear(); timers.Clear(); deferred.Clear();
+			doomed.Clear(); doomedLater.Clear(); touching.Clear();
+			pendingScene = null; frames = 0; now = levelStart = 0; deferDepth = makingAsset = 0;
+			Application.loadedLevel = -1; Application.loadedLevelName = "";
 		}
 		internal static void Pause(bool p) => SendAll("OnApplicationPause", p, true);
 		internal static void Quit() => SendAll("OnApplicationQuit");

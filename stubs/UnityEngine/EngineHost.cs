@@ -44,5 +44,12 @@ namespace UnityEngine
 
 		public static void Pause(bool paused) => Engine.Pause(paused);
 		public static void Quit() => Engine.Quit();
+		// Destroys every object (kept ones too), stops coroutines and timers, and clears input, logs and the clock.
+		public static void Reset()
+		{
+			Engine.Reset();
+			Input.nextTouches = null; Input.nextKeys.Clear(); Input.nextButton = false; GUI.pressedNext.Clear();
+			AndroidLog.Clear(); Exceptions.Clear(); QuitRequested = false;
+		}
 	}
 }

@@ -210,7 +210,7 @@ namespace UnityEngine
 			Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
 			Engine.ChangeActivity(go, () =>
 			{
-				_parent?.kids.Remove(this);
+				if (_parent is not null) Engine.Drop(_parent.kids, this);
 				_parent = p;
 				p?.kids.Add(this);
 			});
