@@ -52,7 +52,7 @@ public static class Commands
 				Console.WriteLine(PathOf(tm.transform) + ": " + tm.text.Replace("\n", " / "));
 		}
 		foreach (GameDialogPanel p in UnityEngine.Object.FindObjectsOfType(typeof(GameDialogPanel)).Cast<GameDialogPanel>()) {
-			if (p.gameObject.activeInHierarchy)
+			if ((p.contentContainer != null ? p.contentContainer : p.gameObject).activeInHierarchy)
 				Console.WriteLine("dialog open: " + p.name);
 		}
 		if (Prime31.EtceteraAndroid.CurrentAlert != null)

@@ -38,6 +38,15 @@ public static class Prefabs
 			Reg(p, () => { GameObject g = new GameObject(Path.GetFileName(p)); Child<TextMesh>(g, "Text"); return g; });
 		Reg(RewardStarCreator.PrefabPath, () => new GameObject("rewardStar"));
 		Reg(ProductProgressCompleteRewardStar.PrefabPath, () => new GameObject("productRewardStar"));
+		foreach (string id in Values("StaffData", "staffID"))
+			Reg("prefabs/staff/" + id, () => {
+				GameObject g = new GameObject(id);
+				Staff st = g.AddComponent<Staff>();
+				g.AddComponent<SimpleWalkAgentComponent>();
+				st.animationStaff = g.AddComponent<Animation>();
+				st.carryPoint = Child<Transform>(g, "CarryPoint", new Vector3(0, 1, 0.3f));
+				return g;
+			});
 		for (int i = 0; i < 2; i++) {
 			int lv = 1 + 2 * i;
 			Reg("prefabs/cars/car_" + i, () => {
@@ -63,7 +72,8 @@ public static class Prefabs
 		return File.Exists(path) ? XDocument.Load(path).Descendants(element).ToList() : new List<XElement>();
 	}
 
-	static IEnumerable<string> Values(string file, string element)
+	// The values a data file lists under element (item paths, anchor names …).
+	public static IEnumerable<string> Values(string file, string element)
 	{
 		return Data(file, element).Select(e => e.Value.Trim()).Where(v => v != "").Distinct().ToList();
 	}
@@ -74,7 +84,7 @@ public static class Prefabs
 		g.layer = parent.layer;
 		g.transform.SetParent(parent.transform, false);
 		g.transform.localPosition = at;
-		return g.AddComponent<T>();
+		return g.GetComponent<T>() ?? g.AddComponent<T>();
 	}
 
 	static List<EntrancePoint> Entrances(GameObject go, params Vector3[] at)
@@ -135,7 +145,7 @@ public static class Prefabs
 				m.rewardMagnet = Child<RewardMagnet>(go, "RewardMagnet", new Vector3(0, 0.5f, 0));
 				m.rewardMagnet.layers = 1 << CoinLayer;
 				m.rewardMagnet.magnetic = m.rewardMagnet.gameObject.AddComponent<Magnetic>();
-				m.rewardMagnet.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+				m.rewardMagnet.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 				m.rewardMagnet.gameObject.AddComponent<Rigidbody>();
 				f.functionalItem = m;
 			}
@@ -160,7 +170,8 @@ public static class Prefabs
 			af.actionSelectableItem.pt_actionNote = Child<Transform>(af.actionSelectableItem.gameObject, "ActionNotePoint", new Vector3(0, 2f, 0));
 			Body(af.actionSelectableItem.gameObject, sel, body.center);
 		}
-		Wire.Fill(main, 1);
+		if (cat == 6 || cat == 7)
+			Wire.Fill(main, 1);
 		return go;
 	}
 

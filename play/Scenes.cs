@@ -17,17 +17,19 @@ public static class Scenes
 		Wire.Add<FlurryController>("FlurryController", services.transform);
 		Wire.Add<RewardAsyncController>("RewardAsyncController", services.transform);
 		Wire.Add<ToastController>("ToastController", services.transform);
+		Wire.Add<LocalizationManager>("LocalizationManager", services.transform);
 		services.SetActive(true);
 
 		GameObject init = Wire.Obj("Initialization");
 		Initialization initialization = init.AddComponent<Initialization>();
 		initialization.pathManager = Wire.Add<PathManagerComponent>("PathManager");
 		initialization.pathManager_facilityCheck = Wire.Add<PathManagerComponent>("PathManager_Facility");
-		initialization.gameSerializer = Wire.Add<ServerSyncController>("ServerSyncController", init.transform);
+		initialization.gameSerializer = Wire.Add<ServerSyncController>("ServerSyncController");
 		Wire.Fill(initialization);
 		initialization.internetConnectionAlert.SetActive(false);
 		initialization.pathManager.gameObject.SetActive(true);
 		initialization.pathManager_facilityCheck.gameObject.SetActive(true);
 		init.SetActive(true);
+		initialization.gameSerializer.gameObject.SetActive(true);
 	}
 }

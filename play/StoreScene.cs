@@ -1,9 +1,7 @@
 // The "store" scene: the objects the game's store scene holds and the fields its code reads.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using UnityEngine;
 
 public static class StoreScene
@@ -67,11 +65,14 @@ public static class StoreScene
 
 	static GameObject TutorPointer(string name)
 	{
-		return Template<TutorIcon>(name, t => {
-			t.tutorTextBox = Wire.Obj("TextBox", t.transform);
-			t.tutorText = Text("Text", t.tutorTextBox.transform);
-			t.wordWrapLeght = 40;
-		});
+		return Template<TutorIcon>(name, Tutor);
+	}
+
+	static void Tutor(TutorIcon t)
+	{
+		t.tutorTextBox = Wire.Obj("TextBox", t.transform);
+		t.tutorText = Text("Text", t.tutorTextBox.transform);
+		t.wordWrapLeght = 40;
 	}
 
 	static GameObject GvBtn(string name, Transform parent, GameViewBtnType type)
@@ -91,6 +92,11 @@ public static class StoreScene
 		p.tweenElement = Tw(p.contentContainer);
 		Transform c = p.contentContainer.transform;
 		p.dialogBg = Wire.Add<MeshRenderer>("Bg", c);
+		// Behind the dialog's buttons, over everything else on the screen: blocks touches while open.
+		GameObject blocker = p.tweenElement.backgroundBlocker = Wire.Add<MeshRenderer>("Blocker", c).gameObject;
+		blocker.AddComponent<BoxCollider>().size = Vector3.zero;
+		blocker.transform.localPosition = new Vector3(0, 0, 0.5f);
+		blocker.transform.localScale = new Vector3(30, 22, 1);
 		if (info) {
 			GameDialogInfo gi = Wire.Add<GameDialogInfo>("Info", c);
 			gi.description1 = Text("Text1", gi.transform);
@@ -107,15 +113,6 @@ public static class StoreScene
 	}
 
 	static Transform C(GameDialogPanel p) { return p.contentContainer.transform; }
-
-	// Names a data file lists (the anchors and places the scene must hold).
-	static IEnumerable<string> DataValues(string file, string element)
-	{
-		string path = Path.Combine(EngineHost.ResourcesPath, "XML", file + ".xml");
-		if (!File.Exists(path))
-			return Enumerable.Empty<string>();
-		return XDocument.Load(path).Descendants(element).Select(e => e.Value.Trim()).Where(v => v != "").Distinct();
-	}
 
 	public static void Build()
 	{
@@ -134,6 +131,7 @@ public static class StoreScene
 		_ui.position = UiOrigin;
 		GameObject systems = Wire.Obj("Systems");
 		GameObject world = Wire.Obj("World");
+		Sys<StaffManager>(systems);
 		TutorSystem tutorSystem = Sys<TutorSystem>(systems);
 
 		// ---------- cameras ----------
@@ -153,14 +151,18 @@ public static class StoreScene
 		cam.orthographicSize = 6;
 		cam.cullingMask = ~(1 << UiLayer);
 		cam.transform.eulerAngles = new Vector3(30, 225, 0);
-		cam.transform.position = pivot.position + cam.transform.rotation * new Vector3(0, 0, -10);
+		cam.transform.position = pivot.position + cam.transform.rotation * new Vector3(0, 0, -20);
 		TouchOrbitControl toc = cam.gameObject.AddComponent<TouchOrbitControl>();
 		toc.isDependentOnFingerManagerSys = true;
 		toc.modeWithTouchCount = new[] { TouchOrbitControl.ManiputeMode.Pan, TouchOrbitControl.ManiputeMode.Zoom, TouchOrbitControl.ManiputeMode.Rotate };
 		TouchOrbit orbit = cam.gameObject.AddComponent<TouchOrbit>();
 		orbit.target = pivot;
 		orbit.toc = toc;
-		orbit.distance = 10;
+		orbit.distance = 20;
+		orbit.maxDistance = 30;
+		// The pan target starts at the floor's centre; once the tutorial is done TouchLocalMovement
+		// holds it at the origin, and this offset keeps the view on the floor's centre.
+		orbit.offset = new Vector2(-pivot.position.x, -pivot.position.z);
 		orbit.distance_orthographic = 6;
 		orbit.minDistance_orthographic = 2;
 		orbit.maxDistance_orthographic = 9;
@@ -197,12 +199,10 @@ public static class StoreScene
 		pan.target = pivot;
 		pan.bounds = new Bounds(new Vector3(3.5f, 0, 4.5f), new Vector3(30, 0, 30));
 		orbit.cameraPanAgent = pan;
-		Transform listener = Wire.Add<CamListenerController>("Listener", pivot).transform;
-		listener.gameObject.AddComponent<AudioListener>();
+		Wire.Add<CamListenerController>("Listener", pivot).gameObject.AddComponent<AudioListener>();
 
 		// ---------- singletons ----------
-		QuestSystem qs = Sys<QuestSystem>(systems);
-		qs.activeQuestGroups = new[] {
+		Sys<QuestSystem>(systems).activeQuestGroups = new[] {
 			new QuestGroup { ID = "Cooking", questTypes = new List<string> { "Cooking" } },
 			new QuestGroup { ID = "Shop", questTypes = new List<string> { "Buying", "Goal", "Misc" } },
 			new QuestGroup { ID = "Staff", questTypes = new List<string> { "Staff", "Staff2", "Staff3" } },
@@ -222,13 +222,11 @@ public static class StoreScene
 		freeCam.touchOrbit = orbit;
 		freeCam.touchOrbitControl = toc;
 		freeCam.touchLocalMovement = pan;
-		ExpendAreaIcon_Controller expandIcons = Sys<ExpendAreaIcon_Controller>(systems);
-		expandIcons.expendAreaBtn = Template<ExpandAreaBtn>("ExpandAreaIcon", b => b.gameObject.AddComponent<BoxCollider>());
+		Sys<ExpendAreaIcon_Controller>(systems).expendAreaBtn = Template<ExpandAreaBtn>("ExpandAreaIcon", b => b.gameObject.AddComponent<BoxCollider>());
 		ConvertPetCafeSaveToDinerCity convert = Sys<ConvertPetCafeSaveToDinerCity>(systems);
 		convert.serverAPI = Program.ServerUrl;
 		convert.petCafeGooglePlayAppID = "com.dratero.petCafe_android";
-		SelectionSystem selection = Sys<SelectionSystem>(systems);
-		selection.displayIcon = Template<MeshRenderer>("SelectedIcon").gameObject;
+		Sys<SelectionSystem>(systems).displayIcon = Template<MeshRenderer>("SelectedIcon").gameObject;
 		FunctionalItemManager functional = Sys<FunctionalItemManager>(systems);
 		Sys<OfflineEarningController>(systems);
 		GameFeatureTrialController trials = Sys<GameFeatureTrialController>(systems);
@@ -282,9 +280,9 @@ public static class StoreScene
 
 		// Anchors named by the data: building plots and event places along the street in front.
 		int k = 0;
-		env.growPlace = DataValues("EnviromentData", "growPlace").Select(n => Anchor(n, w, new Vector3(-4 - 4 * k++, 0, 12))).ToArray();
+		env.growPlace = Prefabs.Values("EnviromentData", "growPlace").Select(n => Anchor(n, w, new Vector3(-4 - 4 * k++, 0, 12))).ToArray();
 		k = 0;
-		events.appearPoint = DataValues("InteractiveEventDatas", "appearPlace").Select(n => Anchor(n, w, new Vector3(1 + 2 * (k % 4), 0, 10.5f + k++ / 4))).ToArray();
+		events.appearPoint = Prefabs.Values("InteractiveEventDatas", "appearPlace").Select(n => Anchor(n, w, new Vector3(1 + 2 * (k % 4), 0, 10.5f + k++ / 4))).ToArray();
 		events.arrowPrefab = Template<MeshRenderer>("EventArrow").gameObject;
 		moving.instanceGenerator = Wire.Add<InstanceGenerator>("Walkers", moving.transform);
 		moving.instanceGenerator.p_toBeGenerated = new[] { Resources.Load("prefabs/customers/customer_0") as GameObject }.Where(g => g != null).ToArray();
@@ -307,13 +305,17 @@ public static class StoreScene
 		gc.fingerManager_UIs = fmUi;
 		gc.fingerManager_facility = fmFacility;
 		gc.touchOrbit = orbit;
-		gc.container_coins = Wire.Obj("Coins", w).transform;
+		// The coins have a root of their own: the magnet robot (under World) collects them by trigger.
+		GameObject coins = Wire.Obj("Coins");
+		gc.container_coins = coins.transform;
+		Sys<GenOfflineRewardSystem>(systems).container = coins.transform;
 
 		// Awake order: sound, interface (GameView first), systems, the store, then the controller.
 		audio.SetActive(true);
 		ui.SetActive(true);
 		systems.SetActive(true);
 		world.SetActive(true);
+		coins.SetActive(true);
 		gcRoot.SetActive(true);
 	}
 
@@ -409,10 +411,8 @@ public static class StoreScene
 		gv.tutorBtnB = TutorPointer("TutorPointerB");
 		gv.tutorBtnC = TutorPointer("TutorPointerC");
 		gv.tutorBtnD = TutorPointer("TutorPointerD");
-		TutorIcon tip = Place("TutorTip", h).AddComponent<TutorIcon>();
-		tip.tutorTextBox = Wire.Obj("TextBox", tip.transform);
-		tip.tutorText = Text("Text", tip.tutorTextBox.transform);
-		tip.wordWrapLeght = 40;
+		// The tutorial's message (step 0; the staff steps bring their own pointers).
+		Tutor(Place("TutorTip", h).AddComponent<TutorIcon>());
 
 		NavigationPanelController nav = Wire.Add<NavigationPanelController>("Navigation", h);
 		Func<string, Btn_TouchOrbitControl.ControlMode, Btn_TouchOrbitControl> navBtn = (n, m) => Btn<Btn_TouchOrbitControl>(n, nav.transform, b => b.controlMode = m);
@@ -422,6 +422,9 @@ public static class StoreScene
 		nav.freeCamBtn = navBtn("FreeRotateBtn", Btn_TouchOrbitControl.ControlMode.Free);
 		nav.panCamBtn = navBtn("FreePanBtn", Btn_TouchOrbitControl.ControlMode.FreePan);
 		nav.resetCamBtn = navBtn("ResetCamBtn", Btn_TouchOrbitControl.ControlMode.Reset);
+		Off(nav.freeCamBtn.gameObject);
+		Off(nav.panCamBtn.gameObject);
+		Off(nav.resetCamBtn.gameObject);
 		navBtn("ZoomInBtn", Btn_TouchOrbitControl.ControlMode.ZoomIn);
 		navBtn("ZoomOutBtn", Btn_TouchOrbitControl.ControlMode.ZoomOut);
 
@@ -578,6 +581,8 @@ public static class StoreScene
 			InventoryItemSelectionBtn sb = info.gameObject.AddComponent<InventoryItemSelectionBtn>();
 			sb.inventoryItemSelectionInfo = info;
 			sb.inventoryBookController = book;
+			info.unlockLvText = Text("unlockLvText", (info.lockLvBg = Wire.Obj("lockLvBg", info.transform)).transform);
+			info.numOfStored = Text("numOfStored", (info.storeIcon = Wire.Obj("storeIcon", info.transform)).transform);
 			return Fill(info).gameObject;
 		}).ToArray();
 		Func<string, InventoryBtnType, GameObject> invBtn = (n, t) => Btn<InventoryBtn>(n, b, x => { x.inventoryBookController = book; x.inventoryBtnType = t; }).gameObject;
@@ -587,7 +592,7 @@ public static class StoreScene
 		InventoryLimitedItemLock lk = book.inventoryLimitedItemLock = Wire.Add<InventoryLimitedItemLock>("SlotLock", b);
 		lk.inventoryBookController = book;
 		lk.buyBtn = Btn<InventoryBuyLimitSlotBtn>("BuySlotBtn", lk.transform, x => { x.inventoryLimitedItemLock = lk; x.inventoryBuyMaxLimitBtnType = InventoryBuyMaxLimitBtnType.BuyProductCreator; }).gameObject;
-		Fill(lk);
+		lk.unlockLv = Text("unlockLv", (lk.LvReqSentense = Wire.Obj("LvReqSentense", lk.transform)).transform);
 		Off(book.gameObject);
 		inv.tweenElement[0] = Tw(book.gameObject);
 		// Half display: the book lowered so that its buttons fall between the rows of places.
@@ -632,6 +637,19 @@ public static class StoreScene
 			card.refillPowerBtn = cardBtn("Recover", StaffSelectionBtnType.Recover);
 			card.trainBtn = cardBtn("Train", StaffSelectionBtnType.Train);
 			card.wakeUpBtn = cardBtn("WakeUp", StaffSelectionBtnType.WakeUp);
+			// Texts and icons inside what shows or hides them.
+			card.timerRemainAText = Text("timerRemainAText", (card.workingTimer = Wire.Obj("workingTimer", card.transform)).transform);
+			card.timerRemainBText = Text("timerRemainBText", (card.restingTimer = Wire.Obj("restingTimer", card.transform)).transform);
+			card.sleepingText = Text("sleepingText", (card.sleepingTimer = Wire.Obj("sleepingTimer", card.transform)).transform);
+			card.hirePriceText = Text("hirePriceText", card.hireBtn.transform);
+			card.trainPriceText = Text("trainPriceText", card.trainBtn.transform);
+			card.refillPriceText = Text("refillPriceText", card.refillPowerBtn.transform);
+			card.hireByCoinIcon = Wire.Obj("hireByCoinIcon", card.hireBtn.transform);
+			card.hireByPCoinIcon = Wire.Obj("hireByPCoinIcon", card.hireBtn.transform);
+			card.trainByCoinIcon = Wire.Obj("trainByCoinIcon", card.trainBtn.transform);
+			card.trainByPCoinIcon = Wire.Obj("trainByPCoinIcon", card.trainBtn.transform);
+			card.recoverByCoinIcon = Wire.Obj("recoverByCoinIcon", card.refillPowerBtn.transform);
+			card.recoverByPCoinIcon = Wire.Obj("recoverByPCoinIcon", card.refillPowerBtn.transform);
 			Fill(card, null, 1);
 			sb.selectionBtn[i] = card.gameObject;
 			sb.selectionRd[i] = Wire.Add<MeshRenderer>("Frame", card.transform);
@@ -650,5 +668,4 @@ public static class StoreScene
 	{
 		return Btn<StaffBookBtn>(name, parent, x => { x.staffBookController = sb; x.staffBookBtnType = t; }).gameObject;
 	}
-}
 }

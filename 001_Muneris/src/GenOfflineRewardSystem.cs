@@ -92,15 +92,32 @@ public class GenOfflineRewardSystem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The centre of a random floor cell away from the walls.
+	/// The centre of a random floor cell away from the walls, a free one (no furniture footprint)
+	/// when one turns up in a few tries.
 	/// </summary>
 	static Vector3 getRandomFloorPosition() {
 		Store s = Store.CurrentStore;
 		if (s == null || s.storeData == null) {
 			return Vector3.zero;
 		}
-		int col = UnityEngine.Random.Range(1, Mathf.Max(2, s.storeData.numCols));
-		int row = UnityEngine.Random.Range(1, Mathf.Max(2, s.storeData.numRow));
-		return new Vector3((col + 0.5f) * Store.GridSize, 0, (row + 0.5f) * Store.GridSize);
+		Vector3 pos = Vector3.zero;
+		for (int i = 0; i < 10; i++) {
+			int col = UnityEngine.Random.Range(1, Mathf.Max(2, s.storeData.numCols));
+			int row = UnityEngine.Random.Range(1, Mathf.Max(2, s.storeData.numRow));
+			pos = new Vector3((col + 0.5f) * Store.GridSize, 0, (row + 0.5f) * Store.GridSize);
+			if (isFree(pos)) {
+				break;
+			}
+		}
+		return pos;
+	}
+
+	static bool isFree(Vector3 pos) {
+		foreach (Collider c in Physics.OverlapSphere(pos, Store.GridSize * 0.3f)) {
+			if (c.GetComponent<FootprintComponent>()) {
+				return false;
+			}
+		}
+		return true;
 	}
 }

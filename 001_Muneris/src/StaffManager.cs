@@ -85,8 +85,11 @@ public class StaffManager : MonoBehaviour {
 		}
 
 		StaffAbilityLimitDatas = new Dictionary<StaffAbilityType, StaffAbilityLimitData>();
-		foreach (StaffAbilityLimitData d in GameSerializer.DeserializeObject2<StaffAbilityLimitData[]>(((TextAsset)Resources.Load("XML/StaffAbilityLimitData")).text)) {
-			StaffAbilityLimitDatas[d.abilityType] = d;
+		TextAsset limits = Resources.Load("XML/StaffAbilityLimitData") as TextAsset;
+		if (limits != null) {
+			foreach (StaffAbilityLimitData d in GameSerializer.DeserializeObject2<StaffAbilityLimitData[]>(limits.text)) {
+				StaffAbilityLimitDatas[d.abilityType] = d;
+			}
 		}
 
 		loadStaffSaveDatas();

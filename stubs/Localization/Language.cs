@@ -46,7 +46,7 @@ public static class Language
 		if (_Sheets.TryGetValue(path, out map))
 			return map;
 		map = new Dictionary<string, string>();
-		TextAsset asset = Resources.Load(path) as TextAsset;
+		TextAsset asset = Resources.Load(path, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
 			Debug.LogWarning("Language: no sheet " + path);
 		else

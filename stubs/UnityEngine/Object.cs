@@ -75,6 +75,7 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type t)
 		{
+			if (t == typeof(Transform)) return transform;
 			var c = (Component)Activator.CreateInstance(t, true);
 			c.go = this;
 			comps.Add(c);
