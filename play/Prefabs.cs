@@ -30,7 +30,15 @@ public static class Prefabs
 			Reg(m, () => EventModel(Path.GetFileName(m)));
 		foreach (XElement b in Data("EnviromentData", "BuildingData")) {
 			string name = (string)b.Element("buildingName");
-			Reg((string)b.Element("buildingModelPath"), () => { GameObject g = new GameObject(name); g.AddComponent<BuildingInfo>(); return g; });
+			Reg((string)b.Element("buildingModelPath"), () => {
+				GameObject g = new GameObject(name);
+				g.AddComponent<BuildingInfo>();
+				EnviromentBuildingSFXController sfx = g.AddComponent<EnviromentBuildingSFXController>();
+				sfx.audioSource = g.AddComponent<AudioSource>();
+				sfx.audioSource.loop = true;
+				sfx.audioClip = new AudioClip { name = name };
+				return g;
+			});
 		}
 		foreach (string p in new[] { CoinsRewardCreator.OnlineCoinPath, CoinsRewardCreator.OfflineCoinPath, CoinsRewardCreator.PremiumCoinPath })
 			Reg(p, () => Coin(Path.GetFileName(p)));
@@ -55,6 +63,7 @@ public static class Prefabs
 				info.maxSpeed = 3;
 				info.unlockLv = lv;
 				info.carAudioSource = g.AddComponent<AudioSource>();
+				info.carAudioClip = new AudioClip { name = "car_" + lv };
 				return g;
 			});
 		}

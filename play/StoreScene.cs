@@ -226,6 +226,7 @@ public static class StoreScene
 		ConvertPetCafeSaveToDinerCity convert = Sys<ConvertPetCafeSaveToDinerCity>(systems);
 		convert.serverAPI = Program.ServerUrl;
 		convert.petCafeGooglePlayAppID = "com.dratero.petCafe_android";
+		Sys<PetCafeSaveMarketValueConverter>(systems);
 		Sys<SelectionSystem>(systems).displayIcon = Template<MeshRenderer>("SelectedIcon").gameObject;
 		FunctionalItemManager functional = Sys<FunctionalItemManager>(systems);
 		Sys<OfflineEarningController>(systems);
@@ -434,13 +435,16 @@ public static class StoreScene
 		remind.interactiveEventRemindIcon = RemindIcon("EventRemindIcon", RemindIconType.InteractiveEvent);
 		remind.vipArriveRemindIcon = RemindIcon("VIPRemindIcon", RemindIconType.VIP);
 		remind.tutorBtnA = TutorPointer("RemindTutorA");
+		remind.tutorBtnA.GetComponent<TutorIcon>().step = 10;
 		remind.tutorBtnB = TutorPointer("RemindTutorB");
+		remind.tutorBtnB.GetComponent<TutorIcon>().step = 11;
 	}
 
 	static GameObject RemindIcon(string name, RemindIconType t)
 	{
 		return Template<RemindBtn>(name, b => {
 			b.remindIconType = t;
+			b.gameObject.layer = UiLayer;
 			b.gameObject.AddComponent<RemindIconInfo>().remindIconType = t;
 			b.gameObject.AddComponent<MeshRenderer>();
 			b.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.2f);
@@ -582,6 +586,9 @@ public static class StoreScene
 			sb.inventoryItemSelectionInfo = info;
 			sb.inventoryBookController = book;
 			info.unlockLvText = Text("unlockLvText", (info.lockLvBg = Wire.Obj("lockLvBg", info.transform)).transform);
+			// The lock covers its slot (in front of it), so a locked item can't be picked.
+			info.lockLvBg.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.2f);
+			info.lockLvBg.transform.localPosition = new Vector3(0, 0, -0.2f);
 			info.numOfStored = Text("numOfStored", (info.storeIcon = Wire.Obj("storeIcon", info.transform)).transform);
 			return Fill(info).gameObject;
 		}).ToArray();
@@ -593,6 +600,12 @@ public static class StoreScene
 		lk.inventoryBookController = book;
 		lk.buyBtn = Btn<InventoryBuyLimitSlotBtn>("BuySlotBtn", lk.transform, x => { x.inventoryLimitedItemLock = lk; x.inventoryBuyMaxLimitBtnType = InventoryBuyMaxLimitBtnType.BuyProductCreator; }).gameObject;
 		lk.unlockLv = Text("unlockLv", (lk.LvReqSentense = Wire.Obj("LvReqSentense", lk.transform)).transform);
+		// The blocker covers the page's items while the slots are used up.
+		foreach (GameObject item in book.inventorySelectionItem) {
+			GameObject cover = Wire.Obj("SlotLockCover", lk.transform);
+			cover.transform.position = item.transform.position + new Vector3(0, 0, -0.2f);
+			cover.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.2f);
+		}
 		Off(book.gameObject);
 		inv.tweenElement[0] = Tw(book.gameObject);
 		// Half display: the book lowered so that its buttons fall between the rows of places.
@@ -637,9 +650,11 @@ public static class StoreScene
 			card.refillPowerBtn = cardBtn("Recover", StaffSelectionBtnType.Recover);
 			card.trainBtn = cardBtn("Train", StaffSelectionBtnType.Train);
 			card.wakeUpBtn = cardBtn("WakeUp", StaffSelectionBtnType.WakeUp);
-			// Texts and icons inside what shows or hides them.
-			card.timerRemainAText = Text("timerRemainAText", (card.workingTimer = Wire.Obj("workingTimer", card.transform)).transform);
-			card.timerRemainBText = Text("timerRemainBText", (card.restingTimer = Wire.Obj("restingTimer", card.transform)).transform);
+			// Texts and icons inside what shows or hides them; the two timer texts on the card (the card picks one).
+			card.workingTimer = Wire.Obj("workingTimer", card.transform);
+			card.restingTimer = Wire.Obj("restingTimer", card.transform);
+			card.timerRemainAText = Text("timerRemainAText", card.transform);
+			card.timerRemainBText = Text("timerRemainBText", card.transform);
 			card.sleepingText = Text("sleepingText", (card.sleepingTimer = Wire.Obj("sleepingTimer", card.transform)).transform);
 			card.hirePriceText = Text("hirePriceText", card.hireBtn.transform);
 			card.trainPriceText = Text("trainPriceText", card.trainBtn.transform);
@@ -661,6 +676,14 @@ public static class StoreScene
 		sb.displayPageIcon = Template<DisplayPageIcon>("StaffPageIcon");
 		sb.displaySelectPageIcon = Template<DisplayPageIcon>("StaffPageIconSelected");
 		sb.loadingScreen = Off(Wire.Obj("Loading", b));
+		// The book's tutorial prompts, shown by createTutor: hire (step 8), recover or wake up (16), close (17, 9).
+		GameObject[] prompts = new[] { 8, 16, 17, 9 }.Select(step => {
+			TutorIcon t = Wire.Add<TutorIcon>("BookTutor" + step, b);
+			t.step = step;
+			Tutor(t);
+			return t.gameObject;
+		}).ToArray();
+		sb.tutorStepA = prompts[0]; sb.tutorStepB = prompts[1]; sb.tutorStepC = prompts[2]; sb.tutorStepD = prompts[3];
 		Fill(sb, b);
 	}
 

@@ -101,9 +101,7 @@ public class EnviromentMovingObjSystem : MonoBehaviour
         
         if(emot == EnvMovingObjType.People)
         {
-            // Checks the full path array, not the unlocked list. If no path is unlocked yet, Range
-            // returns 0 and the index throws.
-            if (pplMovingPath.Length < 1)
+            if (pplAvailableMovingPath.Count < 1)
             {
                 return;
             }
@@ -116,13 +114,17 @@ public class EnviromentMovingObjSystem : MonoBehaviour
         }
         else if (emot == EnvMovingObjType.Car)
         {
-            if (carMovingPath.Length < 1)
+            if (carAvailableMovingPath.Count < 1)
             {
                 return;
             }
 
             // Cars are filtered by level on every spawn, unlike paths.
             updateAvailableCarList();
+            if (availableCar.Count < 1)
+            {
+                return;
+            }
 
             idx = UnityEngine.Random.Range(0, availableCar.Count);
             thePrefab = availableCar[idx];

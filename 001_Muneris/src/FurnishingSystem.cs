@@ -209,6 +209,7 @@ public class FurnishingSystem : MonoBehaviour {
 		if (dc != 0 || dr != 0) {
 			Vector3 topLeft = gridObject.getTopLeftGridPoint(gridObject.rotationState);
 			gs.moveGridObjectTo(gridObject, gs.getRow(topLeft.z) + dr, gs.getCol(topLeft.x) + dc);
+			Store.NameSelectable(go);
 		}
 	}
 

@@ -92,8 +92,8 @@ public class GenOfflineRewardSystem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The centre of a random floor cell away from the walls, a free one (no furniture footprint)
-	/// when one turns up in a few tries.
+	/// The centre of a random floor cell away from the walls, a free one (no furniture footprint,
+	/// nothing in front of it from the main camera) when one turns up in a few tries.
 	/// </summary>
 	static Vector3 getRandomFloorPosition() {
 		Store s = Store.CurrentStore;
@@ -101,7 +101,7 @@ public class GenOfflineRewardSystem : MonoBehaviour {
 			return Vector3.zero;
 		}
 		Vector3 pos = Vector3.zero;
-		for (int i = 0; i < 10; i++) {
+		for (int i = 0; i < 20; i++) {
 			int col = UnityEngine.Random.Range(1, Mathf.Max(2, s.storeData.numCols));
 			int row = UnityEngine.Random.Range(1, Mathf.Max(2, s.storeData.numRow));
 			pos = new Vector3((col + 0.5f) * Store.GridSize, 0, (row + 0.5f) * Store.GridSize);
@@ -117,6 +117,11 @@ public class GenOfflineRewardSystem : MonoBehaviour {
 			if (c.GetComponent<FootprintComponent>()) {
 				return false;
 			}
+		}
+		Camera cam = Camera.main;
+		RaycastHit hit;
+		if (cam && Physics.Raycast(cam.ScreenPointToRay(cam.WorldToScreenPoint(pos)), out hit)) {
+			return (hit.point - pos).sqrMagnitude < Store.GridSize * Store.GridSize * 0.25f;
 		}
 		return true;
 	}

@@ -300,10 +300,9 @@ public class InventoryBookController : MonoBehaviour {
         int playerLevel = GameData.CurrentPlayerData.playerLevel;
         int playerMaxSlot = GameData.CurrentPlayerData.ownProductCreatorSlot;
 
-        // Indexing by Count is one past the end of a list and throws; this only works if
-        // UnlockSlotReqDatas is a dictionary keyed by level.
+        // The table is keyed by level from 0, so its last level is Count - 1 (as in MarketSystem).
         if (playerMaxSlot != 
-            MarketSystem.UnlockSlotReqDatas[MarketSystem.UnlockSlotReqDatas.Count].UnlockProductCreator) {
+            MarketSystem.UnlockSlotReqDatas[MarketSystem.UnlockSlotReqDatas.Count - 1].UnlockProductCreator) {
 
             // Searches upward from the current level for the first level that grants one more
             // slot, falling back to 1.

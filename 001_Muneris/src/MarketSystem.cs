@@ -43,8 +43,7 @@ public class MarketSystem : MonoBehaviour {
 			}
 		}
 
-		// Indexing by Count - 1 assumes the level keys run from 0 with no gaps, so the last level
-		// is Count - 1. Otherwise this throws KeyNotFoundException.
+		// The level keys run from 0 with no gaps, so the last level is Count - 1.
 		ProductCreatorLimit = (UnlockSlotReqDatas [UnlockSlotReqDatas.Count - 1]).UnlockProductCreator;
 	}
 

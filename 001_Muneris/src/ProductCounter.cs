@@ -25,7 +25,20 @@ public class ProductCounter : ActionFacility {
 	public void Start() {
 		base.Start();
 		actionSelectableItem.setNormalNoteShowable(true);
+		actionSelectableItem.OnSetSelected += onSetSelected;
 		updateNote();
+	}
+
+	void OnDestroy() {
+		if (actionSelectableItem) {
+			actionSelectableItem.OnSetSelected -= onSetSelected;
+		}
+	}
+
+	void onSetSelected(bool selected) {
+		if (selected) {
+			ProductCreator.finishTutor(4);
+		}
 	}
 
 	void Update() {

@@ -16,17 +16,30 @@ public class ProductCreator : ActionFacility {
 	/// </summary>
 	public Transform productPoint;
 	public ProductProgress productProgress;
+	/// <summary>
+	/// Shows the step of the tutorial's cooking part (the steps before the staff steps) on the first
+	/// creator: tap the stove (0), tap again (1), the first star (2), the dish on the counter (3), tap
+	/// the counter (4), tap the stove (5) and again (6).
+	/// </summary>
+	public TutorIcon tutorIcon;
+
+	private bool _isShowingTutorial = false;
 
 	public void Start() {
 		base.Start();
 		actionSelectableItem.setNormalNoteShowable(true);
 		actionSelectableItem.OnActionWillTake += onActionWillTake;
+		actionSelectableItem.OnSetSelected += onSetSelected;
 		updateNote();
 	}
 
 	void OnDestroy() {
 		if (actionSelectableItem) {
 			actionSelectableItem.OnActionWillTake -= onActionWillTake;
+			actionSelectableItem.OnSetSelected -= onSetSelected;
+		}
+		if (_isShowingTutorial) {
+			TutorSystem.isProductCreatorShowingTutorial = false;
 		}
 		if (productLifeCycle != null) {
 			productLifeCycle.destroy();
@@ -40,6 +53,26 @@ public class ProductCreator : ActionFacility {
 		}
 		if (productProgress) {
 			productProgress.show(productLifeCycle);
+		}
+		int step = TutorSystem.checkCurrentTutorStep();
+		if (tutorIcon && !tutorIcon.gameObject.activeSelf && step >= 0 && step < ConstantsTutorial.TUTOR_STAFF_TOUCH
+			&& (_isShowingTutorial || !TutorSystem.isProductCreatorShowingTutorial)) {
+			TutorSystem.isProductCreatorShowingTutorial = _isShowingTutorial = true;
+			tutorIcon.step = step;
+			tutorIcon.activeTutorMsg();
+		}
+	}
+
+	public static void finishTutor(int step) {
+		if (TutorSystem.checkNeedTutor(step)) {
+			TutorSystem.FinishedTutorStep(step);
+		}
+	}
+
+	void onSetSelected(bool selected) {
+		if (selected) {
+			finishTutor(0);
+			finishTutor(5);
 		}
 	}
 
@@ -63,6 +96,8 @@ public class ProductCreator : ActionFacility {
 		AudioController.PlayOneShot(0);
 		GameController.SaveProductLifeCycles();
 		updateNote();
+		finishTutor(1);
+		finishTutor(6);
 	}
 
 	/// <summary>

@@ -112,6 +112,7 @@ public class ProductLifeCycle {
 		_product = null;
 		state = ProductLifeCycleState.Served;
 		_creator.onLifeCycleServed();
+		ProductCreator.finishTutor(3);
 		GameController.SaveProductLifeCycles();
 		GameController.SaveProductPools();
 	}

@@ -39,5 +39,6 @@ public class ProductProgressCompleteRewardStar : MonoBehaviour {
 		if (OnExperienceRewardStarInited != null) {
 			OnExperienceRewardStarInited(plc);
 		}
+		ProductCreator.finishTutor(2);
 	}
 }

@@ -108,7 +108,7 @@ public class ProductSystem {
 		return best != null ? best : cheapest;
 	}
 
-	public static int GetProductLevel(string categoryIndex, string itemIndex) {
+	static int getProductLevel(string categoryIndex, string itemIndex) {
 		Init();
 		int made;
 		_NumProductsMade.TryGetValue(GameData.GetFullItemID(categoryIndex, itemIndex), out made);
@@ -120,7 +120,7 @@ public class ProductSystem {
 	}
 
 	static void updateLevelStats(ProductGenericData pgd) {
-		float multiplier = 1 + LevelBonus * (GetProductLevel(pgd.categoryIndex, pgd.itemIndex) - 1);
+		float multiplier = 1 + LevelBonus * (getProductLevel(pgd.categoryIndex, pgd.itemIndex) - 1);
 		pgd.expGained = Mathf.RoundToInt(pgd.baseExpGained * multiplier);
 		pgd.coinsEarnedPerDish = pgd.baseCoinsEarnedPerDish * multiplier;
 	}
@@ -131,14 +131,14 @@ public class ProductSystem {
 	public static void FinishMakeProduct(string categoryIndex, string itemIndex) {
 		Init();
 		string fullID = GameData.GetFullItemID(categoryIndex, itemIndex);
-		int lv = GetProductLevel(categoryIndex, itemIndex);
+		int lv = getProductLevel(categoryIndex, itemIndex);
 		int made;
 		_NumProductsMade.TryGetValue(fullID, out made);
 		_NumProductsMade[fullID] = made + 1;
 		save();
 
 		ProductGenericData pgd = GetProductGenericData(categoryIndex, itemIndex);
-		if (pgd != null && GetProductLevel(categoryIndex, itemIndex) > lv) {
+		if (pgd != null && getProductLevel(categoryIndex, itemIndex) > lv) {
 			updateLevelStats(pgd);
 			if (GameData.IsHostPlayer) {
 				GameController.ProductLevelUp(categoryIndex, itemIndex);

@@ -139,18 +139,21 @@ public class QuestSystem : MonoBehaviour
 				}
 				
 				/* compare with defalt data */
+				List<string> staleQuestIDs = new List<string>();
 				foreach (var pair in _AllQuests)
 				{
 					if(!defaultQuests.ContainsKey(pair.Value.ID))
 					{
 						Debug.Log("- remove quest: "+pair.Value.ID);
-						defaultQuests.Remove( pair.Value.ID );
+						staleQuestIDs.Add( pair.Key );
 					}
+				}
+				foreach (string id in staleQuestIDs)
+				{
+					_AllQuests.Remove( id );
 				}
 			}
 			
-			// Saved quests without a definition stay in _AllQuests, and reading their questInfo
-			// throws a key lookup error.
 			SetAllQuests( _AllQuests );
 		}
 		else

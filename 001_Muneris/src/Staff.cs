@@ -34,7 +34,7 @@ public class Staff : MonoBehaviour {
 	private IPathRequestQuery _pathRequest;
 	private Vector3 _goal;
 	private float _retryTime = -1, _preparedTime;
-	private bool _isSleeping, _isPathChecked;
+	private bool _isSleeping, _isPathChecked, _isGoingToWait;
 
 	/// <summary>
 	/// A value of the staff's level table (0..maxLv) as an ability between the limits, e.g. speed 2
@@ -169,6 +169,19 @@ public class Staff : MonoBehaviour {
 		walkTo(StaffPathChecker.GetStandPosition(ht), StaffState.GoToHostTable);
 	}
 
+	/// <summary>
+	/// With someone else at the host table, an idle staff member waits by a counter it can reach.
+	/// </summary>
+	void goToWait() {
+		List<ProductCounter> counters = _pathChecker.reachableProductCounters;
+		if (counters.Count == 0 || !counters[0]) {
+			return;
+		}
+		_goal = StaffPathChecker.GetStandPosition(counters[0]);
+		requestPath();
+		_isGoingToWait = true;
+	}
+
 	HostTable getHostTable() {
 		return Store.CurrentStore ? Store.CurrentStore.activeHostTable : null;
 	}
@@ -252,6 +265,9 @@ public class Staff : MonoBehaviour {
 		case StaffState.Idle:
 			if (StaffServiceManager.IsEnabled) {
 				goToHostTable();
+				if (state == StaffState.Idle && !_isGoingToWait) {
+					goToWait();
+				}
 			}
 			break;
 		case StaffState.GoToHostTable:
@@ -347,6 +363,7 @@ public class Staff : MonoBehaviour {
 		}
 		_pathRequest = null;
 		_retryTime = -1;
+		_isGoingToWait = false;
 		if (_walker) {
 			_walker.StopSteering();
 		}

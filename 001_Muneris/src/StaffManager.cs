@@ -58,11 +58,11 @@ public class StaffManager : MonoBehaviour {
 	}
 
 	void OnDestroy() {
+		Store.InitialPathCheckCompleted -= onStoreInitialPathCheckCompleted;
 		if (_Instance == this) {
 			_Instance = null;
+			StaffServiceManager.RemoveListeners();
 		}
-		Store.InitialPathCheckCompleted -= onStoreInitialPathCheckCompleted;
-		StaffServiceManager.RemoveListeners();
 	}
 
 	void Update() {
@@ -107,7 +107,7 @@ public class StaffManager : MonoBehaviour {
 		}
 		else if (!System.IO.File.Exists(root + "StaffSaveDatas.xml")) {
 			StaffSaveDatas = new SerializableDictionary<string, StaffSaveData>();
-			SaveStaffDatas();
+			saveStaffDatas();
 		}
 		else {
 			StaffSaveDatas = GameSerializer.DeserializeObject<SerializableDictionary<string, StaffSaveData>>(root + "StaffSaveDatas.xml", true);
@@ -116,13 +116,13 @@ public class StaffManager : MonoBehaviour {
 		if (StaffSaveDatas == null) {
 			ServerSyncController.MarkVersionedSaveAsDirty(_SaveFileName);
 			StaffSaveDatas = new SerializableDictionary<string, StaffSaveData>();
-			SaveStaffDatas();
+			saveStaffDatas();
 			FlurryController.LogEvent("Data Recovery", "Data Type", "Staff Save Data");
 			Debug.LogWarning("Data Recovery: Staff Save Data");
 		}
 	}
 
-	public static void SaveStaffDatas() {
+	static void saveStaffDatas() {
 		GameSerializer.SerializeObject<SerializableDictionary<string, StaffSaveData>>(StaffSaveDatas, CrossPlatformManager.DocumentRoot() + _SaveFileName, true);
 	}
 
@@ -220,7 +220,7 @@ public class StaffManager : MonoBehaviour {
 		}
 		applyState(sd, ssd, sds, workRemaining);
 		if (save) {
-			SaveStaffDatas();
+			saveStaffDatas();
 		}
 		checkSleepingStaffs();
 	}
@@ -301,7 +301,7 @@ public class StaffManager : MonoBehaviour {
 				ssd.workRemainingTime = Mathf.Max(0, Mathf.RoundToInt(TimeManager.GetRemainingTime(ssd.workFinishTime)));
 			}
 		}
-		SaveStaffDatas();
+		saveStaffDatas();
 	}
 	#endregion
 
@@ -341,7 +341,7 @@ public class StaffManager : MonoBehaviour {
 			SwitchDuty(sd);
 		}
 		else {
-			SaveStaffDatas();
+			saveStaffDatas();
 		}
 
 		if (OnFinishHireStaff != null) {
@@ -399,7 +399,7 @@ public class StaffManager : MonoBehaviour {
 				s.checkPaths();
 			}
 		}
-		SaveStaffDatas();
+		saveStaffDatas();
 		checkSleepingStaffs();
 	}
 
@@ -417,7 +417,7 @@ public class StaffManager : MonoBehaviour {
 			return;
 		}
 		applyState(sd, ssd, ssd.isOnDuty ? StaffDutyState.Working : StaffDutyState.FullPowerAndOffDuty, getWorkSum(sd, ssd));
-		SaveStaffDatas();
+		saveStaffDatas();
 		checkSleepingStaffs();
 
 		if (OnRecoveredStaff != null) {
@@ -456,7 +456,7 @@ public class StaffManager : MonoBehaviour {
 			return;
 		}
 		applyState(sd, ssd, StaffDutyState.Working, getWorkSum(sd, ssd));
-		SaveStaffDatas();
+		saveStaffDatas();
 		checkSleepingStaffs();
 
 		if (OnWakeUpStaff != null) {
@@ -487,7 +487,7 @@ public class StaffManager : MonoBehaviour {
 		if (s) {
 			s.updateAbilities();
 		}
-		SaveStaffDatas();
+		saveStaffDatas();
 	}
 
 	/// <summary>
@@ -495,7 +495,7 @@ public class StaffManager : MonoBehaviour {
 	/// </summary>
 	public static void SwitchStaffBook(bool isOpened) {
 		if (!isOpened && StaffSaveDatas != null) {
-			SaveStaffDatas();
+			saveStaffDatas();
 		}
 	}
 	#endregion

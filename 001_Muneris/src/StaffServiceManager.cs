@@ -25,6 +25,7 @@ public class StaffServiceManager {
 	private static List<ServiceTask> _AssignedTasks = new List<ServiceTask>();
 
 	public static void AddListeners() {
+		RemoveListeners();
 		Customer.OnCustomerReachedHostTable += onCustomerReachedHostTable;
 		Customer.OnCustomerRequestedProduct += onCustomerRequestedProduct;
 		Customer.OnEmotionChanged += onEmotionChanged;

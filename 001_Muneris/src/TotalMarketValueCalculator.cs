@@ -188,6 +188,7 @@ public class TotalMarketValueCalculator {
 			_ExceptionItems ++;
 			Debug.Log("Calaulate Market Item");
 			FlurryController.LogEvent("Add Total Value", "Error", "Calculate Market Item");
+			return;
 		}
 		
 		if(mid.buyPrice != 0)

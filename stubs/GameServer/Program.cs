@@ -20,11 +20,16 @@ public static class GameServer
 			while (listener.IsListening) {
 				HttpListenerContext context;
 				try { context = listener.GetContext(); } catch { return; }
-				string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-				byte[] answer = Encoding.UTF8.GetBytes(Answer(body, dataDir));
-				context.Response.ContentType = "application/json";
-				context.Response.OutputStream.Write(answer, 0, answer.Length);
-				context.Response.Close();
+				try {
+					string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+					byte[] answer = Encoding.UTF8.GetBytes(Answer(body, dataDir));
+					context.Response.ContentType = "application/json";
+					context.Response.OutputStream.Write(answer, 0, answer.Length);
+					context.Response.Close();
+				}
+				catch (Exception e) when (e is HttpListenerException || e is IOException) {
+					// The game quit before its answer was written.
+				}
 			}
 		}) { IsBackground = true }.Start();
 		return listener;

@@ -56,6 +56,9 @@ public class Store : MonoBehaviour {
 	// The props in the order of storeData.parkingItemDatas, which parkingItemIndex refers to.
 	private List<GameObject> _parkedProps = new List<GameObject>();
 
+	// Customers numbered as they come in; the last payment, for the payer's log line.
+	private int _numCustomersCome, _lastPaidCoins;
+
 	void Awake() {
 		CurrentStore = this;
 		if (!GameData.IsInited) {
@@ -79,6 +82,11 @@ public class Store : MonoBehaviour {
 			customerGenerator = GetComponent<CustomerGenerator>() ? GetComponent<CustomerGenerator>() : gameObject.AddComponent<CustomerGenerator>();
 		}
 		customerGenerator.store = this;
+
+		Customer.OnCustomerFoundASeat += onCustomerFoundASeat;
+		Customer.OnCustomerPaid += onCustomerPaid;
+		Customer.OnCustomerLeftDueToNotEnoughSeats += onCustomerLeftDueToNotEnoughSeats;
+		Customer.OnCustomerLeftDueToNotEnoughStaffs += onCustomerLeftDueToNotEnoughStaffs;
 	}
 
 	void Start() {
@@ -93,6 +101,10 @@ public class Store : MonoBehaviour {
 		if (CurrentStore == this) {
 			CurrentStore = null;
 		}
+		Customer.OnCustomerFoundASeat -= onCustomerFoundASeat;
+		Customer.OnCustomerPaid -= onCustomerPaid;
+		Customer.OnCustomerLeftDueToNotEnoughSeats -= onCustomerLeftDueToNotEnoughSeats;
+		Customer.OnCustomerLeftDueToNotEnoughStaffs -= onCustomerLeftDueToNotEnoughStaffs;
 	}
 
 	#region data
@@ -297,6 +309,19 @@ public class Store : MonoBehaviour {
 		addComponentTo(hostTables, go);
 		addComponentTo(productCreators, go);
 		addComponentTo(productCounters, go);
+		NameSelectable(go);
+	}
+
+	/// <summary>
+	/// The item's touchable part is named after the item and the floor cell under it, e.g. "0_0@3_4"
+	/// for item 0_0 in column 3, row 4.
+	/// </summary>
+	public static void NameSelectable(GameObject go) {
+		SelectableItem si = go.GetComponentInChildren<SelectableItem>(true);
+		ItemData d = go.GetComponent<ItemData>();
+		if (si && d) {
+			si.name = d.categoryIndex + "_" + d.itemIndex + "@" + Mathf.FloorToInt(go.transform.position.x / GridSize) + "_" + Mathf.FloorToInt(go.transform.position.z / GridSize);
+		}
 	}
 
 	static void addComponentTo<T>(List<T> list, GameObject go) where T : Component {
@@ -515,6 +540,8 @@ public class Store : MonoBehaviour {
 		GameObject go = Instantiate(prefab, enterPoint.position, enterPoint.rotation) as GameObject;
 		Customer c = go.GetComponent<Customer>();
 		c.pathAgent.m_pathManager = GameController.PathManager;
+		go.name = prefab.name + "#" + (++_numCustomersCome);
+		Debug.Log(go.name + " comes in at the door" + (vd != null ? " (VIP " + vd.vipName + ")" : ""));
 		customers.Add(c);
 		c.setVIPData(vd);
 		c.init(this);
@@ -541,6 +568,7 @@ public class Store : MonoBehaviour {
 	public void removeCustomer(Customer c) {
 		customers.Remove(c);
 		if (c) {
+			Debug.Log(c.name + " goes out through the door");
 			if (c.vipData != null) {
 				cancelVIPEffect(c.vipData);
 			}
@@ -569,6 +597,22 @@ public class Store : MonoBehaviour {
 			customerUseProductTimeMutliplier *= d.customerUseProductTimeMutliplier;
 			productPoolQuantityMultiplier *= d.productPoolQuantityMultiplier;
 		}
+	}
+
+	void onCustomerFoundASeat(Customer c) {
+		Debug.Log(c.name + " is shown to a seat");
+	}
+
+	void onCustomerPaid(Customer c) {
+		Debug.Log(c.name + " pays " + _lastPaidCoins + " coins");
+	}
+
+	void onCustomerLeftDueToNotEnoughSeats(Customer c) {
+		Debug.Log(c.name + " leaves: no free seat");
+	}
+
+	void onCustomerLeftDueToNotEnoughStaffs(Customer c) {
+		Debug.Log(c.name + " leaves: no staff to serve");
 	}
 	#endregion
 
@@ -644,6 +688,7 @@ public class Store : MonoBehaviour {
 		}
 		ProductGenericData pgd = ProductSystem.GetProductGenericData(p.productLifeCycleCategoryIndex, p.productLifeCycleItemIndex);
 		int coins = (pgd != null ? Mathf.RoundToInt(pgd.coinsEarnedPerDish) : 0) + tips;
+		_lastPaidCoins = coins;
 		if (coins > 0) {
 			GameController.AddCoins(CurrencyType.BasicCoin, coins);
 			RecieveAndSpendCoinEffController.CreateGainCoinsEff(t.transform.position, coins);

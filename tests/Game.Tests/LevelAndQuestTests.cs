@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class LevelAndQuestTests
+{
+	// The decrypted text of a versioned save, changed by edit and written back (null edit: only read).
+	static string Save(string data, string name, Func<string, string> edit = null)
+	{
+		string file = Path.Combine(data, name + "_versioned.xml");
+		string text = File.ReadAllText(file);
+		string cipher = Regex.Match(text, "<data>(.*)</data>").Groups[1].Value;
+		string xml = SecurityUtils.Decrypt(cipher);
+		if (edit != null)
+			File.WriteAllText(file, text.Replace(cipher, SecurityUtils.Encrypt(edit(xml))));
+		return xml;
+	}
+
+	[Fact]
+	public void EnoughExpLevelsUpWithTheLevelsGift()
+	{
+		GameRun run = GameRun.Play(GameRun.NewDataDir(), "wait 2; gui +Debug; gui +Level; wait 1; show");
+		Assert.Contains("dialog open: LevelUpDialog", run.Out);
+		Assert.Equal("Level 2", run.Shown("LevelUpDialog/Content/tm_level"));
+		Assert.Equal("+2 Gems", run.Shown("LevelUpDialog/Content/tm_premiumCoins"));
+		Assert.Equal("2", run.Shown("tm_productCreatorSlot"));
+		Assert.Equal(2, run.ShownInt("Top/Level"));
+		Assert.Equal(50, run.ShownInt("Top/Exp"));
+	}
+
+	[Fact]
+	public void ExpPastSeveralLevelsPaysEveryGiftInOneDialog()
+	{
+		// Up to level 4 (exp 300), the level set back to 1 by hand, then -50 exp: levels 2 and 3 are crossed at once.
+		GameRun run = GameRun.Play(GameRun.NewDataDir(), "wait 2; gui +Debug; gui +Level; gui +Level; gui +Level; show; "
+			+ "gui -Level; gui -Level; gui -Level; gui -Exp; wait 1; show");
+		int coinsBefore = int.Parse(Regex.Matches(run.Out, @"Top/Coins: (\d+)")[0].Groups[1].Value);
+		Assert.Equal("Level 3", run.Shown("LevelUpDialog/Content/tm_level"));
+		Assert.Equal("+300 Coins", run.Shown("LevelUpDialog/Content/tm_coins"));
+		Assert.Equal("+2 Gems", run.Shown("LevelUpDialog/Content/tm_premiumCoins"));
+		Assert.Equal("3", run.Shown("tm_productCreatorSlot"));
+		Assert.Equal(coinsBefore + 300, run.ShownInt("Top/Coins"));
+		Assert.Equal(3, run.ShownInt("Top/Level"));
+	}
+
+	[Fact]
+	public void ASavedQuestNoLongerDefinedIsDropped()
+	{
+		string data = GameRun.NewDataDir();
+		GameRun.Play(data, "wait 1");
+		Save(data, "QuestSaveData", xml => xml.Replace("Q_COOK_0", "Q_OLD_0"));
+		GameRun run = GameRun.Play(data, "wait 1; gui +Debug; gui +Level; wait 1; show");
+		Assert.DoesNotContain("Exception", run.Err);
+		Assert.Contains("dialog open: QuestCompleteDialog", run.Out);
+		string saved = Save(data, "QuestSaveData");
+		Assert.DoesNotContain("Q_OLD_0", saved);
+		Assert.Contains("<ID>Q_COOK_0</ID><numCompletedSteps>0</numCompletedSteps><numCompletedTimes>0</numCompletedTimes><isActive>true</isActive>", saved);
+	}
+}
