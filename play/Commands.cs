@@ -74,7 +74,8 @@ public static class Commands
 			Console.WriteLine("nothing to tap: " + name);
 			return;
 		}
-		Vector3 p = CameraFor(target.gameObject).WorldToScreenPoint(target.transform.position);
+		// Near the top of its box, over any lower neighbour standing in front of it.
+		Vector3 p = CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center + Vector3.up * target.bounds.extents.y * 0.9f);
 		Vector2 at = new Vector2(p.x, p.y);
 		Finger(at, at, TouchPhase.Began);
 		for (int i = 1; i < Math.Max(1, (int)(seconds * 30)); i++)

@@ -258,6 +258,7 @@ public class FurnishingSystem : MonoBehaviour {
 			if (go == _selected && InventorySystem.StoreItem(itemData.categoryIndex, itemData.itemIndex)) {
 				InventorySystem.SaveInventoryItemStoreDatas();
 				removeItem(go);
+				InventorySystem.FinishBoughtOrPlaceMarketItem();
 			}
 			break;
 		case FurishingItemPanel_ButtonType.Sell:

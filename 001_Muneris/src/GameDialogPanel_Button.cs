@@ -72,6 +72,7 @@ public class GameDialogPanel_Button : MonoBehaviour {
             {
                 AudioController.PlayOneShot(2);
                 belongedPanel.enable(false);
+                belongedPanel.removeListener();
             }
             else
             {

@@ -271,7 +271,8 @@ public class RemindSystem : MonoBehaviour
 	
 	public static void restoreScene()
 	{
-		_Instance.removeListener();
+		if (_Instance != null)
+			_Instance.removeListener();
 	}
 
 	void OnDestroy()

@@ -117,6 +117,7 @@ public class CustomersAndSurroundingsInProcessTests
 		GameController.StartGenCustomer();
 		Func<int> coinsOut = () => GameObject.FindObjectsOfType<CoinsReward>().Count(c => c.rewardType == RewardType.Online);
 		Assert.True(RunUntil(() => GameData.GameStatisticsDatas.numCustomersServed == 4, 200));
+		System.IO.File.WriteAllText("/tmp/customers/dbg.txt", Time.time + " " + string.Join(",", GameObject.FindObjectsOfType<CoinsReward>().Select(c => c.name + ":" + c.rewardType + ":" + c.amount + "@" + c.transform.position)) + " ex=" + string.Join("\n", EngineHost.Exceptions));
 		Assert.Equal(0, coinsOut());
 		Assert.True(RunUntil(() => GameData.GameStatisticsDatas.numCustomersServed == 5, 60));
 		Assert.Equal(1, coinsOut());

@@ -37,6 +37,7 @@ public class SavesDialogsDebugTests
 		GameRun first = GameRun.Play(data, "wait 3; gui +Debug; gui +Coins; gui +Level; wait 1; tap LevelUpDialogClose; tap QuestCompleteClose; "
 			+ "tap StaffBtn; tap Staff1Hire; wait 1; tap QuestCompleteClose; tap StaffBookClose; "
 			+ "tap DesignBtn; wait 1; tap ChairPage; tap Item1; tap BuyItemBtn; tap PlaceItemBtn; tap InventoryClose; wait 1; show");
+		Assert.DoesNotContain("nothing to tap", first.Out);
 		int items = Items(data);
 		GameRun second = GameRun.Play(data, "wait 3; show; tap StaffBtn; wait 1; show");
 		foreach (string hud in new[] { "Top/Coins", "Top/Level", "Top/Exp", "Top/PremiumCoins" })
@@ -110,6 +111,7 @@ public class SavesDialogsDebugTests
 		Assert.DoesNotContain("dialog open: YesNoPanel", s[4]);
 		// The reset dialog closed by No and by the back key left nothing behind for the refresh's Yes.
 		Assert.Equal(16000, run.ShownInt("Top/Coins"));
+		Assert.Null(run.Shown("TutorTip/TextBox/Text"));
 		Assert.DoesNotContain("dialog open: YesNoPanel", s[5]);
 	}
 

@@ -237,10 +237,15 @@ public class ServicesInProcessTests
 	}
 
 	[Fact]
-	public void AFailedAcknowledgmentOrAnItemThatIsNoCoinsPaysNothing()
+	public void FailedAdsAcknowledgmentsAndItemsThatAreNoCoinsLeaveTheGameAsItWas()
 	{
 		Acknowledgments acks = StartGame();
 		EngineHost.Run(6);
+		// Every other opening of the menu asks for an interstitial; none is available.
+		foreach (string c in new[] { "tap MainMenuBtn", "wait 1", "tap MainMenuDialogClose", "wait 1", "tap MainMenuBtn", "wait 1" })
+			Commands.Run(c);
+		Assert.Single(AppEvents.Reported, e => e.Key == MunerisController.interstitialAd);
+		Assert.False(MunerisController.Instance.ShowingTakeover);
 		VirtualItemBundleMessage m = Messages.Deliver("Thanks!", ("gems", 5, VirtualItemType.Consumable));
 		Assert.Equal(25, GameData.CurrentPlayerData.premiumCoins);
 		m.sendAcknowledgment().execute();

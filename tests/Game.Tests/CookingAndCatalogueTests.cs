@@ -1,0 +1,83 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class CookingAndCatalogueTests
+{
+	// Placed items are tapped by item and cell (Store.NameSelectable): the default layout's stove, counter,
+	// host table and the upper table; a table bought into the default layout lands on cell (3,3).
+	const string Stove = "6_0@1_0", Counter = "7_0@3_0", HostTable = "0_2@2_7", Table = "0_0@4_4", NewTable = "0_0@3_3";
+
+	// A player past the tutorial, written by the game's own serializer.
+	static string PastTutorial()
+	{
+		string data = GameRun.NewDataDir();
+		GameSerializer.SerializeObject(Enumerable.Range(0, 18).Select(i => new TutorSaveData { isFinished = true }).ToList(),
+			Path.Combine(data, "TutorSaveData_versioned.xml"), true);
+		return data;
+	}
+
+	static string Screen(GameRun run, int i)
+	{
+		return run.Out.Split("--- screen")[i];
+	}
+
+	[Fact]
+	public void TooFewCoinsALockedItemAndUsedUpSlotsBuyNothing()
+	{
+		// Two host tables (1000 each) spend the 2000 coins; then a small table (200) is too dear. The big table
+		// (level 3) is locked; with the one stove slot used, the stove page is blocked until a slot is bought.
+		GameRun run = GameRun.Play(PastTutorial(), "wait 2; tap DesignBtn; wait 1; tap Item2; wait 1; tap BuyItemBtn; "
+			+ "tap Item3; wait 1; tap BuyItemBtn; wait 1; tap Item3; wait 1; tap BuyItemBtn; wait 1; tap Item1; wait 1; show; "
+			+ "tap NotEnoughCoinsDialogClose; tap ProductCreatorPage; wait 1; tap Item1; wait 1; show; "
+			+ "tap BuySlotBtn; wait 1; show");
+		Assert.Contains("nothing to tap: BuyItemBtn", run.Out);
+		Assert.Contains("dialog open: NotEnoughCoinsDialog", Screen(run, 1));
+		Assert.Equal(0, run.ShownInt("InventoryStats/Coins"));
+		Assert.DoesNotContain("dialog open", Screen(run, 2));
+		Assert.Equal("2", Screen(run, 2).Split('\n').First(l => l.Contains("SlotLock/LvReqSentense/unlockLv")).Split(": ")[1].Trim());
+		Assert.Contains("dialog open: NotEnoughPremiumCoinsDialog", Screen(run, 3));
+		Assert.Equal(20, run.ShownInt("InventoryStats/PremiumCoins"));
+	}
+
+	[Fact]
+	public void SellingPaysTheSellPriceButTheLastHostTableStays()
+	{
+		string data = PastTutorial();
+		GameRun run = GameRun.Play(data, "wait 2; tap DesignBtn; wait 1; tap " + Table + "; wait 1; tap SellItemBtn; wait 1; show; "
+			+ "tap SellingDialogYes; wait 1; tap " + HostTable + "; wait 1; tap SellItemBtn; wait 1; show; tap MsgDialog2Close; "
+			+ "tap StoreItemBtn; wait 1; show; tap MsgDialog2Close; tap InventoryClose; wait 1");
+		Assert.Contains("Sell this item for 100", Screen(run, 1));
+		Assert.Contains("You can't remove your last", Screen(run, 2));
+		Assert.Contains("You can't remove your last", Screen(run, 3));
+		Assert.Equal(2100, run.ShownInt("InventoryStats/Coins"));
+
+		run = GameRun.Play(data, "wait 2; show; tap " + Table + "; tap " + HostTable + "; wait 1; show");
+		Assert.Equal(2100, run.ShownInt("Top/Coins"));
+		Assert.Contains("nothing to tap: " + Table, run.Out);
+		Assert.Contains(HostTable + "/normalNote(Clone)/Text0: Host Table", Screen(run, 2));
+	}
+
+	[Fact]
+	public void StoredReleasedAndExpandedAllKeptAfterRestart()
+	{
+		// The table is stored (stock 1) and placed again from storage on the free cell nearest the middle;
+		// the 10x8 expansion costs the 20 gems.
+		string data = PastTutorial();
+		GameRun run = GameRun.Play(data, "wait 2; tap DesignBtn; wait 1; tap " + Table + "; wait 1; tap StoreItemBtn; wait 1; show; "
+			+ "tap Item1; wait 1; tap PlaceItemBtn; wait 1; show; tap SpecialPage; wait 1; tap Item2; wait 1; show; "
+			+ "tap MsgDialogClose; tap InventoryClose; wait 1");
+		Assert.Equal("1", Screen(run, 1).Split('\n').First(l => l.Contains("Item1/storeIcon/numOfStored")).Split(": ")[1].Trim());
+		Assert.DoesNotContain("numOfStored", Screen(run, 2));
+		Assert.Contains("expanded", Screen(run, 3));
+		Assert.Equal(0, run.ShownInt("InventoryStats/PremiumCoins"));
+
+		run = GameRun.Play(data, "wait 2; tap " + Table + "; tap " + NewTable + "; wait 1; show; tap DesignBtn; wait 1; tap SpecialPage; wait 1; show; "
+			+ "tap InventoryClose; tap ExpandAreaBtn; wait 1; show");
+		Assert.Contains("nothing to tap: " + Table, run.Out);
+		Assert.Contains(NewTable + "/normalNote(Clone)/Text0: Small Table", Screen(run, 1));
+		Assert.DoesNotContain("Expand to 10x8", Screen(run, 2));
+		Assert.Contains("Item1/itemname: Expand to 11x9", Screen(run, 2));
+		Assert.Contains("Expand to 11x9!", Screen(run, 3));
+	}
+}
