@@ -162,6 +162,8 @@ public static class Prefabs
 				f.functionalItem = go.AddComponent<FunctionalItem>();
 				f.functionalItem.itemType = FunctionalItemType.CleanGarbage;
 			}
+			// A power-up runs this long once activated, then ends.
+			f.functionalItem.functionalDuration = 30;
 			main = f;
 		}
 		else main = go.AddComponent<GroundDecoration>();
@@ -232,7 +234,10 @@ public static class Prefabs
 		GameObject go = new GameObject(name);
 		go.layer = CoinLayer;
 		go.AddComponent<MeshRenderer>();
-		go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+		// Taller than an item's touchable box, so that a coin dropped on a chair is tapped over the chair.
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = new Vector3(0.5f, 1.5f, 0.5f);
+		box.center = new Vector3(0, 0.75f, 0);
 		go.AddComponent<CoinsReward>();
 		return go;
 	}

@@ -160,9 +160,6 @@ public static class StoreScene
 		orbit.toc = toc;
 		orbit.distance = 20;
 		orbit.maxDistance = 30;
-		// The pan target starts at the floor's centre; once the tutorial is done TouchLocalMovement
-		// holds it at the origin, and this offset keeps the view on the floor's centre.
-		orbit.offset = new Vector2(-pivot.position.x, -pivot.position.z);
 		orbit.distance_orthographic = 6;
 		orbit.minDistance_orthographic = 2;
 		orbit.maxDistance_orthographic = 9;
@@ -507,7 +504,7 @@ public static class StoreScene
 		vipDialog.vipSelectionBtn = Enumerable.Range(1, 6).Select(i => Btn<VIPDialogSelectionBtn>("VIP" + i, C(p), b => {
 			b.vipDialogController = vipDialog;
 			b.btnIcon = Wire.Add<MeshRenderer>("Icon", b.transform);
-			b.lockIcon = Wire.Obj("Lock", b.transform);
+			b.lockIcon = Text("Lock", b.transform, "Locked").gameObject;
 		}).gameObject).ToArray();
 		vipDialog.prevPageBtn = VipBtn("VIPPrevPage", C(p), vipDialog, VIPDialogBtnType.PreviousPage);
 		vipDialog.nextPageBtn = VipBtn("VIPNextPage", C(p), vipDialog, VIPDialogBtnType.NextPage);

@@ -14,6 +14,7 @@ public class FreeCamController : MonoBehaviour {
 	/// every frame whether or not it was used.
 	/// </summary>
 	private bool _doMultiTapAction;
+	private Vector2 _multiTapPos;
 
 	void Awake()
 	{
@@ -67,6 +68,7 @@ public class FreeCamController : MonoBehaviour {
 			if (tapCount == 2)
 			{
 				_doMultiTapAction = true;
+				_multiTapPos = lastTouchPos;
 			}
 		}
 	}
@@ -79,9 +81,7 @@ public class FreeCamController : MonoBehaviour {
 			{
 				if (Input.touchCount == 1 || Input.GetMouseButton(0))
 				{
-					// Reads Input.touches[0] even when the mouse branch passed, so this needs an
-					// actual touch.
-					Vector2 screenTouchPos = Input.touches[0].position;
+					Vector2 screenTouchPos = _multiTapPos;
 					RaycastHit hit = new RaycastHit();
 					if (Physics.Raycast(touchOrbit.GetComponent<Camera>().ScreenPointToRay(screenTouchPos), out hit, float.PositiveInfinity, 201326592))
 					{

@@ -33,12 +33,10 @@ public class FunctionalGameObject : ActionFacility {
 		AudioController.PlayOneShot(19);
 	}
 
-    /// <summary>
-    /// Only OnSetSelected is unsubscribed here; OnActionWillTake stays subscribed.
-    /// </summary>
-    private void OnDisable()
+    private void OnDestroy()
     {
         actionSelectableItem.OnSetSelected -= onSetSelected;
+        actionSelectableItem.OnActionWillTake -= onActionWillTake;
     }
 
     private void showNote(){

@@ -44,15 +44,11 @@ public class TouchLocalMovement : MonoBehaviour {
         if (canPassFingerManagerSystemTest() && target) {
             if (referenceDestinationPt) {
                 _targetPos = referenceDestinationPt.position;
-                // moveSensitivity is the fraction of the remaining gap closed each frame, e.g. 0.1
-                // closes 10% per frame, so speed depends on frame rate.
-                _currentPos = Vector3.Lerp(_currentPos,_targetPos,moveSensitivity);
-                target.position = _currentPos;
             }
-            // This runs after the step above and overrides it in the same frame.
-            if (TutorSystem.FinishedAllTutor()) {
-                target.position = Vector3.zero;
-            }
+            // moveSensitivity is the fraction of the remaining gap closed each frame, e.g. 0.1
+            // closes 10% per frame, so speed depends on frame rate.
+            _currentPos = Vector3.Lerp(_currentPos,_targetPos,moveSensitivity);
+            target.position = _currentPos;
         }
 	}
 	

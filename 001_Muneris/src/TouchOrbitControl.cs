@@ -72,19 +72,19 @@ public class TouchOrbitControl : UIViewController{
                                 Vector2 adjustPositionDelta = \u91cd\u5fc3Move / _maxTouchDelta;
 								
 								if(_to.offset.y>=40f && _to.offset.x<=-60f){
-									if(Mathf.Cos(Mathf.PI*_to.x - 180f)/180f*adjustPositionDelta.x < 0){ 
+									if(Mathf.Cos(Mathf.PI*(_to.x - 180f)/180f)*adjustPositionDelta.x < 0){ 
 		                            	adjustPositionDelta = Vector2.zero;
 									}
 								}else if(_to.offset.y<=-60f && _to.offset.x<=-60f){
-									if(Mathf.Cos(Mathf.PI*_to.x - 180f)/180f*adjustPositionDelta.y > 0){ 
+									if(Mathf.Cos(Mathf.PI*(_to.x - 180f)/180f)*adjustPositionDelta.y > 0){ 
 		                            	adjustPositionDelta = Vector2.zero;
 									}
 								}else if(_to.offset.y>=40f && _to.offset.x>=40f){
-									if(Mathf.Cos(Mathf.PI*_to.x - 180f)/180f*adjustPositionDelta.y < 0){ 
+									if(Mathf.Cos(Mathf.PI*(_to.x - 180f)/180f)*adjustPositionDelta.y < 0){ 
 		                            	adjustPositionDelta = Vector2.zero;
 									}
 								}else if(_to.offset.y<=-60f && _to.offset.x>=40f){
-									if(Mathf.Cos(Mathf.PI*_to.x - 180f)/180f*adjustPositionDelta.x > 0){ 
+									if(Mathf.Cos(Mathf.PI*(_to.x - 180f)/180f)*adjustPositionDelta.x > 0){ 
 		                            	adjustPositionDelta = Vector2.zero;
 									}
 								}

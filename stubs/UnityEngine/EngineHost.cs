@@ -15,6 +15,7 @@ namespace UnityEngine
 		public static string PersistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "data");
 		public static string ScreenshotFolder { get => screenshots ?? PersistentDataPath; set => screenshots = value; }
 		public static NetworkReachability Reachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static (int width, int height) ScreenSize { get; set; } = (1024, 768);
 		public static readonly List<string> AndroidLog = new List<string>();
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static bool QuitRequested { get; set; }

@@ -62,8 +62,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width => 1024;
-		public static int height => 768;
+		public static int width => EngineHost.ScreenSize.width;
+		public static int height => EngineHost.ScreenSize.height;
 		public static float dpi => 160f;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout { get; set; } = -2;

@@ -45,6 +45,47 @@ public class LevelAndQuestTests
 	}
 
 	[Fact]
+	public void AFinishedQuestPaysAndLeavesTheBoardAlsoAfterARestart()
+	{
+		// "Reach the next level" is on a new player's board; a level-up finishes it.
+		string data = GameRun.NewDataDir();
+		GameRun run = GameRun.Play(data, "wait 2; gui +Debug; gui +Level; wait 1; show");
+		Assert.Contains("dialog open: QuestCompleteDialog", run.Out);
+		Assert.Equal("Reach the next / level.", run.Shown("CompletedQuest/descText"));
+		Assert.Equal("+2", run.Shown("CompletedQuest/pcoinText"));
+		Assert.Equal(20 + 2 + 2, run.ShownInt("PremiumCoins"));
+
+		// Replaced by another quest of its group, kept: the next level-up finishes nothing.
+		run = GameRun.Play(data, "wait 2; gui +Debug; gui +Level; wait 1; show");
+		Assert.Equal("Level 3", run.Shown("LevelUpDialog/Content/tm_level"));
+		Assert.DoesNotContain("dialog open: QuestCompleteDialog", run.Out);
+		Assert.Equal(24, run.ShownInt("PremiumCoins"));
+	}
+
+	[Fact]
+	public void RefreshSwapsTheQuestsForCoinsAndWithoutThemOpensTheNotEnoughDialog()
+	{
+		string data = Tutorial.PlayedThrough();
+		GameRun run = GameRun.Play(data, Tutorial.Back + "tap QuestBtn; wait 1; show; "
+			+ "tap QuestRefresh; wait 1; tap YesNoPanelYes; wait 1; show; tap QuestRefresh; wait 1; show");
+		string[] screens = run.Out.Split("--- screen");
+		Assert.Contains("Quest1/descText: Cook pancakes 3 / times.", screens[1]);
+		Assert.Matches("Quest1/progressingText: [12]/3", screens[1]);
+		Assert.Matches("Quest2/descText: .+", screens[1]);
+		Assert.Matches("Quest3/descText: .+", screens[1]);
+		int coins = int.Parse(Regex.Match(screens[1], @"Top/Coins: (\d+)").Groups[1].Value);
+		// The cooking group has two quests: a refresh swaps in the other one, from nothing done.
+		Assert.Contains("Quest1/descText: Bake apple pie 3 / times.", screens[2]);
+		Assert.Contains("Quest1/progressingText: 0/3", screens[2]);
+		Assert.InRange(coins - int.Parse(Regex.Match(screens[2], @"Top/Coins: (\d+)").Groups[1].Value), 900, 1000);
+		Assert.Contains("dialog open: NotEnoughCoinsDialog", screens[3]);
+		Assert.Contains("Quest1/descText: Bake apple pie 3 / times.", screens[3]);
+
+		run = GameRun.Play(data, Tutorial.Back + "tap QuestBtn; wait 1; show");
+		Assert.Equal("Bake apple pie 3 / times.", run.Shown("Quest1/descText"));
+	}
+
+	[Fact]
 	public void ASavedQuestNoLongerDefinedIsDropped()
 	{
 		string data = GameRun.NewDataDir();

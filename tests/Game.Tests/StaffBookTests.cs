@@ -32,6 +32,39 @@ public class StaffBookTests
 		return Regex.Matches(timer, @"(\d+)([HMS])").Sum(m => int.Parse(m.Groups[1].Value) * (m.Groups[2].Value == "H" ? 3600 : m.Groups[2].Value == "M" ? 60 : 1));
 	}
 
+	// What a start may open over the store (the dialogs that did not open answer "nothing to tap").
+	const string CloseDialogs = "tap OfflineEarningClose; tap LevelUpDialogClose; tap QuestCompleteClose; tap OfflineEarningClose; wait 1; ";
+
+	static int Coins(string screen)
+	{
+		return int.Parse(Regex.Match(screen, @"Top/Coins: (\d+)").Groups[1].Value);
+	}
+
+	[Fact]
+	public void HiringFromTheStartSpendsThePriceAndIsKeptAfterARestart()
+	{
+		// The tutorial hired Tom through the book; now Amy (1500 coins).
+		string data = Tutorial.PlayedThrough();
+		GameRun run = GameRun.Play(data, "wait 3; " + CloseDialogs + "tap StaffBtn; wait 1; show; tap Staff2Hire; wait 1; show; "
+			+ "tap QuestCompleteClose; tap StaffBookClose; wait 1; show");
+		string[] screens = run.Out.Split("--- screen");
+		Assert.True(screens[1].Contains("StaffCard1/dutyText: On duty"), run.Out);
+		Assert.Contains("StaffCard2/Staff2Hire/hirePriceText: 1500", screens[1]);
+		Assert.DoesNotContain("Staff2Hire", screens[2]);
+		Assert.Contains("StaffCard2/dutyText: On duty", screens[2]);
+		string reward = Regex.Match(screens[2], @"CompletedQuest/coinText: \+(\d+)").Groups[1].Value;
+		int spent = Coins(screens[1]) + (reward == "" ? 0 : int.Parse(reward)) - Coins(screens[2]);
+		Assert.InRange(spent, 1480, 1500);
+		int amyWork = Seconds(Regex.Match(screens[2], @"StaffCard2/timerRemainAText: (.*)").Groups[1].Value);
+
+		GameRun again = GameRun.Play(data, "wait 3; show; " + CloseDialogs + "tap StaffBtn; wait 1; show");
+		string offline = Regex.Match(again.Out, @"OfflineEarning/Content/Info/Text1: (\d+)").Groups[1].Value;
+		Assert.InRange(Coins(again.Out.Split("--- screen")[1]) - (offline == "" ? 0 : int.Parse(offline)), Coins(screens[3]), Coins(screens[3]) + 20);
+		Assert.Null(again.Shown("Staff2Hire/hirePriceText"));
+		Assert.Equal("On duty", again.Shown("StaffCard2/dutyText"));
+		Assert.InRange(Seconds(again.Shown("StaffCard2/timerRemainAText")), amyWork - 60, amyWork);
+	}
+
 	[Fact]
 	public void TooFewCoinsOrGemsOpenTheirDialogsAndSpendNothing()
 	{

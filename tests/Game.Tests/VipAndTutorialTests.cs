@@ -1,24 +1,30 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Xunit;
 
 // A new player's way through the tutorial (see /work/plan/TUTORIAL.md). The dish of the first cooking is
-// ready 10 real seconds after it starts, so the player quits while it cooks and comes back.
+// ready 10 real seconds after it starts, so the player quits while it cooks and comes back; the last part is
+// a session of its own, so that it ends before a VIP can come (15 s of game time at the least).
 public static class Tutorial
 {
 	public const string Cook = "wait 3; tap 6_0@1_0; wait 1; tap 6_0@1_0; wait 1";
-	public const string Rest = "wait 2; tap 7_0@3_0; wait 1; tap 6_0@1_0; wait 1; tap 6_0@1_0; wait 1; "
+	public const string Staff = "wait 2; tap 7_0@3_0; wait 1; tap 6_0@1_0; wait 1; tap 6_0@1_0; wait 1; "
 		+ "tap StaffBtn; wait 1; tap Staff1Hire; wait 2; tap QuestCompleteClose; wait 1; tap StaffBookClose; wait 2; "
-		+ "tap EventRemindIcon(Clone); wait 1; tap event_0(Clone); tap event_1(Clone); wait 12; "
-		+ "tap QuestCompleteClose; wait 1; tap LevelUpDialogClose; wait 1; tap StaffBtn; wait 1; tap Staff1Recover; wait 2; "
-		+ "tap QuestCompleteClose; wait 1; tap LevelUpDialogClose; wait 1; tap StaffBookClose; wait 1; show; tap MsgDialogClose; wait 1";
+		+ "tap EventRemindIcon(Clone); wait 1; tap event_0(Clone); tap event_1(Clone); wait 12";
+	public const string Recover = "wait 6; tap StaffBtn; wait 1; tap Staff1Recover; wait 2; tap QuestCompleteClose; wait 1; "
+		+ "tap LevelUpDialogClose; wait 1; tap QuestCompleteClose; tap StaffBookClose; wait 1; show; tap MsgDialogClose";
+
+	// Back in the game later: the offline earnings dialog may open first.
+	public const string Back = "wait 3; tap OfflineEarningClose; wait 1; ";
 
 	static readonly Lazy<string> _Done = new Lazy<string>(() => {
 		string dir = GameRun.NewDataDir();
 		GameRun.Play(dir, Cook);
 		Thread.Sleep(10500);
-		GameRun run = GameRun.Play(dir, Rest);
+		GameRun.Play(dir, Staff);
+		GameRun run = GameRun.Play(dir, Recover);
 		if (run.Shown("Text1") != "You finished the tutorial!")
 			throw new Exception("tutorial not finished:\n" + run.Out);
 		return dir;
@@ -53,8 +59,72 @@ public class VipAndTutorialTests
 	[Fact]
 	public void TutorialEndsAndStaysFinished()
 	{
-		GameRun run = GameRun.Play(Tutorial.PlayedThrough(), "wait 3; tap StaffBtn; wait 1; show");
+		GameRun run = GameRun.Play(Tutorial.PlayedThrough(), Tutorial.Back + "tap StaffBtn; wait 1; show");
 		Assert.Null(run.Shown("tutorText"));
 		Assert.Equal("Tom", run.Shown("StaffCard1/staffNameText"));
+	}
+
+	static readonly string Gallery = "tap MainMenuBtn; wait 1; tap VIPMenuBtn; wait 1; show; ";
+
+	[Fact]
+	public void AVipVisitIsCountedAndUnlocksItInTheGallery()
+	{
+		// A VIP (only VIP_0 at level 1) comes with a customer 15 to 60 s after the start: its first visit hides the
+		// panels and shows its name, then the OK button, which brings the panels back.
+		string dir = Tutorial.PlayedThrough();
+		string waitForVip = "";
+		for (int i = 0; i < 16; i++)
+			waitForVip += "wait 5; show; tap VIPOkBtn; wait 1; show; ";
+		GameRun run = GameRun.Play(dir, Tutorial.Back + Gallery + "tap VIPSelectionClose; wait 1; tap MainMenuDialogClose; "
+			+ waitForVip + Gallery + "tap VIP1; wait 1; show");
+		string[] screens = run.Out.Split("--- screen");
+		Assert.Equal("Locked", Screen(screens[1], "VIP1/Lock"));
+		Assert.Contains(screens, s => Screen(s, "VIPNameText") == "Food Critic" && Screen(s, "Top/Coins") == null);
+		Assert.Contains(Enumerable.Range(1, screens.Length - 2), i => Screen(screens[i], "VIPNameText") != null
+			&& !screens[i].Contains("nothing to tap: VIPOkBtn") && Screen(screens[i + 1], "VIPNameText") == null && Screen(screens[i + 1], "Top/Coins") != null);
+		Assert.DoesNotContain("(VIP VIP_1)", run.Err);
+
+		// The met VIP is unlocked with its bonuses; the others stay locked.
+		Assert.Null(Screen(screens[^2], "VIP1/Lock"));
+		Assert.Equal("Locked", Screen(screens[^2], "VIP2/Lock"));
+		Assert.Equal("Food Critic", run.Shown("VIPInfo/vipName"));
+		Assert.Equal("+50", run.Shown("tipsBar/Value"));
+		Assert.Equal("+50%", run.Shown("customerFreqBar/Value"));
+
+		// Saved: after a restart it is still unlocked; the next page holds the seventh VIP, not met.
+		run = GameRun.Play(dir, Tutorial.Back + Gallery + "tap VIPNextPage; wait 1; show");
+		Assert.Null(Screen(run.Out.Split("--- screen")[1], "VIP1/Lock"));
+		Assert.Equal("Locked", run.Shown("VIP1/Lock"));
+		Assert.Null(run.Shown("VIP2/Lock"));
+	}
+
+	static string Screen(string screen, string name)
+	{
+		foreach (string l in screen.Split('\n'))
+			if (l.Split(':')[0].EndsWith("/" + name))
+				return l.Split(": ", 2)[1].Trim();
+		return null;
+	}
+
+	[Fact]
+	public void TipsKeepTheirCoolDownAndOnceOnlyTipsShowOnce()
+	{
+		// Past the tutorial with nothing cooked: each customer that comes finds no food, but the tip shows at most
+		// once a minute; the staff-training tip shows on the first opening of the book only.
+		string dir = GameRun.NewDataDir();
+		GameSerializer.SerializeObject(Enumerable.Range(0, 18).Select(i => new TutorSaveData { isFinished = true }).ToList(),
+			Path.Combine(dir, "TutorSaveData_versioned.xml"), true);
+		GameRun run = GameRun.Play(dir, "wait 1; tap StaffBtn; wait 1; tap StaffBookClose; wait 1; tap StaffBtn; wait 1; tap StaffBookClose; wait 105");
+		Assert.True(Count(run.Err, "comes in at the door") >= 5);
+		Assert.Equal(2, Count(run.Err, "TOAST: No food left!"));
+		Assert.Equal(1, Count(run.Err, "TOAST: Train staff"));
+
+		run = GameRun.Play(dir, "wait 1; tap StaffBtn; wait 1");
+		Assert.Equal(0, Count(run.Err, "TOAST: Train staff"));
+	}
+
+	static int Count(string s, string part)
+	{
+		return s.Split(part).Length - 1;
 	}
 }

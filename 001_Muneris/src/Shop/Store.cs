@@ -58,6 +58,7 @@ public class Store : MonoBehaviour {
 
 	// Customers numbered as they come in; the last payment, for the payer's log line.
 	private int _numCustomersCome, _lastPaidCoins;
+	private static bool _OfflineEarningRedeemed;
 
 	void Awake() {
 		CurrentStore = this;
@@ -408,6 +409,11 @@ public class Store : MonoBehaviour {
 			InitialPathCheckCompleted();
 		}
 		state = StoreState.Running;
+		// Back after time away: the offline earnings, once a run of the app, when the store first opens.
+		if (!_OfflineEarningRedeemed) {
+			_OfflineEarningRedeemed = true;
+			GameController.RedeemOfflineEarning();
+		}
 
 		if (!canOpenStore) {
 			TutorSystem.ShowGameTips(TipsType.StoreIsClosed);
