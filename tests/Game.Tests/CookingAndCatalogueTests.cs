@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 public class CookingAndCatalogueTests
@@ -22,6 +23,60 @@ public class CookingAndCatalogueTests
 		return run.Out.Split("--- screen")[i];
 	}
 
+	// The text `show` number i printed for the object whose path ends with name; null when not shown.
+	static string Value(GameRun run, int i, string name)
+	{
+		return Screen(run, i).Split('\n').Where(l => l.Split(": ")[0].EndsWith("/" + name)).Select(l => l.Split(": ", 2)[1].Trim()).FirstOrDefault();
+	}
+
+	static int Int(GameRun run, int i, string name)
+	{
+		return int.Parse(Value(run, i, name));
+	}
+
+	[Fact]
+	public void J5_ADishIsReadyAfterItsTimeOnTheCounterAndABoughtSlotIsKept()
+	{
+		// A new player cooks pancakes: 20 coins, 10 s (the game times cooking by the clock, not by frames).
+		string data = GameRun.NewDataDir();
+		GameRun run = GameRun.Play(data, "wait 3; tap " + Stove + "; wait 1; tap " + Stove + "; wait 2; tap " + Counter + "; wait 1; show");
+		Assert.Equal(1980, Int(run, 1, "Top/Coins"));
+		Assert.Matches(@"^\d\d?%$", Value(run, 1, "productProgress/tm_progress"));
+		Assert.DoesNotContain("Pancakes x", run.Out);
+		Thread.Sleep(10500);
+		run = GameRun.Play(data, "wait 2; tap " + Counter + "; wait 1; show");
+		Assert.Equal("Pancakes x10", Value(run, 1, Counter + "/normalNote(Clone)/Text0"));
+		Assert.Null(Value(run, 1, "productProgress/tm_progress"));
+
+		// Past the tutorial the one stove slot is used: the stove page is locked until level 2, or a slot is
+		// bought for 36 gems; the slot is still there after a restart, and a second stove can be bought.
+		data = Tutorial.PlayedThrough();
+		run = GameRun.Play(data, Tutorial.Back + "gui +Debug; gui +Gems; tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; show; "
+			+ "tap BuySlotBtn; wait 1; show; tap MsgDialogClose; tap InventoryClose; wait 1");
+		Assert.Equal("2", Value(run, 1, "SlotLock/LvReqSentense/unlockLv"));
+		Assert.Equal("You got one more stove slot!", Value(run, 2, "MsgDialog/Content/Info/Text1"));
+		Assert.Equal(36, Int(run, 1, "InventoryStats/PremiumCoins") - Int(run, 2, "InventoryStats/PremiumCoins"));
+		run = GameRun.Play(data, Tutorial.Back + "tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show");
+		Assert.DoesNotContain("SlotLock", Screen(run, 1));
+		Assert.Equal(500, Int(run, 1, "InventoryStats/Coins") - Int(run, 2, "InventoryStats/Coins"));
+	}
+
+	[Fact]
+	public void J6_ABoughtItemCostsItsPriceStandsOnTheGridAndIsKept()
+	{
+		string data = Tutorial.PlayedThrough();
+		GameRun run = GameRun.Play(data, Tutorial.Back + "tap DesignBtn; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show; "
+			+ "tap InventoryClose; wait 1; tap " + NewTable + "; wait 1; show");
+		Assert.Equal("Small Table", Value(run, 1, "Item1/itemname"));
+		int after = Int(run, 2, "InventoryStats/Coins");
+		Assert.Equal(200, Int(run, 1, "InventoryStats/Coins") - after);
+		Assert.Equal("Small Table", Value(run, 3, NewTable + "/normalNote(Clone)/Text0"));
+
+		run = GameRun.Play(data, Tutorial.Back + "tap " + NewTable + "; wait 1; show");
+		Assert.Equal("Small Table", Value(run, 1, NewTable + "/normalNote(Clone)/Text0"));
+		Assert.InRange(Int(run, 1, "Top/Coins"), after, after + 100);
+	}
+
 	[Fact]
 	public void TooFewCoinsALockedItemAndUsedUpSlotsBuyNothing()
 	{
@@ -35,7 +90,7 @@ public class CookingAndCatalogueTests
 		Assert.Contains("dialog open: NotEnoughCoinsDialog", Screen(run, 1));
 		Assert.Equal(0, run.ShownInt("InventoryStats/Coins"));
 		Assert.DoesNotContain("dialog open", Screen(run, 2));
-		Assert.Equal("2", Screen(run, 2).Split('\n').First(l => l.Contains("SlotLock/LvReqSentense/unlockLv")).Split(": ")[1].Trim());
+		Assert.Equal("2", Value(run, 2, "SlotLock/LvReqSentense/unlockLv"));
 		Assert.Contains("dialog open: NotEnoughPremiumCoinsDialog", Screen(run, 3));
 		Assert.Equal(20, run.ShownInt("InventoryStats/PremiumCoins"));
 	}
@@ -67,7 +122,7 @@ public class CookingAndCatalogueTests
 		GameRun run = GameRun.Play(data, "wait 2; tap DesignBtn; wait 1; tap " + Table + "; wait 1; tap StoreItemBtn; wait 1; show; "
 			+ "tap Item1; wait 1; tap PlaceItemBtn; wait 1; show; tap SpecialPage; wait 1; tap Item2; wait 1; show; "
 			+ "tap MsgDialogClose; tap InventoryClose; wait 1");
-		Assert.Equal("1", Screen(run, 1).Split('\n').First(l => l.Contains("Item1/storeIcon/numOfStored")).Split(": ")[1].Trim());
+		Assert.Equal("1", Value(run, 1, "Item1/storeIcon/numOfStored"));
 		Assert.DoesNotContain("numOfStored", Screen(run, 2));
 		Assert.Contains("expanded", Screen(run, 3));
 		Assert.Equal(0, run.ShownInt("InventoryStats/PremiumCoins"));

@@ -17,6 +17,15 @@ public class CustomersAndSurroundingsInProcessTests
 	{
 		EngineHost.Reset();
 		Callbacks.Clear();
+		// What the game resets before it reloads its data (GameController.ResetGameData): the statics
+		// of an earlier start in this process.
+		StaffServiceManager.Reset();
+		InventorySystem.Reset();
+		ProductSystem.Reset();
+		StaffManager.Reset();
+		VIPSystem.Reset();
+		QuestSystem.Reset();
+		TutorSystem.Reset();
 		Scenes.Register();
 		Prefabs.Register();
 		EngineHost.PersistentDataPath = GameRun.NewDataDir();
@@ -38,6 +47,7 @@ public class CustomersAndSurroundingsInProcessTests
 		for (int i = 0; i < GameData.TutorFinishedDatas.Count; i++)
 			TutorSystem.FinishedTutorStep(i);
 		StaffManager.HireStaff(StaffManager.StaffDatasMap["waiter0"]);
+		GameController.CloseManagePanel(GameDialogPanelType.QuestCompleteDialog);
 		store.productCounters[0].restorePool(new ProductPoolData { categoryIndex = "9", itemIndex = "0", quantity = 20 });
 		EngineHost.Run(5);
 		Assert.True(store.activeHostTable.isStaffAtSite());
@@ -117,7 +127,6 @@ public class CustomersAndSurroundingsInProcessTests
 		GameController.StartGenCustomer();
 		Func<int> coinsOut = () => GameObject.FindObjectsOfType<CoinsReward>().Count(c => c.rewardType == RewardType.Online);
 		Assert.True(RunUntil(() => GameData.GameStatisticsDatas.numCustomersServed == 4, 200));
-		System.IO.File.WriteAllText("/tmp/customers/dbg.txt", Time.time + " " + string.Join(",", GameObject.FindObjectsOfType<CoinsReward>().Select(c => c.name + ":" + c.rewardType + ":" + c.amount + "@" + c.transform.position)) + " ex=" + string.Join("\n", EngineHost.Exceptions));
 		Assert.Equal(0, coinsOut());
 		Assert.True(RunUntil(() => GameData.GameStatisticsDatas.numCustomersServed == 5, 60));
 		Assert.Equal(1, coinsOut());

@@ -172,7 +172,7 @@ public class DeviceInProcessTests
 	public void J20_PauseSchedulesTheSwitchedOnNotificationsAndResumeCancelsThem()
 	{
 		Start();
-		Do("tap StaffBtn; wait 1; tap Staff1Hire; wait 1; tap QuestCompleteClose; tap StaffBookClose; wait 1; tap 6_0@1_0; tap 6_0@1_0");
+		Do("tap StaffBtn; wait 1; tap Staff1Hire; wait 1; tap QuestCompleteClose; tap StaffBookClose; wait 1; tap 6_0@1_0; tap 6_0@1_0; wait 1");
 		EngineHost.AndroidLog.Clear();
 		Do("pause");
 		foreach (string tag in new[] { "ProductNotification", "StaffNotification", "StaffRechargedNotification" })

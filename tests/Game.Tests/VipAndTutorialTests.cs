@@ -64,7 +64,8 @@ public class VipAndTutorialTests
 		Assert.Equal("Tom", run.Shown("StaffCard1/staffNameText"));
 	}
 
-	static readonly string Gallery = "tap MainMenuBtn; wait 1; tap VIPMenuBtn; wait 1; show; ";
+	// Level-up and quest dialogs may open meanwhile; they are closed first.
+	static readonly string Gallery = "tap LevelUpDialogClose; tap QuestCompleteClose; wait 1; tap QuestCompleteClose; tap MainMenuBtn; wait 1; tap VIPMenuBtn; wait 1; show; ";
 
 	[Fact]
 	public void AVipVisitIsCountedAndUnlocksItInTheGallery()
@@ -85,6 +86,7 @@ public class VipAndTutorialTests
 		Assert.DoesNotContain("(VIP VIP_1)", run.Err);
 
 		// The met VIP is unlocked with its bonuses; the others stay locked.
+		Assert.Contains("dialog open: VIPSelectionDialog", screens[^2]);
 		Assert.Null(Screen(screens[^2], "VIP1/Lock"));
 		Assert.Equal("Locked", Screen(screens[^2], "VIP2/Lock"));
 		Assert.Equal("Food Critic", run.Shown("VIPInfo/vipName"));
