@@ -191,7 +191,7 @@ public class PhotoTakingAndUploadSystem : MonoBehaviour {
     IEnumerator showPhotoDialog()
     {
         yield return null;
-        float ratio = 1 / (Screen.width / Screen.height);
+        float ratio = (float)Screen.height / Screen.width;
 
         DialogDisplay.gameObject.transform.localScale =  new Vector3(displayPicScale.x * ratio, displayPicScale.y * ratio, displayPicScale.z);
 

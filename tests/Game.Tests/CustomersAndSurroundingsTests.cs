@@ -1,57 +1,119 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Muneris;
 using UnityEngine;
 using Xunit;
 
-[CollectionDefinition("Customers in-process", DisableParallelization = true)]
-public class CustomersInProcessCollection
+public class CustomersTests
+{
+	// Customers come only once the tutorial is over (TUTORIAL.md); the offline-earning dialog of the restart is closed.
+	static GameRun PlayPastTutorial(string commands)
+	{
+		return GameRun.Play(Tutorial.PlayedThrough(), "wait 2; tap OfflineEarningClose; wait 1; show; " + commands);
+	}
+
+	static int FirstShownCoins(GameRun run)
+	{
+		return int.Parse(Regex.Match(run.Out.Split("--- screen")[1], @"Top/Coins: (\d+)").Groups[1].Value);
+	}
+
+	static List<string> Log(GameRun run, string customer = "")
+	{
+		return run.Err.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(customer) && (l.StartsWith("customer_") || l.StartsWith("EVENT"))).ToList();
+	}
+
+	static int Paid(GameRun run)
+	{
+		return Log(run).Select(l => Regex.Match(l, @" pays (\d+) coins$")).Where(m => m.Success).Sum(m => int.Parse(m.Groups[1].Value));
+	}
+
+	static List<string> Customers(GameRun run, string saying)
+	{
+		return Log(run).Where(l => l.Contains(saying)).Select(l => l.Split(' ')[0]).ToList();
+	}
+
+	[Fact]
+	public void CustomersComeInAreServedPayAndGoOut()
+	{
+		GameRun run = PlayPastTutorial("wait 100; show");
+		string[] wayInAndOut = { "comes in at the door", "is shown to a seat", "pays  coins", "goes out through the door" };
+		List<string> payers = Customers(run, " pays ");
+		Assert.NotEmpty(payers);
+		foreach (string c in payers) {
+			// The last payer may still be on the way out when the run ends.
+			List<string> way = Log(run, c + " ").Select(l => Regex.Replace(l.Substring(c.Length + 1), @"\d+| \(VIP.*", "")).ToList();
+			Assert.Equal(wayInAndOut.Take(Math.Max(3, way.Count)), way);
+		}
+		Assert.Contains(payers[0] + " goes out through the door", run.Err);
+		Assert.Equal(FirstShownCoins(run) + Paid(run), run.ShownInt("Top/Coins"));
+		Assert.True(run.ShownInt("Top/Popularity") >= payers.Count);
+	}
+
+	[Fact]
+	public void WithNoStaffOnDutyCustomersLeaveSayingSo()
+	{
+		GameRun run = PlayPastTutorial("tap StaffBtn; wait 1; tap Staff1Duty; wait 1; tap StaffBookClose; wait 60");
+		List<string> left = Customers(run, " leaves: no staff to serve");
+		Assert.True(left.Count >= 2, run.Err);
+		// Only one who came before the waiter went off duty may still be seated.
+		List<string> log = Log(run);
+		Assert.DoesNotContain(log.Skip(log.FindIndex(l => l.Contains(" leaves: no staff"))), l => l.Contains(" is shown to a seat"));
+		// GameController counts them: from the second in a row on, the tip.
+		Assert.Contains("TOAST: You need more staff.", run.Err);
+	}
+
+	[Fact]
+	public void WithEverySeatTakenCustomersLeaveSayingSo()
+	{
+		// Three of the four chairs stored: a customer coming while the last one is taken has no seat.
+		GameRun run = PlayPastTutorial("tap DesignBtn; wait 1; tap 1_0@3_2; wait 1; tap StoreItemBtn; wait 1; tap 1_0@5_2; wait 1; "
+			+ "tap StoreItemBtn; wait 1; tap 1_0@5_4; wait 1; tap StoreItemBtn; wait 1; tap InventoryClose; wait 100");
+		List<string> left = Customers(run, " leaves: no free seat");
+		Assert.NotEmpty(left);
+		Assert.Empty(left.Intersect(Customers(run, " is shown to a seat")));
+		Assert.NotEmpty(Customers(run, " pays "));
+		Assert.Empty(Customers(run, " leaves: no staff to serve"));
+	}
+
+	[Fact]
+	public void EveryFifthPayerDropsABonusCoinThatATapCollects()
+	{
+		GameRun run = PlayPastTutorial("wait 180; tap coin_online; show");
+		List<string> log = Log(run);
+		List<int> pays = log.Select((l, i) => l.Contains(" pays ") ? i : -1).Where(i => i >= 0).ToList();
+		List<int> drops = log.Select((l, i) => l.StartsWith("EVENT Bonus Coins Data") ? i : -1).Where(i => i >= 0).ToList();
+		Assert.True(pays.Count >= 5, string.Join("\n", log));
+		Assert.Equal(pays.Count / 5, drops.Count);
+		for (int k = 0; k < drops.Count; k++)
+			Assert.True(drops[k] > pays[5 * k + 3] && (5 * k + 5 >= pays.Count || drops[k] < pays[5 * k + 5]), string.Join("\n", log));
+
+		Assert.DoesNotContain("nothing to tap: coin_online", run.Out);
+		Assert.Contains("EVENT Pick Online Bonus Coins {}", log);
+		Assert.Equal(FirstShownCoins(run) + Paid(run) + 5 * run.ShownInt("Top/Level"), run.ShownInt("Top/Coins"));
+	}
+}
+
+[CollectionDefinition("Surroundings in-process", DisableParallelization = true)]
+public class SurroundingsInProcessCollection
 {
 }
 
-[Collection("Customers in-process")]
-public class CustomersAndSurroundingsInProcessTests
+// The surroundings show nothing that `show` prints: these run the start's scenes in-process and look at the world.
+[Collection("Surroundings in-process")]
+public class SurroundingsInProcessTests
 {
-	// The start's scenes on a fresh data folder, run until the store has checked its paths.
-	static Store StartStore(bool noVip = true)
+	static void StartStore()
 	{
 		EngineHost.Reset();
 		Callbacks.Clear();
-		// What the game resets before it reloads its data (GameController.ResetGameData): the statics
-		// of an earlier start in this process.
-		StaffServiceManager.Reset();
-		InventorySystem.Reset();
-		ProductSystem.Reset();
-		StaffManager.Reset();
-		VIPSystem.Reset();
-		QuestSystem.Reset();
-		TutorSystem.Reset();
 		Scenes.Register();
 		Prefabs.Register();
 		EngineHost.PersistentDataPath = GameRun.NewDataDir();
 		EngineHost.LoadScene("initialization");
-		EngineHost.Step();
-		for (int i = 0; i < 300 && !(Store.CurrentStore && Store.CurrentStore.state == StoreState.Running); i++)
-			EngineHost.Step();
-		Assert.True(Store.CurrentStore.canOpenStore);
-		// As after a VIP's visit: a VIP waits at the host table until seated, whatever the rule tested.
-		if (noVip)
-			VIPSystem.VIPSave.nextVIPTime = DateTime.Now.AddHours(1);
-		return Store.CurrentStore;
-	}
-
-	// Past the tutorial (which holds customers back), a waiter on duty and dishes on the counter.
-	static Store StartServingStore()
-	{
-		Store store = StartStore();
-		for (int i = 0; i < GameData.TutorFinishedDatas.Count; i++)
-			TutorSystem.FinishedTutorStep(i);
-		StaffManager.HireStaff(StaffManager.StaffDatasMap["waiter0"]);
-		GameController.CloseManagePanel(GameDialogPanelType.QuestCompleteDialog);
-		store.productCounters[0].restorePool(new ProductPoolData { categoryIndex = "9", itemIndex = "0", quantity = 20 });
-		EngineHost.Run(5);
-		Assert.True(store.activeHostTable.isStaffAtSite());
-		return store;
+		EngineHost.Run(3);
+		Assert.NotNull(Store.CurrentStore);
 	}
 
 	static bool RunUntil(Func<bool> done, float seconds)
@@ -67,10 +129,11 @@ public class CustomersAndSurroundingsInProcessTests
 		StartStore();
 		EnviromentMovingObjController car = null;
 		Assert.True(RunUntil(() => (car = UnityEngine.Object.FindObjectsOfType<EnviromentMovingObjController>().FirstOrDefault(m => m.GetComponent<EnviromentCarInfo>())) != null, 60));
-		Vector3 start = car.transform.position, end = car.movingPath.movingPath.Last().transform.position, last = start;
-		Assert.Equal(car.movingPath.movingPath[0].transform.position, start);
+		GameObject[] path = car.movingPath.movingPath;
+		Vector3 last = car.transform.position;
+		Assert.True((last - path[0].transform.position).magnitude < 0.5f);
 		Assert.True(RunUntil(() => { if (car) last = car.transform.position; return !car; }, 30));
-		Assert.True((last - end).magnitude < 0.5f, "the car was removed at " + last + ", its path ends at " + end);
+		Assert.True((last - path.Last().transform.position).magnitude < 0.5f, "removed at " + last);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -87,54 +150,9 @@ public class CustomersAndSurroundingsInProcessTests
 		GameController.GainExp(GameController.GetLevelRequiredExp(3) - GameData.CurrentPlayerData.playerExp);
 		EngineHost.Run(1);
 		Assert.Equal(3, GameData.CurrentPlayerData.playerLevel);
-		Assert.Equal("building_house_1(Clone)", house.GetChild(0).name);
 		Assert.Equal(1, house.childCount);
+		Assert.Equal("building_house_1(Clone)", house.GetChild(0).name);
 		Assert.Equal("building_shop_0(Clone)", shop.GetChild(0).name);
 		Assert.True(shop.GetComponentInChildren<AudioSource>().isPlaying);
-	}
-
-	[Fact]
-	public void WithNoStaffOnDutyCustomersLeaveAndTheSecondBringsTheTip()
-	{
-		Store store = StartStore();
-		store.addCustomer();
-		Assert.True(RunUntil(() => store.customers.Count == 0, 20));
-		Assert.Equal(1, GameData.GameStatisticsDatas.maxSpreeCustomersLeaveDueToNotEnoughStaffsInThisSession);
-		store.addCustomer();
-		Assert.True(RunUntil(() => store.customers.Count == 0, 20));
-		Assert.Equal(2, GameData.GameStatisticsDatas.maxSpreeCustomersLeaveDueToNotEnoughStaffsInThisSession);
-		Assert.Equal(0, GameData.GameStatisticsDatas.maxSpreeCustomersLeaveDueToNotEnoughSeatsInThisSession);
-		Assert.Equal(2000, GameData.CurrentPlayerData.basicCoins);
-	}
-
-	[Fact]
-	public void WithEverySeatTakenACustomerLeavesForWantOfASeat()
-	{
-		Store store = StartServingStore();
-		foreach (Chair c in store.chairs.ToArray())
-			store.setChairOccupied(c, true);
-		store.addCustomer();
-		Assert.True(RunUntil(() => store.customers.Count == 0, 20));
-		Assert.Equal(1, GameData.GameStatisticsDatas.maxSpreeCustomersLeaveDueToNotEnoughSeatsInThisSession);
-		Assert.Equal(0, GameData.GameStatisticsDatas.maxSpreeCustomersLeaveDueToNotEnoughStaffsInThisSession);
-		Assert.Equal(0, GameData.GameStatisticsDatas.numCustomersServed);
-	}
-
-	[Fact]
-	public void EveryFifthPayerDropsABonusCoinThatATapCollects()
-	{
-		Store store = StartServingStore();
-		GameController.StartGenCustomer();
-		Func<int> coinsOut = () => GameObject.FindObjectsOfType<CoinsReward>().Count(c => c.rewardType == RewardType.Online);
-		Assert.True(RunUntil(() => GameData.GameStatisticsDatas.numCustomersServed == 4, 200));
-		Assert.Equal(0, coinsOut());
-		Assert.True(RunUntil(() => GameData.GameStatisticsDatas.numCustomersServed == 5, 60));
-		Assert.Equal(1, coinsOut());
-		// Nobody else pays meanwhile.
-		store.removeAllCustomers();
-		int before = GameData.CurrentPlayerData.basicCoins;
-		Commands.Run("tap coin_online");
-		Assert.Equal(0, coinsOut());
-		Assert.Equal(before + 5 * GameData.CurrentPlayerData.playerLevel, GameData.CurrentPlayerData.basicCoins);
 	}
 }

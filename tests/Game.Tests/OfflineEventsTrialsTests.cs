@@ -21,7 +21,10 @@ public class OfflineEventsTrialsTests
 	{
 		T save = Load<T>(dir, file);
 		change(save);
+		Assert.True(GameData.IsHostPlayer, "DBG host");
+		string before = File.ReadAllText(Path.Combine(dir, file));
 		GameSerializer.SerializeObject(save, Path.Combine(dir, file), true);
+		Assert.True(before != File.ReadAllText(Path.Combine(dir, file)), "DBG unchanged " + file + " root=" + CrossPlatformManager.DocumentRoot());
 	}
 
 	static void AwaySince(string dir, DateTime logout, DateTime pickups)

@@ -61,7 +61,7 @@ public class VipAndTutorialTests
 	{
 		GameRun run = GameRun.Play(Tutorial.PlayedThrough(), Tutorial.Back + "tap StaffBtn; wait 1; show");
 		Assert.Null(run.Shown("tutorText"));
-		Assert.Equal("Tom", run.Shown("StaffCard1/staffNameText"));
+		Assert.True("Tom" == run.Shown("StaffCard1/staffNameText"), run.Out);
 	}
 
 	// Level-up and quest dialogs may open meanwhile; they are closed first.
