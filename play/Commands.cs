@@ -74,9 +74,9 @@ public static class Commands
 			Console.WriteLine("nothing to tap: " + name);
 			return;
 		}
-		// Above the middle of its box (over any lower neighbour standing in front of it), inside it when a press
+		// Near the top of its box (over any lower neighbour standing in front of it), inside it when a press
 		// scales a button to 0.9.
-		Vector3 p = CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center + Vector3.up * target.bounds.extents.y * 0.5f);
+		Vector3 p = CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center + Vector3.up * target.bounds.extents.y * 0.8f);
 		Vector2 at = new Vector2(p.x, p.y);
 		Finger(at, at, TouchPhase.Began);
 		for (int i = 1; i < Math.Max(1, (int)(seconds * 30)); i++)

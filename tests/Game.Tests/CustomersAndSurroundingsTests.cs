@@ -81,6 +81,7 @@ public class CustomersTests
 	public void EveryFifthPayerDropsABonusCoinThatATapCollects()
 	{
 		GameRun run = PlayPastTutorial("wait 180; tap coin_online; show");
+		System.IO.File.WriteAllText("/tmp/customers/bonus_" + Guid.NewGuid().ToString("N") + ".txt", run.Out + "\n=====\n" + run.Err);
 		List<string> log = Log(run);
 		List<int> pays = log.Select((l, i) => l.Contains(" pays ") ? i : -1).Where(i => i >= 0).ToList();
 		List<int> drops = log.Select((l, i) => l.StartsWith("EVENT Bonus Coins Data") ? i : -1).Where(i => i >= 0).ToList();

@@ -33,6 +33,15 @@ public class OfflineEventsTrialsTests
 		Change<PickableData>(dir, "PickableDatas_versioned.xml", p => p.lastTimeGenPickableItem = pickups);
 	}
 
+	static GameRun Dbg(string dir, string c, [System.Runtime.CompilerServices.CallerMemberName] string m = "")
+	{
+		string keep = "/tmp/rewards/dbg/" + m + "-before";
+		if (!Directory.Exists(keep)) { Directory.CreateDirectory(keep); foreach (string f in Directory.GetFiles(dir)) File.Copy(f, Path.Combine(keep, Path.GetFileName(f))); }
+		GameRun r = GameRun.Play(dir, c);
+		File.AppendAllText("/tmp/rewards/dbg/" + m + ".txt", "=== " + c + "\n" + r.Out + "\n--- ERR\n" + r.Err);
+		return r;
+	}
+
 	static int Count(string text, string part)
 	{
 		return Regex.Matches(text, Regex.Escape(part)).Count;
@@ -47,7 +56,7 @@ public class OfflineEventsTrialsTests
 		Change<StoreData>(dir, "storeData_versioned.xml", s => s.productLifeCycleDatas.Clear());
 		int coins = Load<PlayerData>(dir, "playerData_versioned.xml").basicCoins;
 		int dishes = Load<StoreData>(dir, "storeData_versioned.xml").productPoolDatas.Sum(p => p.quantity);
-		GameRun run = GameRun.Play(dir, "wait 3; show");
+		GameRun run = Dbg(dir, "wait 3; show");
 		// One waiter (tips 0.28 x chance 0.1) sells every pancake (15 coins) within the hour: the earning is
 		// capped at the stock's worth, times EarningModifier 0.87.
 		int earned = (int)Math.Round(0.87 * dishes * 15 * (1 + 0.28 * 0.1));
@@ -87,15 +96,15 @@ public class OfflineEventsTrialsTests
 		string dir = Tutorial.PlayedThrough();
 		AwaySince(dir, DateTime.Now, DateTime.Now);
 		int premium = Load<PlayerData>(dir, "playerData_versioned.xml").premiumCoins;
-		GameRun run = GameRun.Play(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 3; gui +Debug; gui set get gift date; show");
+		GameRun run = Dbg(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 3; gui +Debug; gui set get gift date; show");
 		Assert.Equal(premium + 30, run.ShownInt("Top/PremiumCoins"));
 
-		run = GameRun.Play(dir, "wait 3; show; tap OfflineEarningClose; tap MsgDialogClose; wait 1; tap BonusGift");
+		run = Dbg(dir, "wait 3; show; tap OfflineEarningClose; tap MsgDialogClose; wait 1; tap BonusGift");
 		Assert.Equal("Welcome back! Here is your / daily gift.", run.Shown("MsgDialog/Content/Info/Text1"));
 		Assert.Equal(premium + 30 + 200, run.ShownInt("Top/PremiumCoins"));
 		Assert.Contains("nothing to tap: BonusGift", run.Out);
 
-		run = GameRun.Play(dir, "wait 3; show");
+		run = Dbg(dir, "wait 3; show");
 		Assert.DoesNotContain("dialog open: MsgDialog", run.Out);
 		Assert.Equal(premium + 230, run.ShownInt("Top/PremiumCoins"));
 	}
@@ -107,7 +116,7 @@ public class OfflineEventsTrialsTests
 		AwaySince(dir, DateTime.Now, DateTime.Now);
 		Change<InteractiveEventSaveData>(dir, "interactiveEvent_versioned.xml", e => e.nextInteractiveEventDateTime = DateTime.Now);
 		DateTime start = DateTime.Now;
-		GameRun run = GameRun.Play(dir, "wait 2; tap OfflineEarningClose; wait 1; show; tap event_0(Clone); tap event_1(Clone); wait 2; show");
+		GameRun run = Dbg(dir, "wait 2; tap OfflineEarningClose; wait 1; show; tap event_0(Clone); tap event_1(Clone); wait 2; show");
 		DateTime end = DateTime.Now;
 		string[] screens = run.Out.Split("--- screen");
 		int Gain(string name) => int.Parse(screens[2].Split('\n').First(l => l.Contains(name + ": ")).Split(": ")[1])
@@ -128,12 +137,12 @@ public class OfflineEventsTrialsTests
 		Change<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml", t => t["TrashRobot"].numTrialsLeft = 1);
 		// An hour away leaves 6 offline pickups: 5 or more offer the trash robot's trial.
 		AwaySince(dir, DateTime.Now, DateTime.Now.AddHours(-1));
-		GameRun run = GameRun.Play(dir, "wait 3; show");
+		GameRun run = Dbg(dir, "wait 3; show");
 		Assert.Equal("Trash Robot", run.Shown("SalesTutorInfo/titleText"));
 		Assert.Equal(0, Load<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml")["TrashRobot"].numTrialsLeft);
 
 		AwaySince(dir, DateTime.Now, DateTime.Now.AddHours(-1));
-		run = GameRun.Play(dir, "wait 3; show");
+		run = Dbg(dir, "wait 3; show");
 		Assert.DoesNotContain("dialog open: SalesTutor", run.Out);
 		Assert.Equal(0, Load<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml")["TrashRobot"].numTrialsLeft);
 	}
@@ -143,11 +152,11 @@ public class OfflineEventsTrialsTests
 	{
 		string dir = Tutorial.PlayedThrough();
 		AwaySince(dir, DateTime.Now, DateTime.Now);
-		GameRun.Play(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 1; tap DesignBtn; wait 1; tap AssetsPage; wait 1; "
+		Dbg(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 1; tap DesignBtn; wait 1; tap AssetsPage; wait 1; "
 			+ "tap Item3; wait 1; tap BuyItemBtn; wait 1; tap PlaceItemBtn; wait 1; tap InventoryClose; wait 1");
 		// Trials are left, but the trash robot stands in the store: an hour's pickups offer nothing.
 		AwaySince(dir, DateTime.Now, DateTime.Now.AddHours(-1));
-		GameRun run = GameRun.Play(dir, "wait 3; show");
+		GameRun run = Dbg(dir, "wait 3; show");
 		Assert.DoesNotContain("dialog open: SalesTutor", run.Out);
 		Assert.Equal(3, Load<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml")["TrashRobot"].numTrialsLeft);
 	}
@@ -158,7 +167,7 @@ public class OfflineEventsTrialsTests
 		string dir = Tutorial.PlayedThrough();
 		AwaySince(dir, DateTime.Now, DateTime.Now);
 		// The one-time gift's 30 premium coins buy the coin robot; its button starts it for 30 s.
-		GameRun run = GameRun.Play(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 1; tap DesignBtn; wait 1; tap AssetsPage; wait 1; "
+		GameRun run = Dbg(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 1; tap DesignBtn; wait 1; tap AssetsPage; wait 1; "
 			+ "tap Item2; wait 1; tap BuyItemBtn; wait 1; tap PlaceItemBtn; wait 1; tap InventoryClose; wait 2; "
 			+ "tap FunctionalBtn; wait 1; tap PickAllCoinsBtn; wait 1; gui +Debug; gui +Trash; gui +Trash; wait 3; tap coin_offline; "
 			+ "wait 30; gui +Trash; wait 3; tap coin_offline; wait 1");

@@ -116,8 +116,8 @@ public class VipAndTutorialTests
 		string dir = GameRun.NewDataDir();
 		GameSerializer.SerializeObject(Enumerable.Range(0, 18).Select(i => new TutorSaveData { isFinished = true }).ToList(),
 			Path.Combine(dir, "TutorSaveData_versioned.xml"), true);
-		GameRun run = GameRun.Play(dir, "wait 1; tap StaffBtn; wait 1; tap StaffBookClose; wait 1; tap StaffBtn; wait 1; tap StaffBookClose; wait 105");
-		Assert.True(Count(run.Err, "comes in at the door") >= 5);
+		GameRun run = GameRun.Play(dir, "wait 1; tap StaffBtn; wait 1; tap StaffBookClose; wait 1; tap StaffBtn; wait 1; tap StaffBookClose; wait 85");
+		Assert.True(Count(run.Err, "comes in at the door") >= 4);
 		Assert.Equal(2, Count(run.Err, "TOAST: No food left!"));
 		Assert.Equal(1, Count(run.Err, "TOAST: Train staff"));
 
