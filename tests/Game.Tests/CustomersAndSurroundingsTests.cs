@@ -8,10 +8,11 @@ using Xunit;
 
 public class CustomersTests
 {
-	// Customers come only once the tutorial is over (TUTORIAL.md); the offline-earning dialog of the restart is closed.
+	// Customers come only once the tutorial is over (TUTORIAL.md); the dialogs the restart may show are closed.
 	static GameRun PlayPastTutorial(string commands)
 	{
-		return GameRun.Play(Tutorial.PlayedThrough(), "wait 2; tap OfflineEarningClose; wait 1; show; " + commands);
+		return GameRun.Play(Tutorial.PlayedThrough(), "wait 2; tap OfflineEarningClose; wait 1; tap QuestCompleteClose; wait 1; "
+			+ "tap LevelUpDialogClose; wait 1; tap QuestCompleteClose; wait 1; show; " + commands);
 	}
 
 	static int FirstShownCoins(GameRun run)
@@ -81,7 +82,6 @@ public class CustomersTests
 	public void EveryFifthPayerDropsABonusCoinThatATapCollects()
 	{
 		GameRun run = PlayPastTutorial("wait 180; tap coin_online; show");
-		System.IO.File.WriteAllText("/tmp/customers/bonus_" + Guid.NewGuid().ToString("N") + ".txt", run.Out + "\n=====\n" + run.Err);
 		List<string> log = Log(run);
 		List<int> pays = log.Select((l, i) => l.Contains(" pays ") ? i : -1).Where(i => i >= 0).ToList();
 		List<int> drops = log.Select((l, i) => l.StartsWith("EVENT Bonus Coins Data") ? i : -1).Where(i => i >= 0).ToList();
@@ -128,11 +128,12 @@ public class SurroundingsInProcessTests
 	public void ACarDrivesToItsPathsEndAndIsRemoved()
 	{
 		StartStore();
+		EnviromentMovingObjController[] before = UnityEngine.Object.FindObjectsOfType<EnviromentMovingObjController>();
 		EnviromentMovingObjController car = null;
-		Assert.True(RunUntil(() => (car = UnityEngine.Object.FindObjectsOfType<EnviromentMovingObjController>().FirstOrDefault(m => m.GetComponent<EnviromentCarInfo>())) != null, 60));
+		Assert.True(RunUntil(() => (car = UnityEngine.Object.FindObjectsOfType<EnviromentMovingObjController>().FirstOrDefault(m => m.GetComponent<EnviromentCarInfo>() && !before.Contains(m))) != null, 60));
 		GameObject[] path = car.movingPath.movingPath;
 		Vector3 last = car.transform.position;
-		Assert.True((last - path[0].transform.position).magnitude < 0.5f);
+		Assert.True((last - path[0].transform.position).magnitude < 0.5f, "made at " + last);
 		Assert.True(RunUntil(() => { if (car) last = car.transform.position; return !car; }, 30));
 		Assert.True((last - path.Last().transform.position).magnitude < 0.5f, "removed at " + last);
 		Assert.Empty(EngineHost.Exceptions);

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using Xunit;
 
-// A new player's way through the tutorial (see /work/plan/TUTORIAL.md). The dish of the first cooking is
+// A new player's way through the tutorial, as typed commands. The dish of the first cooking is
 // ready 10 real seconds after it starts, so the player quits while it cooks and comes back; the last part is
 // a session of its own, so that it ends before a VIP can come (15 s of game time at the least).
 public static class Tutorial
