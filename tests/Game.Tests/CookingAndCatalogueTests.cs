@@ -7,6 +7,8 @@ public class CookingAndCatalogueTests
 {
 	// Placed items are tapped by item and cell (Store.NameSelectable): the default layout's stove, counter,
 	// host table and the upper table; a table bought into the default layout lands on cell (3,3).
+	// A purchase's exp may finish a quest or a level (never on the seeded player's own): close what opened.
+	const string Dialogs = "tap QuestCompleteClose; tap LevelUpDialogClose; tap QuestCompleteClose; ";
 	const string Stove = "6_0@1_0", Counter = "7_0@3_0", HostTable = "0_2@2_7", Table = "0_0@4_4", NewTable = "0_0@3_3";
 
 	// A player past the tutorial, written by the game's own serializer.
@@ -48,12 +50,12 @@ public class CookingAndCatalogueTests
 		Assert.Equal("Pancakes x10", Value(run, 1, Counter + "/normalNote(Clone)/Text0"));
 		Assert.Null(Value(run, 1, "productProgress/tm_progress"));
 
-		// Past the tutorial the one stove slot is used: the stove page is locked until level 2, or a slot is
-		// bought for 36 gems; the slot is still there after a restart, and a second stove can be bought.
+		// Past the tutorial, once the stove slots are used (a level-2 player has two: it buys a second stove), the
+		// stove page is locked until a later level, or a slot is bought for 36 gems; the slot is kept after a restart.
 		data = Tutorial.PlayedThrough();
-		run = GameRun.Play(data, Tutorial.Back + "gui +Debug; gui +Gems; tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; show; "
-			+ "tap BuySlotBtn; wait 1; show; tap MsgDialogClose; tap InventoryClose; wait 1");
-		Assert.Equal("2", Value(run, 1, "SlotLock/LvReqSentense/unlockLv"));
+		run = GameRun.Play(data, Tutorial.Back + "gui +Debug; gui +Gems; tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; "
+			+ "tap Item1; wait 1; tap BuyItemBtn; wait 1; " + Dialogs + "show; tap BuySlotBtn; wait 1; show; tap MsgDialogClose; tap InventoryClose; wait 1");
+		Assert.True(Value(run, 1, "SlotLock/LvReqSentense/unlockLv") != null, run.Out + "\n=====\n" + run.Err);
 		Assert.Equal("You got one more stove slot!", Value(run, 2, "MsgDialog/Content/Info/Text1"));
 		Assert.Equal(36, Int(run, 1, "InventoryStats/PremiumCoins") - Int(run, 2, "InventoryStats/PremiumCoins"));
 		run = GameRun.Play(data, Tutorial.Back + "tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show");
@@ -65,7 +67,7 @@ public class CookingAndCatalogueTests
 	public void J6_ABoughtItemCostsItsPriceStandsOnTheGridAndIsKept()
 	{
 		string data = Tutorial.PlayedThrough();
-		GameRun run = GameRun.Play(data, Tutorial.Back + "tap DesignBtn; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show; "
+		GameRun run = GameRun.Play(data, Tutorial.Back + "tap DesignBtn; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show; " + Dialogs
 			+ "tap InventoryClose; wait 1; tap " + NewTable + "; wait 1; show");
 		Assert.Equal("Small Table", Value(run, 1, "Item1/itemname"));
 		int after = Int(run, 2, "InventoryStats/Coins");

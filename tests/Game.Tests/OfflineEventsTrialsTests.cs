@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Muneris;
 using UnityEngine;
 using Xunit;
@@ -21,10 +20,16 @@ public class OfflineEventsTrialsTests
 	{
 		T save = Load<T>(dir, file);
 		change(save);
-		Assert.True(GameData.IsHostPlayer, "DBG host");
-		string before = File.ReadAllText(Path.Combine(dir, file));
 		GameSerializer.SerializeObject(save, Path.Combine(dir, file), true);
-		Assert.True(before != File.ReadAllText(Path.Combine(dir, file)), "DBG unchanged " + file + " root=" + CrossPlatformManager.DocumentRoot());
+	}
+
+	// A player back from the tutorial: away since `logout`, pickups last dropped at `pickups`, the stove idle.
+	static string Back(DateTime logout, DateTime pickups)
+	{
+		string dir = Tutorial.PlayedThrough();
+		Change<StoreData>(dir, "storeData_versioned.xml", s => s.productLifeCycleDatas.Clear());
+		AwaySince(dir, logout, pickups);
+		return dir;
 	}
 
 	static void AwaySince(string dir, DateTime logout, DateTime pickups)
@@ -33,14 +38,8 @@ public class OfflineEventsTrialsTests
 		Change<PickableData>(dir, "PickableDatas_versioned.xml", p => p.lastTimeGenPickableItem = pickups);
 	}
 
-	static GameRun Dbg(string dir, string c, [System.Runtime.CompilerServices.CallerMemberName] string m = "")
-	{
-		string keep = "/tmp/rewards/dbg/" + m + "-before";
-		if (!Directory.Exists(keep)) { Directory.CreateDirectory(keep); foreach (string f in Directory.GetFiles(dir)) File.Copy(f, Path.Combine(keep, Path.GetFileName(f))); }
-		GameRun r = GameRun.Play(dir, c);
-		File.AppendAllText("/tmp/rewards/dbg/" + m + ".txt", "=== " + c + "\n" + r.Out + "\n--- ERR\n" + r.Err);
-		return r;
-	}
+	// Buying gives exp: a level-up or a finished quest may open its dialog over the store.
+	const string Close = "tap LevelUpDialogClose; wait 1; tap QuestCompleteClose; wait 1; ";
 
 	static int Count(string text, string part)
 	{
@@ -50,13 +49,10 @@ public class OfflineEventsTrialsTests
 	[Fact]
 	public void AnHourAwayPaysTheComputedOfflineEarning()
 	{
-		string dir = Tutorial.PlayedThrough();
-		AwaySince(dir, DateTime.Now.AddHours(-1), DateTime.Now);
-		// The stove idle: only the pancakes on the counter are for sale.
-		Change<StoreData>(dir, "storeData_versioned.xml", s => s.productLifeCycleDatas.Clear());
+		string dir = Back(DateTime.Now.AddHours(-1), DateTime.Now);
 		int coins = Load<PlayerData>(dir, "playerData_versioned.xml").basicCoins;
 		int dishes = Load<StoreData>(dir, "storeData_versioned.xml").productPoolDatas.Sum(p => p.quantity);
-		GameRun run = Dbg(dir, "wait 3; show");
+		GameRun run = GameRun.Play(dir, "wait 3; show");
 		// One waiter (tips 0.28 x chance 0.1) sells every pancake (15 coins) within the hour: the earning is
 		// capped at the stock's worth, times EarningModifier 0.87.
 		int earned = (int)Math.Round(0.87 * dishes * 15 * (1 + 0.28 * 0.1));
@@ -66,23 +62,24 @@ public class OfflineEventsTrialsTests
 	}
 
 	[Fact]
-	public void BackFromTheBackgroundTheTimeAwayIsPaid()
+	public async System.Threading.Tasks.Task BackFromTheBackgroundTheTimeAwayIsPaid()
 	{
-		string dir = Tutorial.PlayedThrough();
-		AwaySince(dir, DateTime.Now, DateTime.Now);
+		string dir = Back(DateTime.Now, DateTime.Now);
 		var psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 		foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "Play.dll"), "--data", dir })
 			psi.ArgumentList.Add(a);
 		using Process p = Process.Start(psi);
 		var err = p.StandardError.ReadToEndAsync();
-		var output = p.StandardOutput.ReadToEndAsync();
 		p.StandardInput.Write("wait 3\ntap OfflineEarningClose\nwait 1\nshow\npause\n");
 		p.StandardInput.Flush();
-		Thread.Sleep(5000);
+		// Once the game has shown the screen it goes to the background; five real seconds pass.
+		string shown = "", line;
+		while ((line = await p.StandardOutput.ReadLineAsync()) != null && !line.StartsWith("--- screen"))
+			shown += line + "\n";
+		await System.Threading.Tasks.Task.Delay(5000);
 		p.StandardInput.Write("resume\nwait 1\nshow\nquit\n");
 		p.StandardInput.Close();
-		p.WaitForExit(60000);
-		GameRun run = new GameRun { Out = output.Result, Err = err.Result };
+		GameRun run = new GameRun { Out = shown + line + "\n" + await p.StandardOutput.ReadToEndAsync(), Err = await err };
 		int before = int.Parse(run.Out.Split("--- screen")[1].Split('\n').First(l => l.Contains("Top/Coins")).Split(": ")[1]);
 		int earned = int.Parse(run.Shown("OfflineEarning/Content/Info/Text1"));
 		// Seconds away earn a little: far less than the counter's stock is worth.
@@ -93,18 +90,17 @@ public class OfflineEventsTrialsTests
 	[Fact]
 	public void TheDueTimedRewardAndTheOneTimeGiftPayOnceOnly()
 	{
-		string dir = Tutorial.PlayedThrough();
-		AwaySince(dir, DateTime.Now, DateTime.Now);
+		string dir = Back(DateTime.Now, DateTime.Now);
 		int premium = Load<PlayerData>(dir, "playerData_versioned.xml").premiumCoins;
-		GameRun run = Dbg(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 3; gui +Debug; gui set get gift date; show");
+		GameRun run = GameRun.Play(dir, "wait 2; tap OfflineEarningClose; " + Close + "tap BonusGift; wait 3; gui +Debug; gui set get gift date; show");
 		Assert.Equal(premium + 30, run.ShownInt("Top/PremiumCoins"));
 
-		run = Dbg(dir, "wait 3; show; tap OfflineEarningClose; tap MsgDialogClose; wait 1; tap BonusGift");
+		run = GameRun.Play(dir, "wait 3; show; tap OfflineEarningClose; tap MsgDialogClose; wait 1; tap BonusGift");
 		Assert.Equal("Welcome back! Here is your / daily gift.", run.Shown("MsgDialog/Content/Info/Text1"));
 		Assert.Equal(premium + 30 + 200, run.ShownInt("Top/PremiumCoins"));
 		Assert.Contains("nothing to tap: BonusGift", run.Out);
 
-		run = Dbg(dir, "wait 3; show");
+		run = GameRun.Play(dir, "wait 3; show");
 		Assert.DoesNotContain("dialog open: MsgDialog", run.Out);
 		Assert.Equal(premium + 230, run.ShownInt("Top/PremiumCoins"));
 	}
@@ -112,11 +108,10 @@ public class OfflineEventsTrialsTests
 	[Fact]
 	public void ATappedEventPaysItsGiftAndTheNextIsDueInFiveMinutes()
 	{
-		string dir = Tutorial.PlayedThrough();
-		AwaySince(dir, DateTime.Now, DateTime.Now);
+		string dir = Back(DateTime.Now, DateTime.Now);
 		Change<InteractiveEventSaveData>(dir, "interactiveEvent_versioned.xml", e => e.nextInteractiveEventDateTime = DateTime.Now);
 		DateTime start = DateTime.Now;
-		GameRun run = Dbg(dir, "wait 2; tap OfflineEarningClose; wait 1; show; tap event_0(Clone); tap event_1(Clone); wait 2; show");
+		GameRun run = GameRun.Play(dir, "wait 2; tap OfflineEarningClose; " + Close + "show; tap event_0(Clone); tap event_1(Clone); wait 2; show");
 		DateTime end = DateTime.Now;
 		string[] screens = run.Out.Split("--- screen");
 		int Gain(string name) => int.Parse(screens[2].Split('\n').First(l => l.Contains(name + ": ")).Split(": ")[1])
@@ -133,30 +128,30 @@ public class OfflineEventsTrialsTests
 	[Fact]
 	public void TheLastTrialIsUsedAndTheNextStartIsRefused()
 	{
-		string dir = Tutorial.PlayedThrough();
-		Change<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml", t => t["TrashRobot"].numTrialsLeft = 1);
 		// An hour away leaves 6 offline pickups: 5 or more offer the trash robot's trial.
-		AwaySince(dir, DateTime.Now, DateTime.Now.AddHours(-1));
-		GameRun run = Dbg(dir, "wait 3; show");
+		string dir = Back(DateTime.Now, DateTime.Now.AddHours(-1));
+		Change<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml", t => t["TrashRobot"].numTrialsLeft = 1);
+		GameRun run = GameRun.Play(dir, "wait 3; show");
 		Assert.Equal("Trash Robot", run.Shown("SalesTutorInfo/titleText"));
 		Assert.Equal(0, Load<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml")["TrashRobot"].numTrialsLeft);
 
+		// Refused the next time; resetting the game's data leaves the count as it is.
 		AwaySince(dir, DateTime.Now, DateTime.Now.AddHours(-1));
-		run = Dbg(dir, "wait 3; show");
+		run = GameRun.Play(dir, "wait 3; show; tap OfflineEarningClose; tap MainMenuBtn; wait 1; tap ResetDataMenuBtn; wait 1; tap YesNoPanelYes; wait 3; show");
 		Assert.DoesNotContain("dialog open: SalesTutor", run.Out);
+		Assert.StartsWith("Welcome!", run.Shown("TutorTip/TextBox/Text"));
 		Assert.Equal(0, Load<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml")["TrashRobot"].numTrialsLeft);
 	}
 
 	[Fact]
 	public void NoTrialForARobotThePlayerOwns()
 	{
-		string dir = Tutorial.PlayedThrough();
-		AwaySince(dir, DateTime.Now, DateTime.Now);
-		Dbg(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 1; tap DesignBtn; wait 1; tap AssetsPage; wait 1; "
-			+ "tap Item3; wait 1; tap BuyItemBtn; wait 1; tap PlaceItemBtn; wait 1; tap InventoryClose; wait 1");
+		string dir = Back(DateTime.Now, DateTime.Now);
+		GameRun.Play(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 1; tap DesignBtn; wait 1; tap AssetsPage; wait 1; "
+			+ "tap Item3; wait 1; tap BuyItemBtn; wait 1; " + Close + "tap PlaceItemBtn; wait 1; tap InventoryClose; wait 1");
 		// Trials are left, but the trash robot stands in the store: an hour's pickups offer nothing.
 		AwaySince(dir, DateTime.Now, DateTime.Now.AddHours(-1));
-		GameRun run = Dbg(dir, "wait 3; show");
+		GameRun run = GameRun.Play(dir, "wait 3; show");
 		Assert.DoesNotContain("dialog open: SalesTutor", run.Out);
 		Assert.Equal(3, Load<SerializableDictionary<string, FeatureTrial>>(dir, "FeatureTrialData_versioned.xml")["TrashRobot"].numTrialsLeft);
 	}
@@ -164,13 +159,12 @@ public class OfflineEventsTrialsTests
 	[Fact]
 	public void TheMagnetCollectsCoinsUntilItsTimeIsUp()
 	{
-		string dir = Tutorial.PlayedThrough();
-		AwaySince(dir, DateTime.Now, DateTime.Now);
+		string dir = Back(DateTime.Now, DateTime.Now);
 		// The one-time gift's 30 premium coins buy the coin robot; its button starts it for 30 s.
-		GameRun run = Dbg(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 1; tap DesignBtn; wait 1; tap AssetsPage; wait 1; "
-			+ "tap Item2; wait 1; tap BuyItemBtn; wait 1; tap PlaceItemBtn; wait 1; tap InventoryClose; wait 2; "
+		GameRun run = GameRun.Play(dir, "wait 2; tap OfflineEarningClose; tap BonusGift; wait 1; tap DesignBtn; wait 1; tap AssetsPage; wait 1; "
+			+ "tap Item2; wait 1; tap BuyItemBtn; wait 1; " + Close + "tap PlaceItemBtn; wait 1; tap InventoryClose; wait 2; "
 			+ "tap FunctionalBtn; wait 1; tap PickAllCoinsBtn; wait 1; gui +Debug; gui +Trash; gui +Trash; wait 3; tap coin_offline; "
-			+ "wait 30; gui +Trash; wait 3; tap coin_offline; wait 1");
+			+ "wait 30; " + Close + "gui +Trash; wait 3; tap coin_offline; wait 1");
 		Assert.Equal(1, Count(run.Out, "nothing to tap: coin_offline"));
 		Assert.Equal(3, Count(run.Err, "EVENT Pick Offline Bonus Coins"));
 		Assert.Contains("EVENT Functional Items - Panel Use {Item=PickAllCoins}", run.Err);
