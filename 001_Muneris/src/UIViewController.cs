@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Reads the screen touches every frame and hands each one to OnTouchBegan, OnTouchMoved or
-/// OnTouchEnded (a cancelled touch ends too). The delta is a fraction of the screen's size.
+/// OnTouchEnded (a cancelled touch ends too).
 /// </summary>
 public class UIViewController : MonoBehaviour {
 
@@ -21,7 +21,7 @@ public class UIViewController : MonoBehaviour {
 			UITouch touch = new UITouch();
 			touch.fingerId = t.fingerId;
 			touch.position = t.position;
-			touch.deltaPosition = new Vector2(t.deltaPosition.x / Screen.width, t.deltaPosition.y / Screen.height);
+			touch.deltaPosition = t.deltaPosition;
 
 			switch (t.phase) {
 			case TouchPhase.Began:

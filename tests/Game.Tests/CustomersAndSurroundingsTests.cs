@@ -128,6 +128,8 @@ public class SurroundingsInProcessTests
 	[Fact]
 	public void ACarDrivesToItsPathsEndAndIsRemoved()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		StartStore();
 		EnviromentMovingObjController[] before = UnityEngine.Object.FindObjectsOfType<EnviromentMovingObjController>();
 		EnviromentMovingObjController car = null;
@@ -142,6 +144,8 @@ public class SurroundingsInProcessTests
 	[Fact]
 	public void TheLevelsBuildingsStandAtTheirAnchorsWithTheirSound()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		StartStore();
 		Transform house = EnviromentSystem.GrowPlaceDatas["GrowPlace_0"].transform, shop = EnviromentSystem.GrowPlaceDatas["GrowPlace_1"].transform;
 		Assert.Equal("building_house_0(Clone)", house.GetChild(0).name);

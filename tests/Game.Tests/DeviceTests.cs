@@ -106,6 +106,8 @@ public class DeviceInProcessTests
 	[Fact]
 	public void J16_ButtonsRotateZoomAndSwitchFreeModeADoubleTapMovesADragPansAndTheAngleIsKept()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		string data = Start();
 		TouchOrbit orbit = Camera.main.GetComponent<TouchOrbit>();
 		Do("tap RotateCBtn; wait 1");
@@ -134,6 +136,8 @@ public class DeviceInProcessTests
 	[Fact]
 	public void J15_APhotoOnA2To1ScreenIsShownAtTheScreensProportion()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		EngineHost.ScreenSize = (1536, 768);
 		try {
 			Start();
@@ -153,6 +157,8 @@ public class DeviceInProcessTests
 	[Fact]
 	public void J20_MusicAndSoundSwitchedOffAreSilentAtOnceAndAfterARestart()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		string data = Start();
 		Do("tap MainMenuBtn; tap OptionsMenuBtn; tap BGMBtn; tap SFXBtn; tap HighResolutionBtn; wait 1");
 		Assert.False(AudioController.IsMusicOn());
@@ -171,6 +177,8 @@ public class DeviceInProcessTests
 	[Fact]
 	public void J20_PauseSchedulesTheSwitchedOnNotificationsAndResumeCancelsThem()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		Start();
 		Do("tap StaffBtn; wait 1; tap Staff1Hire; wait 1; tap QuestCompleteClose; tap StaffBookClose; wait 1; tap 6_0@1_0; tap 6_0@1_0; wait 1");
 		EngineHost.AndroidLog.Clear();
@@ -191,6 +199,8 @@ public class DeviceInProcessTests
 	[InlineData("Never")]
 	public void J22_LaterAsksAgainInEightHoursAndNeverNotAtAllBothWithoutGems(string answer)
 	{
+		if (Isolated.Elsewhere(this, answer))
+			return;
 		Start();
 		Do("gui +Debug; gui finish login; gui +Level; gui +Level; gui +Level; gui +Level; wait 1");
 		int gems = GameData.CurrentPlayerData.premiumCoins;
@@ -206,6 +216,8 @@ public class DeviceInProcessTests
 	[Fact]
 	public void J20_TextsComeInTheDevicesLanguageAndInEnglishOtherwise()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		string saved = Environment.GetEnvironmentVariable("LC_ALL");
 		try {
 			foreach ((string locale, string on) in new[] { ("ja_JP.UTF-8", "オン"), ("ko_KR.UTF-8", "켜기"), ("de_DE.UTF-8", "On") }) {

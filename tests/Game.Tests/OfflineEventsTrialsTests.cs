@@ -195,6 +195,8 @@ public class OfflineEventsTrialsInProcessTests
 	[Fact]
 	public void EventsAppearOnlyAtThePlacesUnlockedAtTheLevel()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		StartStore();
 		foreach (int level in new[] { 2, 3 }) {
 			GameData.CurrentPlayerData.playerLevel = level;
@@ -213,6 +215,8 @@ public class OfflineEventsTrialsInProcessTests
 	[Fact]
 	public void ARobotDisabledAndEnabledAgainStillShowsItsNote()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		StartStore();
 		GameObject robot = GameController.Instantiate("3", "52_0");
 		EngineHost.Run(0.5f);

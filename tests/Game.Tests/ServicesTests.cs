@@ -237,6 +237,8 @@ public class ServicesInProcessTests
 	[Fact]
 	public void ADeliveredVirtualItemAddsPremiumCoins()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		Acknowledgments acks = StartGame();
 		// Delivered before the store scene is loaded: queued, then paid when the store starts.
 		Messages.Deliver("Thanks!", ("gems", 5, VirtualItemType.Consumable));
@@ -250,6 +252,8 @@ public class ServicesInProcessTests
 	[Fact]
 	public void FailedAdsAcknowledgmentsAndItemsThatAreNoCoinsLeaveTheGameAsItWas()
 	{
+		if (Isolated.Elsewhere(this))
+			return;
 		Acknowledgments acks = StartGame();
 		EngineHost.Run(6);
 		// Every other opening of the menu asks for an interstitial; none is available.
