@@ -137,7 +137,8 @@ namespace UnityEngine
 		public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
 	}
 
-	// A real HTTP request run in the background; isDone turns true when it has ended.
+	// A real HTTP request run in the background; isDone turns true when it has ended. Frames here run
+	// faster than real time, so asking isDone gives the request up to two real seconds first.
 	public sealed class WWW : IDisposable
 	{
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
@@ -168,7 +169,7 @@ namespace UnityEngine
 				catch (Exception e) { err = e.InnerException?.Message ?? e.Message; }
 			});
 		}
-		public bool isDone => task.IsCompleted;
+		public bool isDone => task.Wait(2000);
 		public float progress => isDone ? 1f : 0f;
 		public string error { get { Wait(); return err; } }
 		public byte[] bytes { get { Wait(); return body; } }

@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,8 +9,6 @@ public class CookingAndCatalogueTests
 {
 	// Placed items are tapped by item and cell (Store.NameSelectable): the default layout's stove, counter,
 	// host table and the upper table; a table bought into the default layout lands on cell (3,3).
-	// A purchase's exp may finish a quest or a level (never on the seeded player's own): close what opened.
-	const string Dialogs = "tap QuestCompleteClose; tap LevelUpDialogClose; tap QuestCompleteClose; ";
 	const string Stove = "6_0@1_0", Counter = "7_0@3_0", HostTable = "0_2@2_7", Table = "0_0@4_4", NewTable = "0_0@3_3";
 
 	// A player past the tutorial, written by the game's own serializer.
@@ -18,6 +18,26 @@ public class CookingAndCatalogueTests
 		GameSerializer.SerializeObject(Enumerable.Range(0, 18).Select(i => new TutorSaveData { isFinished = true }).ToList(),
 			Path.Combine(data, "TutorSaveData_versioned.xml"), true);
 		return data;
+	}
+
+	// Exp (a dish, a purchase, a paying customer) may finish a quest or a level: close what opened.
+	const string Dialogs = "tap QuestCompleteClose; tap LevelUpDialogClose; tap QuestCompleteClose; ";
+	const string Back = Tutorial.Back + Dialogs;
+
+	// A finished tutorial whose second batch of pancakes (10 s of real time) is surely done, so that its exp
+	// comes at the start (closed by Back), not in the middle of a test.
+	static readonly Lazy<string> _Settled = new Lazy<string>(() => {
+		string dir = Tutorial.PlayedThrough();
+		Thread.Sleep(10500);
+		return dir;
+	});
+
+	static string Settled()
+	{
+		string dir = GameRun.NewDataDir();
+		foreach (string f in Directory.GetFiles(_Settled.Value))
+			File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+		return dir;
 	}
 
 	static string Screen(GameRun run, int i)
@@ -45,20 +65,22 @@ public class CookingAndCatalogueTests
 		Assert.Equal(1980, Int(run, 1, "Top/Coins"));
 		Assert.Matches(@"^\d\d?%$", Value(run, 1, "productProgress/tm_progress"));
 		Assert.DoesNotContain("Pancakes x", run.Out);
-		Thread.Sleep(10500);
+		Stopwatch cooking = Stopwatch.StartNew();
+		string settled = Settled();
+		Thread.Sleep(Math.Max(0, 10500 - (int)cooking.ElapsedMilliseconds));
 		run = GameRun.Play(data, "wait 2; tap " + Counter + "; wait 1; show");
 		Assert.Equal("Pancakes x10", Value(run, 1, Counter + "/normalNote(Clone)/Text0"));
 		Assert.Null(Value(run, 1, "productProgress/tm_progress"));
 
 		// Past the tutorial, once the stove slots are used (a level-2 player has two: it buys a second stove), the
 		// stove page is locked until a later level, or a slot is bought for 36 gems; the slot is kept after a restart.
-		data = Tutorial.PlayedThrough();
-		run = GameRun.Play(data, Tutorial.Back + "gui +Debug; gui +Gems; tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; "
+		data = settled;
+		run = GameRun.Play(data, Back + "gui +Debug; gui +Gems; tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; "
 			+ "tap Item1; wait 1; tap BuyItemBtn; wait 1; " + Dialogs + "show; tap BuySlotBtn; wait 1; show; tap MsgDialogClose; tap InventoryClose; wait 1");
-		Assert.True(Value(run, 1, "SlotLock/LvReqSentense/unlockLv") != null, run.Out + "\n=====\n" + run.Err);
+		Assert.Matches("^[24]$", Value(run, 1, "SlotLock/LvReqSentense/unlockLv"));
 		Assert.Equal("You got one more stove slot!", Value(run, 2, "MsgDialog/Content/Info/Text1"));
 		Assert.Equal(36, Int(run, 1, "InventoryStats/PremiumCoins") - Int(run, 2, "InventoryStats/PremiumCoins"));
-		run = GameRun.Play(data, Tutorial.Back + "tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show");
+		run = GameRun.Play(data, Back + "tap DesignBtn; wait 1; tap ProductCreatorPage; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show");
 		Assert.DoesNotContain("SlotLock", Screen(run, 1));
 		Assert.Equal(500, Int(run, 1, "InventoryStats/Coins") - Int(run, 2, "InventoryStats/Coins"));
 	}
@@ -66,15 +88,15 @@ public class CookingAndCatalogueTests
 	[Fact]
 	public void J6_ABoughtItemCostsItsPriceStandsOnTheGridAndIsKept()
 	{
-		string data = Tutorial.PlayedThrough();
-		GameRun run = GameRun.Play(data, Tutorial.Back + "tap DesignBtn; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show; " + Dialogs
+		string data = Settled();
+		GameRun run = GameRun.Play(data, Back + "tap DesignBtn; wait 1; show; tap Item1; wait 1; tap BuyItemBtn; wait 1; show; " + Dialogs
 			+ "tap InventoryClose; wait 1; tap " + NewTable + "; wait 1; show");
 		Assert.Equal("Small Table", Value(run, 1, "Item1/itemname"));
 		int after = Int(run, 2, "InventoryStats/Coins");
 		Assert.Equal(200, Int(run, 1, "InventoryStats/Coins") - after);
 		Assert.Equal("Small Table", Value(run, 3, NewTable + "/normalNote(Clone)/Text0"));
 
-		run = GameRun.Play(data, Tutorial.Back + "tap " + NewTable + "; wait 1; show");
+		run = GameRun.Play(data, Back + "tap " + NewTable + "; wait 1; show");
 		Assert.Equal("Small Table", Value(run, 1, NewTable + "/normalNote(Clone)/Text0"));
 		Assert.InRange(Int(run, 1, "Top/Coins"), after, after + 100);
 	}

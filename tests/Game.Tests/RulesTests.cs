@@ -31,3 +31,32 @@ public class RulesTests
 		Assert.False(FlagUtils.TestFlag(FlagUtils.ClearFlag(12, 4), 4));
 	}
 }
+
+// The first commit's solidity grid, as the path manager plans on it: furniture blocks its cells.
+public class SolidityGridTests
+{
+	[Fact]
+	public void APathGoesRoundTheCellsFurnitureBlocks()
+	{
+		if (Isolated.Elsewhere(this))
+			return;
+		EngineHost.Reset();
+		PathManagerComponent manager = new GameObject("PathManager").AddComponent<PathManagerComponent>();
+		manager.m_pathTerrainComponent.m_numRows = manager.m_pathTerrainComponent.m_numColumns = 5;
+		manager.m_pathTerrainComponent.Rebuild();
+		for (int row = 0; row < 4; row++) {
+			GameObject wall = new GameObject("Wall" + row);
+			wall.transform.position = new Vector3(2.5f, 0, row + 0.5f);
+			wall.AddComponent<BoxCollider>().size = new Vector3(0.9f, 1, 0.9f);
+			wall.AddComponent<FootprintComponent>();
+		}
+		SimpleAI.Navigation.IPathRequestQuery answer = null;
+		manager.RequestPathPlan(new Vector3(0.5f, 0, 0.5f), new Vector3(4.5f, 0, 0.5f), null, q => answer = q);
+		EngineHost.Step();
+		Assert.True(answer.HasSuccessfullyCompleted());
+		SolidityGrid grid = manager.m_pathTerrainComponent.PathGrid;
+		Assert.True(grid.IsBlocked(new Vector3(2.5f, 0, 1.5f)));
+		Assert.All(answer.GetSolutionPath(), p => Assert.False(grid.IsBlocked(p)));
+		Assert.Contains(answer.GetSolutionPath(), p => p.z > 4);
+	}
+}

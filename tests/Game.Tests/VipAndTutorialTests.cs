@@ -16,8 +16,10 @@ public static class Tutorial
 	public const string Recover = "wait 6; tap StaffBtn; wait 1; tap Staff1Recover; wait 2; tap QuestCompleteClose; wait 1; "
 		+ "tap LevelUpDialogClose; wait 1; tap QuestCompleteClose; tap StaffBookClose; wait 1; show; tap MsgDialogClose";
 
-	// Back in the game later: the offline earnings dialog may open first.
-	public const string Back = "wait 3; tap OfflineEarningClose; wait 1; ";
+	// Back in the game later: the offline earnings dialog, and the level-up and quest dialogs of dishes cooked
+	// meanwhile (real time), may open first.
+	public const string Back = "wait 3; tap OfflineEarningClose; tap LevelUpDialogClose; wait 1; tap QuestCompleteClose; wait 1; "
+		+ "tap QuestCompleteClose; tap LevelUpDialogClose; tap OfflineEarningClose; wait 1; ";
 
 	static readonly Lazy<string> _Done = new Lazy<string>(() => {
 		string dir = GameRun.NewDataDir();
