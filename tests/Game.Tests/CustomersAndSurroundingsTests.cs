@@ -108,12 +108,7 @@ public class SurroundingsInProcessTests
 {
 	static void StartStore()
 	{
-		EngineHost.Reset();
-		Callbacks.Clear();
-		Scenes.Register();
-		Prefabs.Register();
-		EngineHost.PersistentDataPath = GameRun.NewDataDir();
-		EngineHost.LoadScene("initialization");
+		GameRun.StartInProcess(GameRun.NewDataDir());
 		EngineHost.Run(3);
 		Assert.NotNull(Store.CurrentStore);
 	}

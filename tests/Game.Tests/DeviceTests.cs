@@ -86,12 +86,7 @@ public class DeviceInProcessTests
 {
 	static string Start(string data = null)
 	{
-		EngineHost.Reset();
-		Callbacks.Clear();
-		Scenes.Register();
-		Prefabs.Register();
-		EngineHost.PersistentDataPath = data ?? DeviceTests.OldPlayer();
-		EngineHost.LoadScene("initialization");
+		GameRun.StartInProcess(data ?? DeviceTests.OldPlayer());
 		EngineHost.Step();
 		Do("wait 4");
 		return EngineHost.PersistentDataPath;

@@ -34,6 +34,16 @@ public sealed class GameRun
 		return new GameRun { Out = output.Result, Err = err.Result };
 	}
 
+	// Loads the first scene in this process as the start does (a test doing so runs in a process of its own: see Isolated).
+	public static void StartInProcess(string dataDir)
+	{
+		UnityEngine.EngineHost.Reset();
+		Scenes.Register();
+		Prefabs.Register();
+		UnityEngine.EngineHost.PersistentDataPath = dataDir;
+		UnityEngine.EngineHost.LoadScene("initialization");
+	}
+
 	// The last `show`'s line for an object whose path ends with the given name.
 	public string Shown(string name)
 	{

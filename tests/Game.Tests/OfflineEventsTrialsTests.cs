@@ -181,12 +181,7 @@ public class OfflineEventsTrialsInProcessTests
 {
 	static void StartStore()
 	{
-		EngineHost.Reset();
-		Callbacks.Clear();
-		Scenes.Register();
-		Prefabs.Register();
-		EngineHost.PersistentDataPath = GameRun.NewDataDir();
-		EngineHost.LoadScene("initialization");
+		GameRun.StartInProcess(GameRun.NewDataDir());
 		EngineHost.Step();
 		for (int i = 0; i < 300 && !(Store.CurrentStore && Store.CurrentStore.state == StoreState.Running); i++)
 			EngineHost.Step();

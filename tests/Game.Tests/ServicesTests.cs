@@ -222,13 +222,7 @@ public class ServicesInProcessTests
 
 	static Acknowledgments StartGame()
 	{
-		EngineHost.Reset();
-		Callbacks.Clear();
-		AppEvents.Reported.Clear();
-		Scenes.Register();
-		Prefabs.Register();
-		EngineHost.PersistentDataPath = GameRun.NewDataDir();
-		EngineHost.LoadScene("initialization");
+		GameRun.StartInProcess(GameRun.NewDataDir());
 		Acknowledgments acks = new Acknowledgments();
 		Callbacks.add(acks);
 		return acks;
