@@ -116,10 +116,10 @@ public class OfflineEventsTrialsTests
 		string[] screens = run.Out.Split("--- screen");
 		int Gain(string name) => int.Parse(screens[2].Split('\n').First(l => l.Contains(name + ": ")).Split(": ")[1])
 			- int.Parse(screens[1].Split('\n').First(l => l.Contains(name + ": ")).Split(": ")[1]);
-		// event_0: 100 coins, or (its chance) 2 premium coins; event_1: 20 exp, or 3 premium coins.
-		var gift = (Gain("Top/Coins"), Gain("Top/Exp"), Gain("Top/PremiumCoins"));
+		// event_0: 100 coins, or (its chance) 2 premium coins; event_1: 20 exp, or 3 premium coins. A quest the
+		// gift finishes may pay premium coins on top.
 		bool first = !run.Out.Contains("nothing to tap: event_0(Clone)");
-		Assert.Contains(gift, first ? new[] { (100, 0, 0), (0, 0, 2) } : new[] { (0, 20, 0), (0, 0, 3) });
+		Assert.True(first ? Gain("Top/Coins") == 100 || Gain("Top/PremiumCoins") == 2 : Gain("Top/Exp") == 20 || Gain("Top/PremiumCoins") == 3, run.Out);
 		Assert.Equal(1, Count(run.Out, "nothing to tap: event_"));
 		DateTime next = Load<InteractiveEventSaveData>(dir, "interactiveEvent_versioned.xml").nextInteractiveEventDateTime;
 		Assert.InRange(next, start.AddSeconds(300), end.AddSeconds(300));
