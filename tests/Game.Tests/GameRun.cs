@@ -44,11 +44,24 @@ public sealed class GameRun
 		UnityEngine.EngineHost.LoadScene("initialization");
 	}
 
+	// What each `show` printed, in order.
+	public string[] Screens => Out.Split("--- screen").Skip(1).ToArray();
+
 	// The last `show`'s line for an object whose path ends with the given name.
 	public string Shown(string name)
 	{
-		string block = Out.Split("--- screen").Last();
-		return block.Split('\n').Select(l => l.Trim()).LastOrDefault(l => l.Split(':')[0].EndsWith("/" + name) || l.StartsWith(name + ":"))?.Split(": ", 2)[1];
+		return Shown(Out.Split("--- screen").Last(), name);
+	}
+
+	// The text one `show` printed for an object whose path ends with the given name.
+	public static string Shown(string screen, string name)
+	{
+		return screen.Split('\n').Select(l => l.Trim()).LastOrDefault(l => l.Split(':')[0].EndsWith("/" + name) || l.StartsWith(name + ":"))?.Split(": ", 2)[1];
+	}
+
+	public static int Count(string text, string part)
+	{
+		return text.Split(part).Length - 1;
 	}
 
 	public int ShownInt(string name)

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Muneris;
 using UnityEngine;
 using Xunit;
@@ -40,11 +39,6 @@ public class OfflineEventsTrialsTests
 
 	// Buying gives exp: a level-up or a finished quest may open its dialog over the store.
 	const string Close = "tap LevelUpDialogClose; wait 1; tap QuestCompleteClose; wait 1; ";
-
-	static int Count(string text, string part)
-	{
-		return Regex.Matches(text, Regex.Escape(part)).Count;
-	}
 
 	[Fact]
 	public void AnHourAwayPaysTheComputedOfflineEarning()
@@ -120,7 +114,7 @@ public class OfflineEventsTrialsTests
 		// gift finishes may pay premium coins on top.
 		bool first = !run.Out.Contains("nothing to tap: event_0(Clone)");
 		Assert.True(first ? Gain("Top/Coins") == 100 || Gain("Top/PremiumCoins") == 2 : Gain("Top/Exp") == 20 || Gain("Top/PremiumCoins") == 3, run.Out);
-		Assert.Equal(1, Count(run.Out, "nothing to tap: event_"));
+		Assert.Equal(1, GameRun.Count(run.Out, "nothing to tap: event_"));
 		DateTime next = Load<InteractiveEventSaveData>(dir, "interactiveEvent_versioned.xml").nextInteractiveEventDateTime;
 		Assert.InRange(next, start.AddSeconds(300), end.AddSeconds(300));
 	}
@@ -165,8 +159,8 @@ public class OfflineEventsTrialsTests
 			+ "tap Item2; wait 1; tap BuyItemBtn; wait 1; " + Close + "tap PlaceItemBtn; wait 1; tap InventoryClose; wait 2; "
 			+ "tap FunctionalBtn; wait 1; tap PickAllCoinsBtn; wait 1; gui +Debug; gui +Trash; gui +Trash; wait 3; tap coin_offline; "
 			+ "wait 30; " + Close + "gui +Trash; wait 3; tap coin_offline; wait 1");
-		Assert.Equal(1, Count(run.Out, "nothing to tap: coin_offline"));
-		Assert.Equal(3, Count(run.Err, "EVENT Pick Offline Bonus Coins"));
+		Assert.Equal(1, GameRun.Count(run.Out, "nothing to tap: coin_offline"));
+		Assert.Equal(3, GameRun.Count(run.Err, "EVENT Pick Offline Bonus Coins"));
 		Assert.Contains("EVENT Functional Items - Panel Use {Item=PickAllCoins}", run.Err);
 	}
 }

@@ -26,8 +26,6 @@ public class SavesDialogsDebugTests
 		return SecurityUtils.Decrypt(Regex.Match(File.ReadAllText(File_(data, name)), "<data>(.*)</data>").Groups[1].Value);
 	}
 
-	static string[] Screens(GameRun run) { return run.Out.Split("--- screen").Skip(1).ToArray(); }
-
 	static int Items(string data) { return Regex.Matches(Save(data, "storeData"), "<ParkingItemData>").Count; }
 
 	[Fact]
@@ -101,7 +99,7 @@ public class SavesDialogsDebugTests
 			+ "tap MainMenuBtn; tap ResetDataMenuBtn; show; tap YesNoPanelNo; show; "
 			+ "tap ResetDataMenuBtn; key Escape; show; tap MainMenuDialogClose; "
 			+ "tap QuestBtn; tap QuestRefresh; tap YesNoPanelYes; wait 1; show");
-		string[] s = Screens(run);
+		string[] s = run.Screens;
 		Assert.Contains("MsgDialog/Content/Info/Text1: You received: /  5000 Coins", s[0]);
 		Assert.DoesNotContain("dialog open:", s[1]);
 		Assert.Contains("dialog open: YesNoPanel", s[2]);

@@ -48,11 +48,6 @@ public class ServicesTests
 	// Nothing listens here: the server is out of reach.
 	const string NoServer = "http://127.0.0.1:1/";
 
-	static string[] Screens(GameRun run)
-	{
-		return run.Out.Split("--- screen").Skip(1).ToArray();
-	}
-
 	static int Value(string screen, string name)
 	{
 		string line = screen.Split('\n').Select(l => l.Trim()).Last(l => l.Split(':')[0].EndsWith("/" + name));
@@ -108,7 +103,7 @@ public class ServicesTests
 			"wait 3; tap AddCoinsBtn; wait 1; tap Convert50; wait 1; show; tap VideoRewardBtn; tap OfferWallBtn; tap PurchaseDialogClose; tap ConventCoinsDialogClose; " +
 			"gui +Debug; gui +Level; wait 2; tap LevelUpDialogClose; tap QuestCompleteClose; tap ExpandAreaBtn; wait 1; tap ExpandByCoinsBtn; wait 1; show; " +
 			"tap NotEnoughCoinsConvert; wait 1; show; gui +Gems; tap NotEnoughPremiumCoinsDialogClose; wait 1; tap ExpandByCoinsBtn; wait 1; show; tap NotEnoughCoinsConvert; wait 1; show");
-		string[] s = Screens(run);
+		string[] s = run.Screens;
 		Assert.Contains("dialog open: PurchaseDialog", s[0]);
 		Assert.Equal(2000, Value(s[0], "Coins"));
 		// No ad is available, so neither ad button is shown.
@@ -172,7 +167,7 @@ public class ServicesTests
 		int coins = (int)((1000 + Price(0, 0) + 2 * Price(2, 0)) * 0.6f), gems = (int)(10 * 0.6f);
 		string data = GameRun.NewDataDir();
 		GameRun run = GameRun.Play(data, "wait 3; tap NoticeBoardClose; tap " + Bonus + "Btn; wait 3; show; tap " + Bonus + "DialogClose; tap " + Bonus + "Btn; wait 3; show", server.Url);
-		string[] s = Screens(run);
+		string[] s = run.Screens;
 		Assert.Contains("dialog open: " + Bonus + "Dialog", s[0]);
 		Assert.Equal(coins, Value(s[0], Bonus + "Dialog/Content/Info/Text1"));
 		Assert.Equal(2000 + coins, Value(s[1], "Coins"));

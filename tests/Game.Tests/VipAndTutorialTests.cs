@@ -81,33 +81,25 @@ public class VipAndTutorialTests
 		GameRun run = GameRun.Play(dir, Tutorial.Back + Gallery + "tap VIPSelectionClose; wait 1; tap MainMenuDialogClose; "
 			+ waitForVip + Gallery + "tap VIP1; wait 1; show");
 		string[] screens = run.Out.Split("--- screen");
-		Assert.Equal("Locked", Screen(screens[1], "VIP1/Lock"));
-		Assert.Contains(screens, s => Screen(s, "VIPNameText") == "Food Critic" && Screen(s, "Top/Coins") == null);
-		Assert.Contains(Enumerable.Range(1, screens.Length - 2), i => Screen(screens[i], "VIPNameText") != null
-			&& !screens[i].Contains("nothing to tap: VIPOkBtn") && Screen(screens[i + 1], "VIPNameText") == null && Screen(screens[i + 1], "Top/Coins") != null);
+		Assert.Equal("Locked", GameRun.Shown(screens[1], "VIP1/Lock"));
+		Assert.Contains(screens, s => GameRun.Shown(s, "VIPNameText") == "Food Critic" && GameRun.Shown(s, "Top/Coins") == null);
+		Assert.Contains(Enumerable.Range(1, screens.Length - 2), i => GameRun.Shown(screens[i], "VIPNameText") != null
+			&& !screens[i].Contains("nothing to tap: VIPOkBtn") && GameRun.Shown(screens[i + 1], "VIPNameText") == null && GameRun.Shown(screens[i + 1], "Top/Coins") != null);
 		Assert.DoesNotContain("(VIP VIP_1)", run.Err);
 
 		// The met VIP is unlocked with its bonuses; the others stay locked.
 		Assert.Contains("dialog open: VIPSelectionDialog", screens[^2]);
-		Assert.Null(Screen(screens[^2], "VIP1/Lock"));
-		Assert.Equal("Locked", Screen(screens[^2], "VIP2/Lock"));
+		Assert.Null(GameRun.Shown(screens[^2], "VIP1/Lock"));
+		Assert.Equal("Locked", GameRun.Shown(screens[^2], "VIP2/Lock"));
 		Assert.Equal("Food Critic", run.Shown("VIPInfo/vipName"));
 		Assert.Equal("+50", run.Shown("tipsBar/Value"));
 		Assert.Equal("+50%", run.Shown("customerFreqBar/Value"));
 
 		// Saved: after a restart it is still unlocked; the next page holds the seventh VIP, not met.
 		run = GameRun.Play(dir, Tutorial.Back + Gallery + "tap VIPNextPage; wait 1; show");
-		Assert.Null(Screen(run.Out.Split("--- screen")[1], "VIP1/Lock"));
+		Assert.Null(GameRun.Shown(run.Out.Split("--- screen")[1], "VIP1/Lock"));
 		Assert.Equal("Locked", run.Shown("VIP1/Lock"));
 		Assert.Null(run.Shown("VIP2/Lock"));
-	}
-
-	static string Screen(string screen, string name)
-	{
-		foreach (string l in screen.Split('\n'))
-			if (l.Split(':')[0].EndsWith("/" + name))
-				return l.Split(": ", 2)[1].Trim();
-		return null;
 	}
 
 	[Fact]
@@ -119,16 +111,11 @@ public class VipAndTutorialTests
 		GameSerializer.SerializeObject(Enumerable.Range(0, 18).Select(i => new TutorSaveData { isFinished = true }).ToList(),
 			Path.Combine(dir, "TutorSaveData_versioned.xml"), true);
 		GameRun run = GameRun.Play(dir, "wait 1; tap StaffBtn; wait 1; tap StaffBookClose; wait 1; tap StaffBtn; wait 1; tap StaffBookClose; wait 85");
-		Assert.True(Count(run.Err, "comes in at the door") >= 4);
-		Assert.Equal(2, Count(run.Err, "TOAST: No food left!"));
-		Assert.Equal(1, Count(run.Err, "TOAST: Train staff"));
+		Assert.True(GameRun.Count(run.Err, "comes in at the door") >= 4);
+		Assert.Equal(2, GameRun.Count(run.Err, "TOAST: No food left!"));
+		Assert.Equal(1, GameRun.Count(run.Err, "TOAST: Train staff"));
 
 		run = GameRun.Play(dir, "wait 1; tap StaffBtn; wait 1");
-		Assert.Equal(0, Count(run.Err, "TOAST: Train staff"));
-	}
-
-	static int Count(string s, string part)
-	{
-		return s.Split(part).Length - 1;
+		Assert.Equal(0, GameRun.Count(run.Err, "TOAST: Train staff"));
 	}
 }
