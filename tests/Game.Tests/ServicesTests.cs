@@ -146,7 +146,7 @@ public class ServicesTests
 	[Fact]
 	public void VisitingANeighbourGoesAsFarAsItsServerCallAndLeavesTheGameUsable()
 	{
-		GameRun run = GameRun.Play(Tutorial.PlayedThrough(), "wait 2; tap OfflineEarningClose; wait 1; tap LikeBtn; tap NeighbourBtn; wait 3; tap NeighbourBtn; wait 1; tap AddCoinsBtn; wait 1; show", NoServer);
+		GameRun run = GameRun.Play(Tutorial.PlayedThrough(), Tutorial.Back + "tap LikeBtn; tap NeighbourBtn; wait 3; tap NeighbourBtn; wait 1; tap AddCoinsBtn; wait 1; show", NoServer);
 		// Only a neighbour's store can be liked.
 		Assert.Contains("nothing to tap: LikeBtn", run.Out);
 		Assert.Contains("TOAST: " + Language.Get("STORE_VISITING_NEIGHBOUR"), run.Err);
