@@ -30,6 +30,11 @@ public static class Commands
 				Console.WriteLine("no alert with " + rest);
 			EngineHost.Step();
 			break;
+		case "message":
+			EngineHost.Step();
+			Muneris.Messaging.Messages.Deliver(w[1], (w[2], int.Parse(w[3]), Enum.Parse<Muneris.Virtualitem.VirtualItemType>(w[4], true)));
+			EngineHost.Step();
+			break;
 		case "show": Show(); break;
 		case "pause": EngineHost.Pause(true); break;
 		case "resume": EngineHost.Pause(false); EngineHost.Step(); break;
@@ -55,6 +60,15 @@ public static class Commands
 			if ((p.contentContainer != null ? p.contentContainer : p.gameObject).activeInHierarchy)
 				Console.WriteLine("dialog open: " + p.name);
 		}
+		foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(a => a.isPlaying))
+			Console.WriteLine("audio: " + PathOf(a.transform) + " " + a.clip.name);
+		foreach (EnviromentMovingObjSystem m in UnityEngine.Object.FindObjectsOfType(typeof(EnviromentMovingObjSystem)).Cast<EnviromentMovingObjSystem>())
+			foreach (Transform t in m.transform)
+				if (t.gameObject.activeInHierarchy && t.GetComponent<EnviromentMovingObjController>() != null)
+					Console.WriteLine("moving: " + PathOf(t) + " at " + t.position);
+		foreach (GameObject place in EnviromentSystem.GrowPlaceDatas.Values.Where(g => g != null))
+			foreach (Transform t in place.transform)
+				Console.WriteLine("building: " + t.name + " at " + place.name);
 		if (Prime31.EtceteraAndroid.CurrentAlert != null)
 			Console.WriteLine("alert: " + Prime31.EtceteraAndroid.CurrentAlert);
 	}

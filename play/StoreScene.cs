@@ -125,6 +125,8 @@ public static class StoreScene
 		AudioController ac = audio.AddComponent<AudioController>();
 		ac.BGMs = Enumerable.Range(0, 4).Select(i => new AudioClip { name = "bgm" + i }).ToArray();
 		ac.SFXs = Enumerable.Range(0, 24).Select(i => new AudioClip { name = "sfx" + i }).ToArray();
+		ac.as_BGM = audio.AddComponent<AudioSource>();
+		ac.as_BGM.loop = true;
 
 		GameObject ui = Wire.Obj("UI", null, UiLayer);
 		_ui = ui.transform;
@@ -163,6 +165,7 @@ public static class StoreScene
 		orbit.distance_orthographic = 6;
 		orbit.minDistance_orthographic = 2;
 		orbit.maxDistance_orthographic = 9;
+		orbit.zoomSensitivity = 10;
 		orbit.minOffset = new Vector2(-60, -60);
 		orbit.maxOffset = new Vector2(40, 40);
 		orbit.xMinLimit = -720;
@@ -501,6 +504,8 @@ public static class StoreScene
 
 		p = Panel(GameDialogPanelType.VIPSelectionDialog, "", false);
 		vipDialog.vipSelectionDialog = p.contentContainer;
+		vipDialog.vipMat = new Material { name = "vip" };
+		vipDialog.tranMat = new Material { name = "transparent" };
 		vipDialog.vipSelectionBtn = Enumerable.Range(1, 6).Select(i => Btn<VIPDialogSelectionBtn>("VIP" + i, C(p), b => {
 			b.vipDialogController = vipDialog;
 			b.btnIcon = Wire.Add<MeshRenderer>("Icon", b.transform);

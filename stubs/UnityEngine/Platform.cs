@@ -77,8 +77,8 @@ namespace UnityEngine
 	{
 		static int level = 2;
 		public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		public static void SetQualityLevel(int index) => level = index;
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
+		public static void SetQualityLevel(int index) { level = index; Debug.Log("QUALITY " + names[index]); }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) => SetQualityLevel(index);
 		public static int GetQualityLevel() => level;
 	}
 
@@ -181,15 +181,19 @@ namespace UnityEngine
 		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 	}
 
-	// The Android bridge: every call is recorded in EngineHost.AndroidLog; java.util.Locale answers from this machine.
+	// The Android bridge: every call is recorded in EngineHost.AndroidLog and, but for java.util.Locale, in the log;
+	// java.util.Locale answers from this machine.
 	public class AndroidJavaObject : IDisposable
 	{
 		internal readonly string cls;
 		public AndroidJavaObject(string className, params object[] args) { cls = className; }
 		static object Answer(string cls, string method, Type t, object[] args)
 		{
+			string call = method + "(" + string.Join(", ", Array.ConvertAll(args ?? new object[0], a => a?.ToString() ?? "null")) + ")";
 			lock (EngineHost.AndroidLog)
-				EngineHost.AndroidLog.Add(method + "(" + string.Join(", ", Array.ConvertAll(args ?? new object[0], a => a?.ToString() ?? "null")) + ")");
+				EngineHost.AndroidLog.Add(call);
+			if (cls != "java.util.Locale")
+				Debug.Log("ANDROID " + call);
 			var c = CultureInfo.CurrentUICulture;
 			if (cls == "java.util.Locale")
 				switch (method)

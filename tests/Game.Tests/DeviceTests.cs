@@ -109,7 +109,11 @@ public class DeviceInProcessTests
 		Assert.Equal(315f, Camera.main.transform.eulerAngles.y, 1);
 		Do("hold ZoomInBtn 1; wait 1");
 		Assert.InRange(Camera.main.orthographicSize, 2f, 3f);
-		Do("hold ZoomOutBtn 1; tap FreeCamBtn");
+		Do("hold ZoomOutBtn 1; wait 1");
+		float size = Camera.main.orthographicSize;
+		Do("pinch 300; wait 1");
+		Assert.InRange(size - Camera.main.orthographicSize, 1f, 7f);
+		Do("tap FreeCamBtn");
 		Assert.True(GameObject.Find("FreeRotateBtn").activeInHierarchy);
 		Vector3 table = GameObject.Find("0_0@4_4").transform.position;
 		Do("tap 0_0@4_4; tap 0_0@4_4; wait 1");

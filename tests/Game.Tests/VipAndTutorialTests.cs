@@ -95,11 +95,15 @@ public class VipAndTutorialTests
 		Assert.Equal("+50", run.Shown("tipsBar/Value"));
 		Assert.Equal("+50%", run.Shown("customerFreqBar/Value"));
 
-		// Saved: after a restart it is still unlocked; the next page holds the seventh VIP, not met.
-		run = GameRun.Play(dir, Tutorial.Back + Gallery + "tap VIPNextPage; wait 1; show");
-		Assert.Null(GameRun.Shown(run.Out.Split("--- screen")[1], "VIP1/Lock"));
-		Assert.Equal("Locked", run.Shown("VIP1/Lock"));
-		Assert.Null(run.Shown("VIP2/Lock"));
+		// Saved: after a restart it is still unlocked; the next page holds the seventh VIP, not met, and the first
+		// page comes back as it was.
+		run = GameRun.Play(dir, Tutorial.Back + Gallery + "tap VIPNextPage; wait 1; show; tap VIPPrevPage; wait 1; show");
+		screens = run.Screens;
+		Assert.Null(GameRun.Shown(screens[0], "VIP1/Lock"));
+		Assert.Equal("Locked", GameRun.Shown(screens[1], "VIP1/Lock"));
+		Assert.Null(GameRun.Shown(screens[1], "VIP2/Lock"));
+		Assert.Equal(screens[0].Split('\n').Where(l => l.Contains("/VIP")), screens[2].Split('\n').Where(l => l.Contains("/VIP")));
+		Assert.DoesNotContain("Exception", run.Err);
 	}
 
 	[Fact]
