@@ -42,6 +42,10 @@ public class FingerManager : MonoBehaviour {
 		return enabled && _fingerTargets.Count > 0;
 	}
 
+	public bool isHoldingFinger(int fingerId) {
+		return enabled && _fingerTargets.ContainsKey(fingerId);
+	}
+
 	public float getDepth() {
 		return _cam ? _cam.depth : 0f;
 	}
@@ -75,7 +79,7 @@ public class FingerManager : MonoBehaviour {
 
 		if (t.phase == TouchPhase.Began) {
 			_fingerTargets.Remove(t.fingerId);
-			if (!FingerManagerSystem.IsTakenAbove(this, t.position) && Physics.Raycast(ray, out hit, Mathf.Infinity, getMask())) {
+			if (!FingerManagerSystem.IsTakenAbove(this, t) && Physics.Raycast(ray, out hit, Mathf.Infinity, getMask())) {
 				_fingerTargets[t.fingerId] = hit.collider;
 				send(hit.collider, "FingerBegin", t, hit.point);
 			}

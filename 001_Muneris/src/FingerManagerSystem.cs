@@ -34,12 +34,12 @@ public static class FingerManagerSystem {
 	}
 
 	/// <summary>
-	/// True when a manager drawn above fm (higher camera depth) has an object under pos, so the
-	/// touch stops at the upper layer.
+	/// True when a manager drawn above fm (higher camera depth) holds the finger or has an object
+	/// under it, so the touch stops at the upper layer.
 	/// </summary>
-	public static bool IsTakenAbove(FingerManager fm, Vector2 pos) {
+	public static bool IsTakenAbove(FingerManager fm, Touch t) {
 		foreach (FingerManager other in _Managers) {
-			if (other != fm && other.getDepth() > fm.getDepth() && other.hitsAt(pos)) {
+			if (other != fm && other.getDepth() > fm.getDepth() && (other.isHoldingFinger(t.fingerId) || other.hitsAt(t.position))) {
 				return true;
 			}
 		}

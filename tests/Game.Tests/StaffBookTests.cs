@@ -138,4 +138,14 @@ public class StaffBookTests
 		Assert.InRange(Seconds(run.Shown("StaffCard2/timerRemainAText")), 2020, 2040);
 		Assert.Null(run.Shown("StaffCard1/sleepingTimer/sleepingText"));
 	}
+
+	[Fact]
+	public void ARecoverTapDoesNotAlsoSelectTheStoveBehindTheBook()
+	{
+		GameRun run = GameRun.Play(Seed(Hired("waiter0", StaffDutyState.Working, true, -10, -10)),
+			"wait 2; tap StaffBtn; wait 1; tap Staff1Recover; wait 1; show; tap StaffBookClose; wait 1; tap 6_0@1_0; wait 1; show");
+		Assert.DoesNotContain("nothing to tap", run.Out);
+		Assert.DoesNotContain("actionNote", run.Screens[0]);
+		Assert.Contains("6_0@1_0/actionNote(Clone)/Text0: Tap again to", run.Screens[1]);
+	}
 }
