@@ -95,6 +95,16 @@ public class CustomersTests
 		Assert.Contains("EVENT Pick Online Bonus Coins {}", log);
 		Assert.Contains("eff_gainCoins(Clone)/Text: +" + 5 * run.ShownInt("Top/Level") + "\n", run.Out.Split("--- screen").Last());
 	}
+
+	[Fact]
+	public void DesignModeSendsASeatedCustomerOutAndCustomersComeBackAfterIt()
+	{
+		// The first customer waits at the table from about 10 s to 17 s.
+		GameRun run = PlayPastTutorial("wait 7; tap DesignBtn; wait 1; tap InventoryClose; wait 30");
+		Assert.DoesNotContain("Exception", run.Err);
+		Assert.Contains("customer_0#1 goes out through the door", run.Err);
+		Assert.Contains("#2 comes in at the door", run.Err);
+	}
 }
 
 [CollectionDefinition("Surroundings in-process", DisableParallelization = true)]

@@ -578,6 +578,7 @@ public class Store : MonoBehaviour {
 			if (c.vipData != null) {
 				cancelVIPEffect(c.vipData);
 			}
+			c.enabled = false;
 			c.destroy();
 		}
 	}
