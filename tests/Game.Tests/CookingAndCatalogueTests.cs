@@ -102,6 +102,21 @@ public class CookingAndCatalogueTests
 	}
 
 	[Fact]
+	public void TheWallPagesBrowseAndAnItemOfTheSecondIsBoughtAndPlaced()
+	{
+		GameRun run = GameRun.Play(PastTutorial(), "wait 2; tap DesignBtn; wait 1; tap WallPage; wait 1; tap InventoryPrevPage; show; "
+			+ "tap InventoryNextPage; wait 1; tap InventoryNextPage; show; tap InventoryPrevPage; wait 1; show; tap InventoryNextPage; wait 1; "
+			+ "tap Item1; wait 1; tap BuyItemBtn; wait 1; " + Dialogs + "tap InventoryPrevPage; wait 1; show");
+		Assert.Equal(new[] { "InventoryPrevPage", "InventoryNextPage" }, run.Out.Split('\n').Where(l => l.StartsWith("nothing to tap: Inventory")).Select(l => l.Substring(16)));
+		Assert.Equal("Green Wall", Value(run, 1, "Item6/itemname"));
+		Assert.Equal("Blue Wall", Value(run, 2, "Item1/itemname"));
+		Assert.Null(Value(run, 2, "Item2/itemname"));
+		Assert.Equal("White Wall", Value(run, 3, "Item1/itemname"));
+		Assert.Equal(1750, Int(run, 4, "InventoryStats/Coins"));
+		Assert.Equal("1", Value(run, 4, "Item1/storeIcon/numOfStored"));
+	}
+
+	[Fact]
 	public void TooFewCoinsALockedItemAndUsedUpSlotsBuyNothing()
 	{
 		// Two host tables (1000 each) spend the 2000 coins; then a small table (200) is too dear. The big table
