@@ -88,8 +88,9 @@ public class ProductSystem {
 	}
 
 	/// <summary>
-	/// The product a creator cooks next: the one unlocked last at the player's level that the
-	/// player can pay for, else the cheapest unlocked one; null when it has none.
+	/// The product a creator cooks next: one that an active cooking quest asks for and the player
+	/// can pay for, else the one unlocked last at the player's level that the player can pay for,
+	/// else the cheapest unlocked one; null when it has none.
 	/// </summary>
 	public static ProductGenericData GetProductToMake(string creatorItemIndex) {
 		Init();
@@ -101,11 +102,23 @@ public class ProductSystem {
 			if (cheapest == null || pgd.cost < cheapest.cost) {
 				cheapest = pgd;
 			}
+			if (GameController.CanSpendCoins(CurrencyType.BasicCoin, pgd.cost) && isAskedForByQuest(pgd)) {
+				return pgd;
+			}
 			if (GameController.CanSpendCoins(CurrencyType.BasicCoin, pgd.cost) && (best == null || pgd.unlockLevel >= best.unlockLevel)) {
 				best = pgd;
 			}
 		}
 		return best != null ? best : cheapest;
+	}
+
+	static bool isAskedForByQuest(ProductGenericData pgd) {
+		foreach (Quest q in QuestSystem.GetActiveQuests().Values) {
+			if (q.questInfo.type == "Cooking" && q.questInfo.targetID == GameData.GetFullItemID(pgd.categoryIndex, pgd.itemIndex)) {
+				return true;
+			}
+		}
+		return false;
 	}
 
 	static int getProductLevel(string categoryIndex, string itemIndex) {

@@ -98,4 +98,20 @@ public class LevelAndQuestTests
 		Assert.DoesNotContain("Q_OLD_0", saved);
 		Assert.Contains("<ID>Q_COOK_0</ID><numCompletedSteps>0</numCompletedSteps><numCompletedTimes>0</numCompletedTimes><isActive>true</isActive>", saved);
 	}
+
+	[Fact]
+	public void TheStoveCooksTheDishACookingQuestAsksForSoTheQuestIsFinished()
+	{
+		// At level 2 the stove also has soup; the pancake quest is at 2/3 once the tutorial's second batch is done.
+		string data = Tutorial.PlayedThrough();
+		System.Threading.Thread.Sleep(10500);
+		GameRun run = GameRun.Play(data, Tutorial.Back + "tap 6_0@1_0; wait 1; show; tap 6_0@1_0; wait 1");
+		Assert.Equal(2, run.ShownInt("Top/Level"));
+		Assert.Equal("Tap again to / Pancakes 20 Coins", run.Shown("6_0@1_0/actionNote(Clone)/Text0"));
+		System.Threading.Thread.Sleep(10500);
+		run = GameRun.Play(data, "wait 2; show; tap QuestCompleteClose; tap ProductLevelUpDialogClose; tap OfflineEarningClose; wait 1; tap 6_0@1_0; wait 1; show");
+		Assert.Equal("3/3", GameRun.Shown(run.Screens[0], "CompletedQuest/progressingText"));
+		Assert.Equal("Cook pancakes 3 / times.", GameRun.Shown(run.Screens[0], "CompletedQuest/descText"));
+		Assert.Equal("Tap again to / Soup 40 Coins", run.Shown("6_0@1_0/actionNote(Clone)/Text0"));
+	}
 }
