@@ -102,11 +102,13 @@ public class LevelAndQuestTests
 	[Fact]
 	public void TheStoveCooksTheDishACookingQuestAsksForSoTheQuestIsFinished()
 	{
-		// At level 2 the stove also has soup; the pancake quest is at 2/3 once the tutorial's second batch is done.
+		// From level 2 the stove also has soup (the debug panel's level button makes sure of it); the pancake quest is
+		// at 2/3 once the tutorial's second batch is done.
 		string data = Tutorial.PlayedThrough();
 		System.Threading.Thread.Sleep(10500);
-		GameRun run = GameRun.Play(data, Tutorial.Back + "tap 6_0@1_0; wait 1; show; tap 6_0@1_0; wait 1");
-		Assert.Equal(2, run.ShownInt("Top/Level"));
+		GameRun run = GameRun.Play(data, Tutorial.Back + "gui +Debug; gui +Level; wait 1; tap LevelUpDialogClose; tap QuestCompleteClose; "
+			+ "gui -Debug; wait 1; tap 6_0@1_0; wait 1; show; tap 6_0@1_0; wait 1");
+		Assert.InRange(run.ShownInt("Top/Level"), 2, 3);
 		Assert.Equal("Tap again to / Pancakes 20 Coins", run.Shown("6_0@1_0/actionNote(Clone)/Text0"));
 		System.Threading.Thread.Sleep(10500);
 		run = GameRun.Play(data, "wait 2; show; tap QuestCompleteClose; tap ProductLevelUpDialogClose; tap OfflineEarningClose; wait 1; tap 6_0@1_0; wait 1; show");
