@@ -102,11 +102,13 @@ public class ProductSystem {
 			if (cheapest == null || pgd.cost < cheapest.cost) {
 				cheapest = pgd;
 			}
-			if (GameController.CanSpendCoins(CurrencyType.BasicCoin, pgd.cost) && isAskedForByQuest(pgd)) {
-				return pgd;
-			}
-			if (GameController.CanSpendCoins(CurrencyType.BasicCoin, pgd.cost) && (best == null || pgd.unlockLevel >= best.unlockLevel)) {
-				best = pgd;
+			if (GameController.CanSpendCoins(CurrencyType.BasicCoin, pgd.cost)) {
+				if (isAskedForByQuest(pgd)) {
+					return pgd;
+				}
+				if (best == null || pgd.unlockLevel >= best.unlockLevel) {
+					best = pgd;
+				}
 			}
 		}
 		return best != null ? best : cheapest;
