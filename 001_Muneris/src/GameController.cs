@@ -463,6 +463,7 @@ public class GameController : MonoBehaviour {
 	
 	public void LateUpdate() {
 		if ( GameData.IsCriticalDataCorrupted && (!_IsFetchingDataFromServer) ) {
+			_IsFetchingDataFromServer = true;
 			UnityEngine.Debug.Log("## Found corrupted data ##");
 			FlurryController.LogEvent("Sync: Found local corrupted data, sync from server");
 		}
@@ -779,13 +780,12 @@ public class GameController : MonoBehaviour {
 			if(!GameData.GameStatisticsDatas.isAskedForRate.ContainsKey(CurrentPlatformSetting.version)){
 				GameData.GameStatisticsDatas.isAskedForRate.Add(CurrentPlatformSetting.version, false);
 			}
-			// Asks only on every third login count, and loginTimes rises only when the prompt is
-			// shown, so the count stays the same until a prompt appears. The cooldown also has to
-			// have expired.
+			// Asks only on every third login count; loginTimes rises on every check, shown or not.
+			// The cooldown also has to have expired.
 			if(GameData.GameStatisticsDatas.isAskedForRate[CurrentPlatformSetting.version] == false && GameData.GameStatisticsDatas.loginTimes %3 == 0 && TimeManager.GetRemainingTime(GameData.GameStatisticsDatas.nextDisplayAskForReviewTime) <= 0 ){
 				EtceteraAndroid.askForReviewNow(Language.Get("STORE_RATE"), Language.Get("STORE_RATE") + Language.Get(CurrentPlatformSetting.appTitleID) +"! "+ Language.Get("THANKYOU") + "!", CurrentPlatformSetting.currentPlatform == Platform.Vendor);
-			GameData.GameStatisticsDatas.loginTimes++;
 			}
+			GameData.GameStatisticsDatas.loginTimes++;
 			GameData.SaveGameStatisticsData();
 		}
 	}
@@ -1188,10 +1188,10 @@ public class GameController : MonoBehaviour {
 			return;
 		}
 		
-		// Each delegate goes to its own button: yesAction for Yes, noAction for No.
-		// Handlers add up across calls and are never removed here.
-		ManagePanelMaps[gdpt].dialogInfo.yesAction += yesAction;
-		ManagePanelMaps[gdpt].dialogInfo.noAction += noAction;
+		// Each delegate goes to its own button: yesAction for Yes, noAction for No. They replace
+		// the actions of an earlier call, so a dialog closed without an answer leaves none behind.
+		ManagePanelMaps[gdpt].dialogInfo.yesAction = yesAction;
+		ManagePanelMaps[gdpt].dialogInfo.noAction = noAction;
 		
 		ShowManagePanel(gdpt, 0, msg, msg2, TweeningType.Hide);
 	}

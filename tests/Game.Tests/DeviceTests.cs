@@ -92,7 +92,7 @@ public class DeviceInProcessTests
 		return EngineHost.PersistentDataPath;
 	}
 
-	static void Do(string commands)
+	internal static void Do(string commands)
 	{
 		foreach (string c in commands.Split("; "))
 			Commands.Run(c);
@@ -208,8 +208,15 @@ public class DeviceInProcessTests
 		Assert.Equal(gems, GameData.CurrentPlayerData.premiumCoins);
 		GameStatistics stats = GameData.GameStatisticsDatas;
 		Assert.Equal(answer == "Never", stats.isAskedForRate[CurrentPlatformSetting.version]);
-		if (answer == "Later")
+		if (answer == "Later") {
 			Assert.InRange(stats.nextDisplayAskForReviewTime, DateTime.Now.AddHours(7.9), DateTime.Now.AddHours(8));
+			// Once the eight hours are over, every third login asks again.
+			stats.nextDisplayAskForReviewTime = DateTime.Now;
+			Do("pause; resume; pause; resume");
+			Assert.Null(Prime31.EtceteraAndroid.CurrentAlert);
+			Do("pause; resume");
+			Assert.NotNull(Prime31.EtceteraAndroid.CurrentAlert);
+		}
 	}
 
 	[Fact]

@@ -59,6 +59,7 @@ public class SavesDialogsDebugTests
 		Assert.Equal(2000, run.ShownInt("Top/Coins"));
 		Assert.Contains("Data Recovery {Data Type=Player Data}", run.Err);
 		Assert.Contains("Data Recovery {Data Type=Options Data}", run.Err);
+		Assert.Equal(1, GameRun.Count(run.Err, "## Found corrupted data ##"));
 		Assert.DoesNotContain("NullReferenceException", run.Err);
 		foreach (string name in new[] { "playerData", "OptionsData", "TimedRewardDatas" })
 			Assert.Equal(-100, Version(data, name));
@@ -98,6 +99,7 @@ public class SavesDialogsDebugTests
 			+ "tap MsgDialogClose; tap ConventCoinsDialogClose; show; "
 			+ "tap MainMenuBtn; tap ResetDataMenuBtn; show; tap YesNoPanelNo; show; "
 			+ "tap ResetDataMenuBtn; key Escape; show; tap MainMenuDialogClose; "
+			+ "tap MainMenuBtn; tap ResetDataMenuBtn; gui +Level; wait 1; tap LevelUpDialogClose; tap QuestCompleteClose; "
 			+ "tap QuestBtn; tap QuestRefresh; tap YesNoPanelYes; wait 1; show");
 		string[] s = run.Screens;
 		Assert.Contains("MsgDialog/Content/Info/Text1: You received: /  5000 Coins", s[0]);
@@ -107,7 +109,7 @@ public class SavesDialogsDebugTests
 		Assert.Contains("dialog open: MainMenuDialog", s[3]);
 		Assert.Contains("Top/Coins: 17000", s[3]);
 		Assert.DoesNotContain("dialog open: YesNoPanel", s[4]);
-		// The reset dialog closed by No and by the back key left nothing behind for the refresh's Yes.
+		// The reset dialog closed by No, by the back key and by a level-up left nothing behind for the refresh's Yes.
 		Assert.Equal(16000, run.ShownInt("Top/Coins"));
 		Assert.Null(run.Shown("TutorTip/TextBox/Text"));
 		Assert.DoesNotContain("dialog open: YesNoPanel", s[5]);
