@@ -82,10 +82,9 @@ public class LikedButton : MonoBehaviour
 								int pendingExtraLikes = numLikes - GameData.CurrentPlayerData.numBeingLikes;
 								if (pendingExtraLikes > 0)
 								{
-									// Replaces rather than adds to any unclaimed amount, so likes
-									// pending from an earlier sync are not counted twice once the
-									// stored count is raised.
-									GameData.CurrentPlayerData.numLikesToClaim = pendingExtraLikes;
+									// Adds to any amount still unclaimed from an earlier sync; the
+									// stored count is raised with it, so each like counts once.
+									GameData.CurrentPlayerData.numLikesToClaim += pendingExtraLikes;
 									// Stored together with the claimable amount and saved at once,
 									// so a restart does not re-grant the same difference.
 									GameData.CurrentPlayerData.numBeingLikes = numLikes;

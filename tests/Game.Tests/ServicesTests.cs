@@ -129,6 +129,14 @@ public class ServicesTests
 		run = GameRun.Play(data, "wait 3; tap LikedBtn; wait 1; tap coin_premium; wait 1; show", server.Url);
 		Assert.Equal(7, run.ShownInt("LikedBtn/Likes"));
 		Assert.Equal(27, run.ShownInt("Top/PremiumCoins"));
+
+		// Likes left unclaimed add up with those of a later sync.
+		server.Put(CurrentPlatformSetting.bundleID, SystemInfo.deviceUniqueIdentifier, "NumLikes", "10");
+		GameRun.Play(data, "wait 3", server.Url);
+		server.Put(CurrentPlatformSetting.bundleID, SystemInfo.deviceUniqueIdentifier, "NumLikes", "12");
+		run = GameRun.Play(data, "wait 3; tap LikedBtn; wait 1; tap coin_premium; wait 1; show", server.Url);
+		Assert.Equal(12, run.ShownInt("LikedBtn/Likes"));
+		Assert.Equal(32, run.ShownInt("Top/PremiumCoins"));
 	}
 
 	[Fact]
