@@ -233,9 +233,8 @@ public class StaffBookController : MonoBehaviour
     public void finishTutor(int step)
     {
         TutorSystem.FinishedTutorStep(step);
-        // The prompts are only rebuilt if the step still reads as unfinished after
-        // FinishedTutorStep is called.
-        if (!TutorSystem.CheckTutorFinish(step))
+        // The prompts are rebuilt for the next step once this one reads as finished.
+        if (TutorSystem.CheckTutorFinish(step))
         {
             createTutor();
         }
@@ -483,13 +482,13 @@ public class StaffBookController : MonoBehaviour
                 OnCloseStaffBook();
             }
 
-            // Closing finishes step 9 if it is still pending; otherwise any remaining tutorial up
-            // to 17 is completed.
+            // Closing finishes step 9 if it is still pending; once step 16 is done it finishes
+            // the tutorial with step 17.
             if (!TutorSystem.CheckTutorFinish(9))
             {
                 finishTutor(9);
             }
-            else if (!TutorSystem.CheckTutorFinish(17))
+            else if (TutorSystem.CheckTutorFinish(16) && !TutorSystem.CheckTutorFinish(17))
             {
                 finishAllTutor();
             }

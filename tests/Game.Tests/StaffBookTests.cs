@@ -9,8 +9,14 @@ public class StaffBookTests
 	// A player past the tutorial (the duty switch needs that) with these staff hired, written by the game's own serializer.
 	static string Seed(params StaffSaveData[] staff)
 	{
+		return Seed(18, staff);
+	}
+
+	// The same with only the first tutorial steps finished.
+	static string Seed(int tutorStepsDone, params StaffSaveData[] staff)
+	{
 		string data = GameRun.NewDataDir();
-		GameSerializer.SerializeObject(Enumerable.Range(0, 18).Select(i => new TutorSaveData { isFinished = true }).ToList(),
+		GameSerializer.SerializeObject(Enumerable.Range(0, 18).Select(i => new TutorSaveData { isFinished = i < tutorStepsDone }).ToList(),
 			Path.Combine(data, "TutorSaveData_versioned.xml"), true);
 		SerializableDictionary<string, StaffSaveData> saves = new SerializableDictionary<string, StaffSaveData>();
 		foreach (StaffSaveData s in staff)
@@ -137,6 +143,18 @@ public class StaffBookTests
 		Assert.InRange(Seconds(run.Shown("StaffCard1/timerRemainAText")), 2080, 2100);
 		Assert.InRange(Seconds(run.Shown("StaffCard2/timerRemainAText")), 2020, 2040);
 		Assert.Null(run.Shown("StaffCard1/sleepingTimer/sleepingText"));
+	}
+
+	[Fact]
+	public void TheBookEndsTheTutorialOnlyAfterItsStaffStep()
+	{
+		// Step 15 opens the book. Closed before the rested waiter is woken (step 16), the tutorial goes on; woken,
+		// closing the book ends it.
+		GameRun run = GameRun.Play(Seed(15, Hired("waiter0", StaffDutyState.Sleeping, true, -200, -1)),
+			"wait 6; tap StaffBtn; wait 1; tap StaffBookClose; wait 1; show; tap StaffBtn; wait 1; tap Staff1WakeUp; wait 2; tap StaffBookClose; wait 1; show");
+		Assert.DoesNotContain("nothing to tap", run.Out);
+		Assert.DoesNotContain("You finished the tutorial!", run.Screens[0]);
+		Assert.Contains("You finished the tutorial!", run.Screens[1]);
 	}
 
 	[Fact]
