@@ -22,7 +22,7 @@ public class InventoryItemSelectionBtn : GUI3D{
 	private Vector3 clickedStartPoint;
 	private Vector3 movePosition;
 	/// <summary>
-	/// A move beyond 0.2 units on x or y counts as a drag and ends the touch early.
+	/// A move beyond 0.2 units on x or y counts as a drag and cancels the selection.
 	/// </summary>
 	private float countSelect = 0.2f;
 	
@@ -46,7 +46,7 @@ public class InventoryItemSelectionBtn : GUI3D{
 
 	void ClickButton(FingerTouch fingerTouch){
         pressed();
-		// Clears after one fire, so a drag end and a later FingerEnd trigger the selection just
+		// Clears after one fire or a drag, so a later FingerEnd triggers the selection at most
 		// once.
 		_canSelected = true;
 		
@@ -64,7 +64,8 @@ public class InventoryItemSelectionBtn : GUI3D{
             
 		//check offset
 		if(Mathf.Abs(movePosition.x - clickedStartPoint.x) > countSelect || Mathf.Abs(movePosition.y - clickedStartPoint.y) > countSelect) {
-             touchEndAction();
+             _canSelected = false;
+             touchCancelAction();
          }
 	}
 	

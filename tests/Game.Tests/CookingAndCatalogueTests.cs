@@ -12,7 +12,7 @@ public class CookingAndCatalogueTests
 	const string Stove = "6_0@1_0", Counter = "7_0@3_0", HostTable = "0_2@2_7", Table = "0_0@4_4", NewTable = "0_0@3_3";
 
 	// A player past the tutorial, written by the game's own serializer.
-	static string PastTutorial()
+	internal static string PastTutorial()
 	{
 		string data = GameRun.NewDataDir();
 		GameSerializer.SerializeObject(Enumerable.Range(0, 18).Select(i => new TutorSaveData { isFinished = true }).ToList(),
@@ -173,5 +173,32 @@ public class CookingAndCatalogueTests
 		Assert.DoesNotContain("Expand to 10x8", Screen(run, 2));
 		Assert.Contains("Item1/itemname: Expand to 11x9", Screen(run, 2));
 		Assert.Contains("Expand to 11x9!", Screen(run, 3));
+	}
+}
+
+[CollectionDefinition("Catalogue in-process", DisableParallelization = true)]
+public class CatalogueInProcessCollection
+{
+}
+
+[Collection("Catalogue in-process")]
+public class CatalogueInProcessTests
+{
+	[Fact]
+	public void J6_AFingerDraggedAcrossAnItemDoesNotSelectIt()
+	{
+		if (Isolated.Elsewhere(this))
+			return;
+		GameRun.StartInProcess(CookingAndCatalogueTests.PastTutorial());
+		DeviceInProcessTests.Do("wait 2; tap DesignBtn; wait 1");
+		UnityEngine.Collider item = UnityEngine.GameObject.Find("Item1").GetComponent<UnityEngine.Collider>();
+		UnityEngine.Camera cam = UnityEngine.Object.FindObjectsOfType<UnityEngine.Camera>()
+			.Where(c => c.enabled && (c.cullingMask & (1 << item.gameObject.layer)) != 0).OrderByDescending(c => c.depth).First();
+		UnityEngine.Vector3 from = cam.WorldToScreenPoint(item.bounds.center + UnityEngine.Vector3.left * 0.3f);
+		UnityEngine.Vector3 to = cam.WorldToScreenPoint(item.bounds.center + UnityEngine.Vector3.right * 0.3f);
+		DeviceInProcessTests.Do(FormattableString.Invariant($"swipe {from.x} {from.y} {to.x} {to.y}; wait 1"));
+		Assert.Null(UnityEngine.GameObject.Find("BuyItemBtn"));
+		DeviceInProcessTests.Do("tap Item1; wait 1");
+		Assert.NotNull(UnityEngine.GameObject.Find("BuyItemBtn"));
 	}
 }
