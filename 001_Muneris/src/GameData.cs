@@ -390,9 +390,9 @@ public class GameData
 
     static void RetrievePickupDatasNeighbourTime()
     {
-        // Runs only when the offline system generated neighbour rewards. Otherwise the loaded time
-        // stays.
-        if (GenOfflineRewardSystem.DidGenNeighbourRewards)
+        // Runs only when the offline system generated neighbour rewards and the save was read.
+        // Otherwise the loaded time stays, or the recovery after the load sets it.
+        if (GenOfflineRewardSystem.DidGenNeighbourRewards && PickableDatas != null)
         {
             PickableDatas.lastTimeVisitNeighbour = GenOfflineRewardSystem.GenNeighbourRewardsTime;
             SavePickableData();

@@ -138,9 +138,8 @@ public class RemindSystem : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Fills the first empty slot. When every slot has a child the method returns before the icon
-	/// is placed, leaving the new instance unparented in the scene. The icon is instantiated before
-	/// the slot search, so that early return still creates an object.
+	/// Fills the first empty slot. When every slot has a child the new instance is destroyed and
+	/// no icon is added.
 	/// </summary>
 	public void createRemindIcon( RemindIconType rit )
 	{
@@ -165,6 +164,7 @@ public class RemindSystem : MonoBehaviour
             }
             else if (i == remindIconPlace.Length - 1 && remindIconPlace[i].transform.childCount > 0)
             {
+                Destroy(newIcon);
                 return;
             }
         }
@@ -218,9 +218,10 @@ public class RemindSystem : MonoBehaviour
 
 
     /// <summary>
-    /// Shifts an icon one slot down into an empty slot. Each pass moves one step, so with slots
-    /// [icon, empty, empty, icon] the last icon only moves to slot 2. On the last index nextIndex
-    /// clamps to itself, so the empty check and the child check cannot both hold.
+    /// Shifts icons down into empty slots until they are packed: after each move the scan starts
+    /// again, so [icon, empty, empty, icon] becomes [icon, icon, empty, empty]. A slot holding only
+    /// the tutor button stays where it is. On the last index nextIndex clamps to itself, so the
+    /// empty check and the child check cannot both hold.
     /// </summary>
     public void updateRemindIcon()
 	{
@@ -232,9 +233,12 @@ public class RemindSystem : MonoBehaviour
             if (remindIconPlace[i].transform.childCount == 0 && remindIconPlace[nextIndex].transform.childCount > 0)
             {
                 RemindIconInfo child = remindIconPlace[nextIndex].GetComponentInChildren<RemindIconInfo>();
-                child.gameObject.transform.position = remindIconPlace[i].transform.position;
-                child.gameObject.transform.parent = remindIconPlace[i].transform;
-
+                if (child)
+                {
+                    child.gameObject.transform.position = remindIconPlace[i].transform.position;
+                    child.gameObject.transform.parent = remindIconPlace[i].transform;
+                    i = -1;
+                }
             }
 
             if (!_canShowIcon)

@@ -441,9 +441,10 @@ public class TutorSystem : MonoBehaviour
 			tips.Add(Language.Get("TIPS_VIP", "Tutorial"));
 			break;
 		case TipsType.DesignModeExpTips:
-			// Once-only tips save their flag right away, so they stay shown across sessions. The
-			// cooldown has already been stamped even when this returns early.
-			if (_TutorTipsSaveData.isDesignExpTipsShown) {
+			// Once-only tips save their flag right away, so they stay shown across sessions. A
+			// visitor has no tip save and gets none of them. The cooldown has already been stamped
+			// even when this returns early.
+			if (!GameData.IsHostPlayer || _TutorTipsSaveData.isDesignExpTipsShown) {
 				return;
 			}
 
@@ -454,7 +455,7 @@ public class TutorSystem : MonoBehaviour
 
 		//ProductCreator Tips
 		case TipsType.ProductCreatorTips:
-			if (_TutorTipsSaveData.isCookerTipsShown) {
+			if (!GameData.IsHostPlayer || _TutorTipsSaveData.isCookerTipsShown) {
 				return;
 			}
 
@@ -464,7 +465,7 @@ public class TutorSystem : MonoBehaviour
 			break;
 
 		case TipsType.StaffUpgradeTips:
-			if (_TutorTipsSaveData.isStaffUpgradeTipsShown) {
+			if (!GameData.IsHostPlayer || _TutorTipsSaveData.isStaffUpgradeTipsShown) {
 				return;
 			}
 
@@ -475,7 +476,7 @@ public class TutorSystem : MonoBehaviour
 		
 		// This type shows two toasts in a row.
 		case TipsType.HireStaffTips:
-			if (_TutorTipsSaveData.isHireTipsShown) {
+			if (!GameData.IsHostPlayer || _TutorTipsSaveData.isHireTipsShown) {
 				return;
 			}
 

@@ -66,12 +66,10 @@ public class TweenController : MonoBehaviour
                 BoxCollider bCollider = te.backgroundBlocker.GetComponent<BoxCollider>();
 
                 bCollider.size = Vector3.zero;
-               
+                // The count goes down only with a blocker, as on show it only goes up with one.
+                BlockerCounter.DecreaseCountBlocker();
             }
             te.mainObject.SetActive(false);
-            // The count goes down even when no blocker is set, but on show it only goes up with a
-            // blocker.
-            BlockerCounter.DecreaseCountBlocker();
         }
 
     }
