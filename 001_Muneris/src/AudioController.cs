@@ -241,7 +241,7 @@ public class AudioController : MonoBehaviour {
 	/// </summary>
 	public static void PlayOneShot(int index){
 		if(GetAudioController().SFXs!=null && GetAudioController().isSoundOn){
-			GetSFXAudioSource().PlayOneShot(GetAudioController().SFXs[index],GetSFXAudioSource().volume);
+			GetSFXAudioSource().PlayOneShot(GetAudioController().SFXs[index]);
 		}
 	}
 	
@@ -254,7 +254,7 @@ public class AudioController : MonoBehaviour {
 	
 	public static void PlayOneShot(AudioClip ac){
         if (GetAudioController().isSoundOn) {
-            GetSFXAudioSource().PlayOneShot(ac, GetSFXAudioSource().volume);
+            GetSFXAudioSource().PlayOneShot(ac);
         }
 	}
 	
@@ -264,7 +264,7 @@ public class AudioController : MonoBehaviour {
 	/// </summary>
 	public static void PlayOneShot(AudioClip ac,float volume){
         if (GetAudioController().isSoundOn) {
-            GetSFXAudioSource().PlayOneShot(ac, volume * GetSFXAudioSource().volume);
+            GetSFXAudioSource().PlayOneShot(ac, volume);
         }
 	}
 	
@@ -273,7 +273,7 @@ public class AudioController : MonoBehaviour {
 	/// </summary>
 	public static void PlayOneShot(AudioSource audioSource){
         if (GetAudioController().isSoundOn) {
-            audioSource.PlayOneShot(audioSource.clip, audioSource.volume * GetSFXAudioSource().volume);
+            audioSource.PlayOneShot(audioSource.clip, GetSFXAudioSource().volume);
         }
 	}
 	
@@ -285,7 +285,7 @@ public class AudioController : MonoBehaviour {
 	
 	public static void PlayOneShot(AudioSource audioSource,AudioClip ac){
         if (GetAudioController().isSoundOn) {
-            audioSource.PlayOneShot(ac, audioSource.volume * GetSFXAudioSource().volume);
+            audioSource.PlayOneShot(ac, GetSFXAudioSource().volume);
         }
 	}
 	

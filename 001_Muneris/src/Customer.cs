@@ -553,10 +553,10 @@ public class Customer : MonoBehaviour {
     }
 
     public void scaleUseProductTime(float scale) {
-        if (state == CustomerState.UseProduct) {
-            // Shortens a running meal by the time the multiplier saves, e.g. 10 s at 0.5 removes 5
-            // s.
-            setToNextStateTime(_toNextStateTime - (useProductTime * (1 - Store.CurrentStore.customerUseProductTimeMutliplier)));
+        if (state == CustomerState.UseProduct && _vipData == null) {
+            // Shortens an ordinary customer's running meal by the time the scale saves, e.g. 10 s
+            // at 0.5 removes 5 s; VIPs keep their time, as in getUseProductTime.
+            setToNextStateTime(_toNextStateTime - (useProductTime * (1 - scale)));
         }
     }
 

@@ -725,9 +725,7 @@ public class GameView : MonoBehaviour {
             }
 
 			// Free-camera buttons come back after a shot only if they were open before it.
-			if( !(PhotoTakingAndUploadSystem.GetInstance().isFreeCamPanelActiveBeforePhotoShot) ){
-				ShowNavigationFreeCam(false);
-			}
+			ShowNavigationFreeCam(PhotoTakingAndUploadSystem.GetInstance().isFreeCamPanelActiveBeforePhotoShot);
 
             TweenController.NoTweenMovementDispaly(_Instance.tweenElement[5], TweenType.ActiveDisplay);
         }

@@ -212,7 +212,7 @@ public class InteractiveEventSystem : MonoBehaviour {
         bool isCan = false;
         int randomChance = UnityEngine.Random.Range(0, 100);
 
-        if (randomChance <= chanceToGetPremiumCoins) {
+        if (randomChance < chanceToGetPremiumCoins) {
             isCan = true;
         }
 

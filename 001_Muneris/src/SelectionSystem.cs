@@ -93,12 +93,13 @@ public class SelectionSystem : MonoBehaviour {
 				if((_lastSelectItemTouchPos - currentTouchPos).sqrMagnitude > _dragManitude)
 				{
 					//finger moves more, cancel selecting
+					SelectableItem draggedItem = SelectedItem;
 					if(DragToCancelSelection)
 						SetSelectedItem(null);
 					
 					if(OnDraggingSelectedItem != null)
 					{
-						OnDraggingSelectedItem(SelectedItem);
+						OnDraggingSelectedItem(draggedItem);
 					}
 				}
 			}

@@ -76,8 +76,8 @@ public static  class TimeUtils
 
         if (seconds >= hourSeconds)
         {
-            // Integer division happens before Ceil, so 5400 seconds gives 1 Hour and not 2.
-            integer = (int)Mathf.Ceil(seconds/hourSeconds);
+            // Rounds up, so 5400 seconds gives 2 Hours.
+            integer = (int)Mathf.Ceil(seconds/(float)hourSeconds);
             if (integer > 1)
             {
                 tempString = "Hours";

@@ -75,12 +75,13 @@ public class VIPInfoController : MonoBehaviour
             customerFreqBar.transform.position = genInfoPos[currentPlacePos].transform.position;
             currentPlacePos++;
         }
-        else if (vd.customerGenerationFreqMultiplier < 0)
+        else if (vd.customerGenerationFreqMultiplier < 1)
         {
             customerFreqBar.SetActive(true);
 
+            // A multiplier of 0.75 is shown as "-25%", a negative one as "-100%".
             VIPInfoDisplay temp = customerFreqBar.GetComponent<VIPInfoDisplay>();
-            temp.theDisplayValueText.text = "-100%";
+            temp.theDisplayValueText.text = "-" + ((int)Mathf.Round(Mathf.Min(1f - vd.customerGenerationFreqMultiplier, 1f) * 100f)).ToString() + "%";
             customerFreqBar.transform.position = genInfoPos[currentPlacePos].transform.position;
             currentPlacePos++;
         }

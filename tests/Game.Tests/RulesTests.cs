@@ -11,7 +11,7 @@ public class RulesTests
 		Assert.Equal("2M\n5S", TimeUtils.GetHoursMinsString(125));
 		Assert.Equal("1H\n2M\n5S", TimeUtils.GetHoursMinsString(3725.9f));
 		Assert.Equal("25h 00m 00s", TimeUtils.ConvertTimeToString(90000, true));
-		Assert.Equal("1\nHour", TimeUtils.GetTimeString(5400));
+		Assert.Equal("2\nHours", TimeUtils.GetTimeString(5400));
 		Assert.Equal("1\nMin", TimeUtils.GetTimeString(119));
 	}
 
