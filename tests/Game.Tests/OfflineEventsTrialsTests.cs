@@ -111,9 +111,11 @@ public class OfflineEventsTrialsTests
 		int Gain(string name) => int.Parse(screens[2].Split('\n').First(l => l.Contains(name + ": ")).Split(": ")[1])
 			- int.Parse(screens[1].Split('\n').First(l => l.Contains(name + ": ")).Split(": ")[1]);
 		// event_0: 100 coins, or (its chance) 2 premium coins; event_1: 20 exp, or 3 premium coins. A quest the
-		// gift finishes may pay premium coins on top.
+		// gift finishes pays what its dialog shows on top.
+		int Quest(string name) => int.Parse(GameRun.Shown(screens[2], "CompletedQuest/" + name)?.TrimStart('+') ?? "0");
 		bool first = !run.Out.Contains("nothing to tap: event_0(Clone)");
-		Assert.True(first ? Gain("Top/Coins") == 100 || Gain("Top/PremiumCoins") == 2 : Gain("Top/Exp") == 20 || Gain("Top/PremiumCoins") == 3, run.Out);
+		int coins = Gain("Top/Coins") - Quest("coinText"), exp = Gain("Top/Exp") - Quest("expText"), gems = Gain("Top/PremiumCoins") - Quest("pcoinText");
+		Assert.True(first ? coins == 100 || gems == 2 : exp == 20 || gems == 3, run.Out);
 		Assert.Equal(1, GameRun.Count(run.Out, "nothing to tap: event_"));
 		DateTime next = Load<InteractiveEventSaveData>(dir, "interactiveEvent_versioned.xml").nextInteractiveEventDateTime;
 		Assert.InRange(next, start.AddSeconds(300), end.AddSeconds(300));
