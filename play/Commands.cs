@@ -73,7 +73,7 @@ public static class Commands
 			Console.WriteLine("alert: " + Prime31.EtceteraAndroid.CurrentAlert);
 	}
 
-	static Camera CameraFor(GameObject go)
+	public static Camera CameraFor(GameObject go)
 	{
 		return UnityEngine.Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>()
 			.Where(c => c.enabled && c.gameObject.activeInHierarchy && (c.cullingMask & (1 << go.layer)) != 0)

@@ -192,8 +192,7 @@ public class CatalogueInProcessTests
 		GameRun.StartInProcess(CookingAndCatalogueTests.PastTutorial());
 		DeviceInProcessTests.Do("wait 2; tap DesignBtn; wait 1");
 		UnityEngine.Collider item = UnityEngine.GameObject.Find("Item1").GetComponent<UnityEngine.Collider>();
-		UnityEngine.Camera cam = UnityEngine.Object.FindObjectsOfType<UnityEngine.Camera>()
-			.Where(c => c.enabled && (c.cullingMask & (1 << item.gameObject.layer)) != 0).OrderByDescending(c => c.depth).First();
+		UnityEngine.Camera cam = Commands.CameraFor(item.gameObject);
 		UnityEngine.Vector3 from = cam.WorldToScreenPoint(item.bounds.center + UnityEngine.Vector3.left * 0.3f);
 		UnityEngine.Vector3 to = cam.WorldToScreenPoint(item.bounds.center + UnityEngine.Vector3.right * 0.3f);
 		DeviceInProcessTests.Do(FormattableString.Invariant($"swipe {from.x} {from.y} {to.x} {to.y}; wait 1"));
