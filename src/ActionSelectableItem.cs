@@ -198,11 +198,11 @@ public class ActionSelectableItem : SelectableItem
 	/// <summary>
 	/// Sets the actionNote showable
 	/// </summary>
-	/// <param name="b">If set to <c>true</c> b.</param>
-	public void setActionNoteShowable(bool b)
+	/// <param name="showable">If set to <c>true</c> showable.</param>
+	public void setActionNoteShowable(bool showable)
 	{
-		canShowActionNote = b;
-		if(!b)
+		canShowActionNote = showable;
+		if(!showable)
 		{
 			showActionNote(false);
 		}
@@ -211,11 +211,11 @@ public class ActionSelectableItem : SelectableItem
 	/// <summary>
 	/// Sets the normalNote showable
 	/// </summary>
-	/// <param name="b">If set to <c>true</c> b.</param>
-	public void setNormalNoteShowable(bool b)
+	/// <param name="showable">If set to <c>true</c> showable.</param>
+	public void setNormalNoteShowable(bool showable)
 	{
-		canShowNormalNote = b;
-		if(!b)
+		canShowNormalNote = showable;
+		if(!showable)
 		{
 			showNormalNote(false);
 		}
@@ -224,10 +224,10 @@ public class ActionSelectableItem : SelectableItem
 	/// <summary>
 	/// Shows the action note
 	/// </summary>
-	/// <param name="b">If set to <c>true</c> b.</param>
-	public void showActionNote(bool b)
+	/// <param name="show">If set to <c>true</c> show.</param>
+	public void showActionNote(bool show)
 	{
-		if(canShowActionNote && b)
+		if(canShowActionNote && show)
 		{
 			if(actionNote == null)
 			{
@@ -247,7 +247,7 @@ public class ActionSelectableItem : SelectableItem
 		}
 		
 		// Hiding destroys the note rather than disabling it; the next show builds a fresh one.
-		if(!b && actionNote)
+		if(!show && actionNote)
 		{
 			Destroy(actionNote.gameObject);	
 		}
@@ -256,10 +256,10 @@ public class ActionSelectableItem : SelectableItem
 	/// <summary>
 	/// Shows the normalNote showable.
 	/// </summary>
-	/// <param name="b">If set to <c>true</c> b.</param>
-	public void showNormalNote(bool b)
+	/// <param name="show">If set to <c>true</c> show.</param>
+	public void showNormalNote(bool show)
 	{
-		if(canShowNormalNote && b)
+		if(canShowNormalNote && show)
 		{
 			if(normalNote == null)
 			{
@@ -276,7 +276,7 @@ public class ActionSelectableItem : SelectableItem
 			normalNote.enable(true);
 		}
 		
-		if(!b && normalNote)
+		if(!show && normalNote)
 		{
 			Destroy(normalNote.gameObject);	
 		}

@@ -83,9 +83,9 @@ public class Btn_TouchOrbitControl : MonoBehaviour {
 		}
 	}
 
-	public void switchToOnSelectedTexture(bool b)
+	public void switchToOnSelectedTexture(bool isSelected)
 	{
-		if (b) {
+		if (isSelected) {
 			GetComponent<Renderer>().material.mainTexture = t_onSelected;
 		} else {
 			GetComponent<Renderer>().material.mainTexture = t_onNotSelected;

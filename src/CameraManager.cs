@@ -28,9 +28,9 @@ public class CameraManager : MonoBehaviour {
 		}
 	}
 	
-	public static void EnableCam(CameraType ct, bool b) {
+	public static void EnableCam(CameraType ct, bool enable) {
 		// Throws KeyNotFoundException for a camera type that no CameraUnit registered.
-		CameraUnitMaps [ct].cam.enabled = b;
+		CameraUnitMaps [ct].cam.enabled = enable;
 	}
 
 	[System.Serializable]

@@ -27,8 +27,8 @@ public class CoinsReward : MonoBehaviour {
 	/// Whether collecting saves the player data and statistics at once; the magnet collects many
 	/// coins unsaved and saves when it stops.
 	/// </summary>
-	public void setSaveAction(bool b) {
-		_saveAction = b;
+	public void setSaveAction(bool saveAction) {
+		_saveAction = saveAction;
 	}
 
 	void FingerBegin(FingerTouch fingerTouch) {

@@ -51,10 +51,10 @@ public static class CurrencyController
 		{
 			// The coin-to-premium table is keyed by the basic-coin amount as text. When two rows
 			// share an amount, the first one wins.
-			string tempCrList = crList[i].basicCoinsConvertedTo.ToString();
-			if(!CurrencyRatioOfCoins.ContainsKey(tempCrList))
+			string rateKey = crList[i].basicCoinsConvertedTo.ToString();
+			if(!CurrencyRatioOfCoins.ContainsKey(rateKey))
 			{
-				CurrencyRatioOfCoins.Add(tempCrList, crList[i]);
+				CurrencyRatioOfCoins.Add(rateKey, crList[i]);
 			}
 		}
 
@@ -64,10 +64,10 @@ public static class CurrencyController
 		{
 			// The premium-to-coin table is keyed by the premium amount as text, with the first
 			// duplicate kept. ConvertCoins looks rows up by this string form.
-			string tempCrList = crList[i].premiumCoins.ToString();
-			if(!CurrencyRatioOfPremium.ContainsKey(tempCrList))
+			string rateKey = crList[i].premiumCoins.ToString();
+			if(!CurrencyRatioOfPremium.ContainsKey(rateKey))
 			{
-				CurrencyRatioOfPremium.Add(tempCrList, crList[i]);
+				CurrencyRatioOfPremium.Add(rateKey, crList[i]);
 			}
 		}
 		

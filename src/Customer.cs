@@ -193,14 +193,14 @@ public class Customer : MonoBehaviour {
                 }
             }
 
-            Chair retVal = _store.getRandomAvailableChair();
+            Chair freeChair = _store.getRandomAvailableChair();
 
-            if (retVal != null) {
+            if (freeChair != null) {
                 Staff s = _targetHostTable.staffDutyStatus.staffOnDuty;
                 _servedBy.Add(s);
 
-                _targetChair = retVal;
-                _enterChairPoint = retVal.closestAvailableEntrancePointToDoor;
+                _targetChair = freeChair;
+                _enterChairPoint = freeChair.closestAvailableEntrancePointToDoor;
                 // Marks the chair before walking so no other customer at the desk can take the
                 // same chair.
                 _store.setChairOccupied(_targetChair, true);
@@ -604,10 +604,10 @@ public class Customer : MonoBehaviour {
     /// Steering always stops; the path request is cancelled only when disabling, so iTween moves
     /// don't fight the path agent.
     /// </summary>
-    private void enablePatrol(bool b) {
-        patrolAgent.enabled = b;
+    private void enablePatrol(bool enable) {
+        patrolAgent.enabled = enable;
         _steerAgent.StopSteering();
-        if (!b) {
+        if (!enable) {
             pathAgent.CancelActiveRequest();
         }
     }

@@ -12,8 +12,8 @@ public class CustomerGenerator : MonoBehaviour {
 
 	private bool _isLocked;
 
-	public void setLockState(bool b) {
-		_isLocked = b;
+	public void setLockState(bool isLocked) {
+		_isLocked = isLocked;
 	}
 
 	public void startGenerateRoutine() {

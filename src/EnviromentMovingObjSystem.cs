@@ -94,7 +94,7 @@ public class EnviromentMovingObjSystem : MonoBehaviour
     public void createEnvMovingObj(EnvMovingObjType emot)
     {
         int idx = 0;
-        int idx2;
+        int pathIdx;
         GameObject thePrefab = null;
 
         MovingPath mp = null;
@@ -109,8 +109,8 @@ public class EnviromentMovingObjSystem : MonoBehaviour
             idx = UnityEngine.Random.Range(0, instanceGenerator.p_toBeGenerated.Length);
             thePrefab =instanceGenerator.p_toBeGenerated[idx];
 
-            idx2 = UnityEngine.Random.Range(0,pplAvailableMovingPath.Count);
-            mp = pplAvailableMovingPath[idx2];
+            pathIdx = UnityEngine.Random.Range(0,pplAvailableMovingPath.Count);
+            mp = pplAvailableMovingPath[pathIdx];
         }
         else if (emot == EnvMovingObjType.Car)
         {
@@ -129,25 +129,25 @@ public class EnviromentMovingObjSystem : MonoBehaviour
             idx = UnityEngine.Random.Range(0, availableCar.Count);
             thePrefab = availableCar[idx];
 
-            idx2 = UnityEngine.Random.Range(0,carAvailableMovingPath.Count);
-            mp = carAvailableMovingPath[idx2];
+            pathIdx = UnityEngine.Random.Range(0,carAvailableMovingPath.Count);
+            mp = carAvailableMovingPath[pathIdx];
         }
 
         if (mp != null)
         {
-            GameObject temp = Instantiate(thePrefab) as GameObject;
-            temp.transform.parent = gameObject.transform;
+            GameObject movingObj = Instantiate(thePrefab) as GameObject;
+            movingObj.transform.parent = gameObject.transform;
 
 
             if (emot == EnvMovingObjType.People)
             {
-                Customer cs = temp.GetComponent<Customer>();
+                Customer cs = movingObj.GetComponent<Customer>();
                 // The prefab is shared with the shop's customers. Turning off Customer leaves only
                 // the walk animation.
                 cs.enabled = false;
 
-                Animation tg = temp.GetComponentInChildren<Animation>();
-                tg.CrossFade("walk0");
+                Animation anim = movingObj.GetComponentInChildren<Animation>();
+                anim.CrossFade("walk0");
 
                 // Counters go up here and down in finishMotion, when a walker reaches the end of
                 // its path.
@@ -160,8 +160,8 @@ public class EnviromentMovingObjSystem : MonoBehaviour
 
             // Added and initialised last, because initialisation moves the object onto the path
             // immediately.
-            temp.AddComponent<EnviromentMovingObjController>();
-            EnviromentMovingObjController emoc = temp.GetComponent<EnviromentMovingObjController>();
+            movingObj.AddComponent<EnviromentMovingObjController>();
+            EnviromentMovingObjController emoc = movingObj.GetComponent<EnviromentMovingObjController>();
             emoc.initEnvMovingObj(emot, mp);
         }
     }

@@ -34,7 +34,7 @@ public class EnviromentSystem : MonoBehaviour
         for (int i = EnviromentData.Count, j = 0; j < i; j++)
         {
             List<BuildingData> tempBuiData = new List<BuildingData>();
-            for (int temBD = EnviromentData[j].buildingData.Length, k = 0; k < temBD; k++)
+            for (int stageCount = EnviromentData[j].buildingData.Length, k = 0; k < stageCount; k++)
             {
                 tempBuiData.Add(EnviromentData[j].buildingData[k]);
             }
@@ -74,11 +74,11 @@ public class EnviromentSystem : MonoBehaviour
     {
         foreach (KeyValuePair<string, List<BuildingData>> kvp in EnviromentBuildingDatas)
         {
-            int num = kvp.Value.Count;
+            int stageCount = kvp.Value.Count;
             int theActiveIdx = -1;
-            bool isMod = false;
+            bool isSameBuilding = false;
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < stageCount; i++)
             {
                 // Stops at the first locked stage. For example, unlock levels 1, 5 and 10 at level
                 // 7 select index 1.
@@ -104,7 +104,7 @@ public class EnviromentSystem : MonoBehaviour
                     if (current.gameObject.name == kvp.Value[theActiveIdx].buildingName + "(Clone)")
                     {
                         //same no need to start modify
-                        isMod = true;
+                        isSameBuilding = true;
                     }
                     else
                     {
@@ -115,7 +115,7 @@ public class EnviromentSystem : MonoBehaviour
                 }
 
                 //> modify it into a higher building file
-                if (!isMod)
+                if (!isSameBuilding)
                 {
                     GameObject growPlaceModel = (GameObject)Instantiate(Resources.Load(kvp.Value[theActiveIdx].buildingModelPath));
                     growPlaceModel.transform.position = GrowPlaceDatas[kvp.Key].transform.position;

@@ -26,9 +26,9 @@ public static class FingerManagerSystem {
 		return true;
 	}
 
-	public static void Register(FingerManager fm, bool b) {
+	public static void Register(FingerManager fm, bool isRegistered) {
 		_Managers.Remove(fm);
-		if (b) {
+		if (isRegistered) {
 			_Managers.Add(fm);
 		}
 	}

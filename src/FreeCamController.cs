@@ -52,10 +52,10 @@ public class FreeCamController : MonoBehaviour {
 		removeListeners();
 	}
 
-    private void OnCamEnabled(bool b)
+    private void OnCamEnabled(bool isEnabled)
     {
         // Re-enabling the camera must not turn local movement back on during free mode.
-        if (b && IsInFreeMode)
+        if (isEnabled && IsInFreeMode)
         {
             _Instance.touchLocalMovement.setEnabled(false);
         }
@@ -104,14 +104,14 @@ public class FreeCamController : MonoBehaviour {
 	public static void ToggleFreeCamMode() {
 		EnableFreeCamMode (!IsInFreeMode); 
 	}
-	public static void EnableFreeCamMode(bool b) {
-		IsInFreeMode = b;
+	public static void EnableFreeCamMode(bool isOn) {
+		IsInFreeMode = isOn;
 		// Rotation is locked outside free mode, and local movement is enabled only outside it.
-		_Instance.touchOrbit.lockXRotation = !b;
-		_Instance.touchOrbit.lockYRotation = !b;
-		_Instance.touchLocalMovement.setEnabled(!b);
-		_Instance.navigationPanelController.openPanelBtn.switchToOnSelectedTexture(b);
-		if (b)
+		_Instance.touchOrbit.lockXRotation = !isOn;
+		_Instance.touchOrbit.lockYRotation = !isOn;
+		_Instance.touchLocalMovement.setEnabled(!isOn);
+		_Instance.navigationPanelController.openPanelBtn.switchToOnSelectedTexture(isOn);
+		if (isOn)
 		{
             _Instance.touchOrbitControl.modeWithTouchCount[0] = TouchOrbitControl.ManiputeMode.Rotate;
 			NavigationPanelController.ShowFreeCamBtnsGroup(true);

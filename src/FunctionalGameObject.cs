@@ -17,8 +17,8 @@ public class FunctionalGameObject : ActionFacility {
 		actionSelectableItem.OnActionWillTake += onActionWillTake;
 	}
 
-	private void onSetSelected(bool b){
-		if(b){
+	private void onSetSelected(bool isSelected){
+		if(isSelected){
 			showNote();
 		}
 	}

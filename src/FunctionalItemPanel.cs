@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class FunctionalItemPanel : MonoBehaviour {
 
-	public void enable(bool b){
-		gameObject.SetActive(b);
+	public void enable(bool isOn){
+		gameObject.SetActive(isOn);
     }
 
 	/// <summary>

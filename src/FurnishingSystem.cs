@@ -59,10 +59,10 @@ public class FurnishingSystem : MonoBehaviour {
 		gridSystems["Wall"].resize(1, _store.storeData.numCols);
 	}
 
-	public void enable(bool b) {
-		_isEnabled = b;
-		_store.showGroundProps(!b);
-		if (b) {
+	public void enable(bool isOn) {
+		_isEnabled = isOn;
+		_store.showGroundProps(!isOn);
+		if (isOn) {
 			_store.state = StoreState.Closed;
 		} else {
 			cancelPending();

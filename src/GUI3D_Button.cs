@@ -53,12 +53,12 @@ public class GUI3D_Button : GUI3D {
 		press(false);
 	}
 
-	void press(bool b) {
-		if (b == _isPressed) {
+	void press(bool pressed) {
+		if (pressed == _isPressed) {
 			return;
 		}
-		_isPressed = b;
-		if (b) {
+		_isPressed = pressed;
+		if (pressed) {
 			_lastTouchedFrame = Time.frameCount;
 			_originalScale = transform.localScale;
 			transform.localScale = Vector3.Scale(_originalScale, scaleOffsetMultifier);

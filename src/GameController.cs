@@ -389,14 +389,14 @@ public class GameController : MonoBehaviour {
 	/// Choices are found by comparing the localized button text, so these keys must match the
 	/// labels used when the alert was shown.
 	/// </summary>
-	void onAlertButtonClicked(string s){
-		if(s == Language.Get("NO")){
+	void onAlertButtonClicked(string buttonText){
+		if(buttonText == Language.Get("NO")){
 			neverRemind();
 			FlurryController.LogEvent("Ask For Review", "IOS", "NO");
-		}else if(s == Language.Get("STORE_RATE")){
+		}else if(buttonText == Language.Get("STORE_RATE")){
 			reviewed();
 			FlurryController.LogEvent("Ask For Review", "IOS", "Rated");
-		}else if(s == Language.Get("ASK_FOR_LATER")){
+		}else if(buttonText == Language.Get("ASK_FOR_LATER")){
 			remindLater();
 			FlurryController.LogEvent("Ask For Review", "IOS", "Remind Later");
 		}
@@ -439,8 +439,8 @@ public class GameController : MonoBehaviour {
 		GameData.SaveGameStatisticsData();
 	}
 	
-	void alertButtonClickedEvent( string n ) {
-		if ( n == Language.Get("QUIT") ) {
+	void alertButtonClickedEvent( string buttonText ) {
+		if ( buttonText == Language.Get("QUIT") ) {
 			StartCoroutine(quitGame());
 		}
 	}	
@@ -832,12 +832,12 @@ public class GameController : MonoBehaviour {
 		}
 	}
 	
-	void OnApplicationPause (bool b) {
+	void OnApplicationPause (bool paused) {
 		if( Application.platform == RuntimePlatform.Android ){
 			 GL.InvalidateState();
 		}
 		if ( Store.CurrentStore ) {
-			if ( b ) {
+			if ( paused ) {
 				enterPauseGameRoutine();
 			}
 			else if ( Store.CurrentStore.state == StoreState.Running ) {
@@ -847,7 +847,7 @@ public class GameController : MonoBehaviour {
 
 		// Notifications are scheduled on pause and all cancelled on resume, so only reminders for
 		// time spent outside the app fire.
-		if(b){ 
+		if(paused){ 
 			checkNotification(); 
 		}
 		else{ 
@@ -1514,9 +1514,9 @@ public class GameController : MonoBehaviour {
 		Reset();
 	}
 	
-	public static void EnableStoreInteraction(bool b) {
-		EnableTouchInteraction(b);
-		EnableCamInteraction(b);
+	public static void EnableStoreInteraction(bool isEnabled) {
+		EnableTouchInteraction(isEnabled);
+		EnableCamInteraction(isEnabled);
 	}
 	
 	/// <summary>
@@ -1588,20 +1588,20 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
-	public static void EnableCamInteraction(bool b) {
-		if ( b ) {
+	public static void EnableCamInteraction(bool isEnabled) {
+		if ( isEnabled ) {
 			_Instance.touchOrbit.enableCamRotate();
 		} else {
 			_Instance.touchOrbit.disableCamRotate();
 		}
 		
 		if ( OnCamEnabled != null ) {
-			OnCamEnabled(b);
+			OnCamEnabled(isEnabled);
 		}
 	}
 	
-	public static void EnableTouchInteraction(bool b) {
-		_Instance.fingerManager_facility.enabled = b;
+	public static void EnableTouchInteraction(bool isEnabled) {
+		_Instance.fingerManager_facility.enabled = isEnabled;
 	}
 
 	public static bool BuyItem(GameObject go){

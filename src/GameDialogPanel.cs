@@ -24,33 +24,33 @@ public class GameDialogPanel : MonoBehaviour {
     /// <summary>
     /// Defaults to the Hide tween.
     /// </summary>
-    public void enable(bool b)
+    public void enable(bool isOpen)
     {
-        enable(b, TweeningType.Hide, true);
+        enable(isOpen, TweeningType.Hide, true);
     }
 
-    public void enable(bool b, TweeningType tt)
+    public void enable(bool isOpen, TweeningType tt)
     {
-        enable(b, tt, true);
+        enable(isOpen, tt, true);
     }
 
-    public void enable(bool b, TweeningType tt, bool isReturnGameState)
+    public void enable(bool isOpen, TweeningType tt, bool isReturnGameState)
     {
         // Does nothing when the content is already in the requested state, so repeated calls
         // neither re-tween nor add the dialog twice.
-        if (b == contentContainer.activeInHierarchy)
+        if (isOpen == contentContainer.activeInHierarchy)
             return;
 
         if (tt == TweeningType.Move)
-            TweenController.TweenMovement(tweenElement, b ? TweenType.MoveDisplay : TweenType.MoveHide);
+            TweenController.TweenMovement(tweenElement, isOpen ? TweenType.MoveDisplay : TweenType.MoveHide);
         else if (tt == TweeningType.Scale)
-            TweenController.TweenMovement(tweenElement, b ? TweenType.ScaleDisplay : TweenType.ScaleHide);
+            TweenController.TweenMovement(tweenElement, isOpen ? TweenType.ScaleDisplay : TweenType.ScaleHide);
         else if (tt == TweeningType.Hide)
-            TweenController.NoTweenMovementDispaly(tweenElement, b ? TweenType.ActiveDisplay : TweenType.DeactiveDisplay);   
+            TweenController.NoTweenMovementDispaly(tweenElement, isOpen ? TweenType.ActiveDisplay : TweenType.DeactiveDisplay);   
 
         // Opening adds the dialog to the controller. Closing removes it and drops the background
         // material.
-        if (b)
+        if (isOpen)
             GameController.AddDialog(gameObject);
         else
         {

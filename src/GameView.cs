@@ -125,23 +125,23 @@ public class GameView : MonoBehaviour {
 		_isNotificationing = sleepingStaff > 0;
 	}
 
-	private void onHandleMarketValueConverted(bool b){
-		if(b){
+	private void onHandleMarketValueConverted(bool succeeded){
+		if(succeeded){
 			showPetCafeBonusBtn(false);
 		}
 	}
 
-	private void onPetCafeSaveConvertionAvailable(bool b){
+	private void onPetCafeSaveConvertionAvailable(bool isAvailable){
 
 		// Nothing to offer once the conversion has been done.
 		if(GameData.GameStatisticsDatas.isSisterGameSaveConverted){
 			return;
 		}
 
-		_shouldShowSisterGameCoinConvertButton = b;
+		_shouldShowSisterGameCoinConvertButton = isAvailable;
 
-		if(b){
-			showPetCafeBonusBtn(b);
+		if(isAvailable){
+			showPetCafeBonusBtn(isAvailable);
 			// The notice board is shown only once per save; the flag is saved right away so it
 			// survives a restart.
 			if( !GameData.GameStatisticsDatas.didSisterGameSaveConvertAlertAppear ){
@@ -327,12 +327,12 @@ public class GameView : MonoBehaviour {
 		GameController.moveCamToTutorStaff();
 	}
 	
-	public void enableBtn(GameObject go, bool b)
+	public void enableBtn(GameObject go, bool isEnabled)
 	{
 		Renderer tr = go.GetComponent<Renderer>();
 		BoxCollider bc = go.GetComponent<BoxCollider>();
 		
-		if(b)
+		if(isEnabled)
 		{
 			// Grey with alpha 1 means enabled; alpha 0.4 greys the button out, and its collider is
 			// turned off too.
@@ -456,7 +456,7 @@ public class GameView : MonoBehaviour {
 	/// <summary>
 	/// Missing renderers are only logged; the colour change below still touches them.
 	/// </summary>
-	public void substantiateDesignButton( bool b ){
+	public void substantiateDesignButton( bool isOn ){
 
 		if(btn_design == null){
 			Debug.Log("Null Design Button");
@@ -465,7 +465,7 @@ public class GameView : MonoBehaviour {
 			Debug.Log("Null News Button");
 		}
 
-		if(b){
+		if(isOn){
 			btn_design.material.color = new Color(0.5f,0.5f,0.5f,1);
 			btn_news.material.color = new Color(0.5f,0.5f,0.5f,1);
 		}
@@ -476,9 +476,9 @@ public class GameView : MonoBehaviour {
 		}
 	}
 
-	public static void substantiateNewsButton( bool b ){
+	public static void substantiateNewsButton( bool isOn ){
 		
-		if(b){
+		if(isOn){
 			_Instance.btn_news.material.color = new Color(0.5f,0.5f,0.5f,1);
 		}
 		else
@@ -660,9 +660,9 @@ public class GameView : MonoBehaviour {
 	/// <summary>
 	/// 启用或禁用Home按钮的点击
 	/// </summary>
-	/// <param name="b">启用或禁用</param>
-	public static void EnableHomeBtn(bool b){
-		_Instance.homeBtn.GetComponent<Collider>().enabled = b;
+	/// <param name="isEnabled">启用或禁用</param>
+	public static void EnableHomeBtn(bool isEnabled){
+		_Instance.homeBtn.GetComponent<Collider>().enabled = isEnabled;
 	}
 
 	/// <summary>

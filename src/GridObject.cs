@@ -35,38 +35,38 @@ public class GridObject : MonoBehaviour
 	
 	public void computeRowColNumber()
 	{
-		float r, c;
+		float cols, rows;
 		// Rotated by 90 or 270, world x and z swap roles, so they are mapped back to the unrotated
 		// footprint.
 		if (rotationState == 0 || rotationState == 2)
 		{
-			r = _collider.bounds.size.x / _gridSystem.gridWidth;
-			c = _collider.bounds.size.z / _gridSystem.gridHeight;
+			cols = _collider.bounds.size.x / _gridSystem.gridWidth;
+			rows = _collider.bounds.size.z / _gridSystem.gridHeight;
 		}
 		else
 		{
-			r = _collider.bounds.size.z / _gridSystem.gridWidth;
-			c = _collider.bounds.size.x / _gridSystem.gridHeight;
+			cols = _collider.bounds.size.z / _gridSystem.gridWidth;
+			rows = _collider.bounds.size.x / _gridSystem.gridHeight;
 		}
 
 		// Sizes within 0.01 of a whole number count as that number; otherwise they round up to
 		// cover a partial cell. Example: 2.005 gives 2, 2.3 gives 3.
-		if (!MathUtils.Equals(r,Mathf.Round(r),0.01f))
+		if (!MathUtils.Equals(cols,Mathf.Round(cols),0.01f))
 		{
-			numColOccupied = (int)Mathf.Ceil(r);				
+			numColOccupied = (int)Mathf.Ceil(cols);				
 		}
 		else
 		{
-			numColOccupied = (int)r;
+			numColOccupied = (int)cols;
 		}
 
-		if (!MathUtils.Equals(c,Mathf.Round(c),0.01f))
+		if (!MathUtils.Equals(rows,Mathf.Round(rows),0.01f))
 		{
-			numRowOccupied = (int)Mathf.Ceil(c);
+			numRowOccupied = (int)Mathf.Ceil(rows);
 		}
 		else
 		{
-			numRowOccupied = (int)c;
+			numRowOccupied = (int)rows;
 		}
 	}
 	

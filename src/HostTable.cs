@@ -55,8 +55,8 @@ public class HostTable : NormalFacility, Enterable, Stayable, StaffServeable {
 		staffDutyStatus.isDutyStaffAtSite = isAtSite;
 	}
 	
-	public void setStaffAtSite(bool b){
-		staffDutyStatus.isDutyStaffAtSite = b;
+	public void setStaffAtSite(bool isAtSite){
+		staffDutyStatus.isDutyStaffAtSite = isAtSite;
 	}
 	
 	/// <summary>

@@ -86,11 +86,11 @@ public class InteractiveEventSystem : MonoBehaviour {
 
         // If no event passes the level filter the count is 0, Random.Range(0, 0) returns 0 and the
         // index into the empty list throws.
-        int randomEventIndex = AvailableInteractiveEventDatas.Count;
+        int eventCount = AvailableInteractiveEventDatas.Count;
 
         // The int overload of Random.Range excludes the max, so with 3 events the result is 0, 1
         // or 2.
-        int randomEvent = UnityEngine.Random.Range(0, randomEventIndex);
+        int randomEvent = UnityEngine.Random.Range(0, eventCount);
         int randomAppearPoint = UnityEngine.Random.Range(0, AvailableInteractiveEventDatas[randomEvent].interactiveEventAppearPlaceInfo.Length);
 
         //remove the EventAnimation

@@ -24,7 +24,7 @@ public class InventoryItemSelectionBtn : GUI3D{
 	/// <summary>
 	/// A move beyond 0.2 units on x or y counts as a drag and cancels the selection.
 	/// </summary>
-	private float countSelect = 0.2f;
+	private float dragThreshold = 0.2f;
 	
 	// multiple click/touch protection
 	private bool _canSelected;
@@ -63,7 +63,7 @@ public class InventoryItemSelectionBtn : GUI3D{
 		movePosition = fingerTouch.hitPt;
             
 		//check offset
-		if(Mathf.Abs(movePosition.x - clickedStartPoint.x) > countSelect || Mathf.Abs(movePosition.y - clickedStartPoint.y) > countSelect) {
+		if(Mathf.Abs(movePosition.x - clickedStartPoint.x) > dragThreshold || Mathf.Abs(movePosition.y - clickedStartPoint.y) > dragThreshold) {
              _canSelected = false;
              touchCancelAction();
          }

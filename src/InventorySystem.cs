@@ -657,7 +657,7 @@ public class InventorySystem : MonoBehaviour
 	/// </summary>
 	private static bool StoreItem(string fullID)
 	{
-		bool sth = true;
+		bool isStored = true;
 
 		if (MarketingItemDatas[fullID].inventoryItemType == InventoryItemType.HostTable)
 		{
@@ -674,7 +674,7 @@ public class InventorySystem : MonoBehaviour
 			else
 			{
 				GameController.ShowManagePanel(GameDialogPanelType.MsgDialog2, Language.Get("STORE_LAST_TABLE_ALERT"));
-				sth = false;
+				isStored = false;
 			}
 		}
 		else
@@ -684,7 +684,7 @@ public class InventorySystem : MonoBehaviour
 			
 			InventoryItemStoreDatas[fullID]++;
 		}
-		return sth;
+		return isStored;
 		 
 	}
 	

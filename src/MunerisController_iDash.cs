@@ -61,14 +61,14 @@ public class MunerisController:MonoBehaviour {
 	void Awake()
 	{
 		Instance = this;
-		UnityEngine.Object _Object = (UnityEngine.Object)this;
+		UnityEngine.Object objectToKeep = this;
 		// When parented, the immediate parent is kept across scene loads instead, since
 		// DontDestroyOnLoad applies to root objects; only one level up is checked.
 		if(transform.parent != null)
 		{
-			_Object = transform.parent;
+			objectToKeep = transform.parent;
 		}
-		DontDestroyOnLoad(_Object);
+		DontDestroyOnLoad(objectToKeep);
 		// Init runs on every Awake, so a second instance would register a second pair of callbacks
 		// and replace Instance.
 		Init();
@@ -364,19 +364,19 @@ ISendVirtualItemBundleAcknowledgmentCallback
 					
 					// Joined with spaces; quantity 5 gives the STORE_REWARDED text, then "5", then
 					// the DINER_POINTS text.
-					String text1 = rwdLanguage + " " + quantity.ToString() + " " + DinerPoints;
-					String text2 = message.getText();
+					String rewardText = rwdLanguage + " " + quantity.ToString() + " " + DinerPoints;
+					String messageText = message.getText();
 					
 					// Without a GameController the reward is queued with its texts and granted
 					// later by RewardAsyncController.ShowLatestReward.
 					if(GameController.GetInstance() != null)
 					{
 						GameController.AddCoins(CurrencyType.PremiumCoin, quantity);
-						GameController.ShowManagePanel(GameDialogPanelType.BonusNotice, text1, text2);
+						GameController.ShowManagePanel(GameDialogPanelType.BonusNotice, rewardText, messageText);
 					}
 					else
 					{
-						RewardAsyncController.AddAsyncReward(quantity, text1, text2);
+						RewardAsyncController.AddAsyncReward(quantity, rewardText, messageText);
 					}
 				}
 				else if(item.getType() == VirtualItemType.NonConsumable)

@@ -25,9 +25,9 @@ public class NetworkStatusIndicator : MonoBehaviour
     /// On resume the loop restarts instead of waiting out the remaining interval. String-based
     /// StartCoroutine is required for StopCoroutine by name.
     /// </summary>
-    void OnApplicationPause(bool b)
+    void OnApplicationPause(bool paused)
     {
-        if (b == false)
+        if (paused == false)
         {
             StopCoroutine("check");
             StartCoroutine("check");

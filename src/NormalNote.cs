@@ -33,14 +33,14 @@ public class NormalNote : ItemNote {
 	}
 
 	void updateShown() {
-		bool b = _isEnabled && MasterEnabled;
-		if (b == _isShown) {
+		bool shouldShow = _isEnabled && MasterEnabled;
+		if (shouldShow == _isShown) {
 			return;
 		}
-		_isShown = b;
+		_isShown = shouldShow;
 		foreach (TextMesh tm in tm_texts) {
 			if (tm && tm.gameObject != gameObject) {
-				tm.gameObject.SetActive(b);
+				tm.gameObject.SetActive(shouldShow);
 			}
 		}
 	}

@@ -18,8 +18,8 @@ public class PetCafeSaveMarketValueConverter : MonoBehaviour {
 		TotalMarketValueCalculator.OnFinishGettingValue -= onFinishGettingValue;
 	}
 
-	void onPetCafeVersionedSavesFetchCompleted(bool b){
-		if(b)
+	void onPetCafeVersionedSavesFetchCompleted(bool isFetched){
+		if(isFetched)
 			GetPetCafeBonus();
 		else{
 			GameController.CloseManagePanel(GameDialogPanelType.PurchaseLoadingDialog);

@@ -19,10 +19,10 @@ public class RewardAsyncController : MonoBehaviour {
 		DontDestroyOnLoad(_Object);
 	}
 	
-	public static void AddAsyncReward(int  value, string text, string text2)
+	public static void AddAsyncReward(int  value, string rewardText, string messageText)
 	{
-		_textRwdList.Enqueue(text);
-		_textRwd2List.Enqueue(text2);
+		_textRwdList.Enqueue(rewardText);
+		_textRwd2List.Enqueue(messageText);
 		_valueRwdList.Enqueue(value);
 	}
 	/// <summary>
@@ -33,10 +33,10 @@ public class RewardAsyncController : MonoBehaviour {
 		if(GameController.GetInstance() != null && _textRwdList.Count > 0 && _textRwdList.Count > 0
 		   && _valueRwdList.Count > 0)
 		{
-			string text = _textRwdList.Dequeue();
-			string text2 = _textRwd2List.Dequeue();
+			string rewardText = _textRwdList.Dequeue();
+			string messageText = _textRwd2List.Dequeue();
 			int quantity = _valueRwdList.Dequeue();
-			GameController.ShowManagePanel(GameDialogPanelType.BonusNotice, text, text2);
+			GameController.ShowManagePanel(GameDialogPanelType.BonusNotice, rewardText, messageText);
 			GameController.AddCoins(CurrencyType.PremiumCoin, quantity);
 		}
 	}

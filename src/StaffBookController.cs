@@ -570,10 +570,10 @@ public class StaffBookController : MonoBehaviour
                 useModel = displayPageIcon;
             }
 
-            GameObject tempObj = Instantiate(useModel) as GameObject;
+            GameObject pageIcon = Instantiate(useModel) as GameObject;
             
-            tempObj.transform.parent = displayBar.transform;
-            tempObj.transform.localPosition = new Vector3(totalWidth - (i * btnDistance), displayBar.transform.localPosition.y, 0.5f);
+            pageIcon.transform.parent = displayBar.transform;
+            pageIcon.transform.localPosition = new Vector3(totalWidth - (i * btnDistance), displayBar.transform.localPosition.y, 0.5f);
         }
     }
 

@@ -63,13 +63,13 @@ public class TouchOrbitControl : UIViewController{
                 if (modeIndex < modeWithTouchCount.Length) {
                     switch (modeWithTouchCount[modeIndex]) {
                         case ManiputeMode.Pan:
-                            Vector2 \u91cd\u5fc3 = getMeanFingerPos();
+                            Vector2 meanFingerPos = getMeanFingerPos();
                             if (canPan) {
                                 // Previous minus current moves the offset against the finger.
                                 // Dividing by the diagonal makes it resolution-independent: a
                                 // full-diagonal drag has length 1.
-                                Vector2 \u91cd\u5fc3Move = _previousMeanFingersPos - \u91cd\u5fc3;
-                                Vector2 adjustPositionDelta = \u91cd\u5fc3Move / _maxTouchDelta;
+                                Vector2 meanFingerMove = _previousMeanFingersPos - meanFingerPos;
+                                Vector2 adjustPositionDelta = meanFingerMove / _maxTouchDelta;
 								
 								if(_to.offset.y>=40f && _to.offset.x<=-60f){
 									if(Mathf.Cos(Mathf.PI*(_to.x - 180f)/180f)*adjustPositionDelta.x < 0){ 
@@ -121,7 +121,7 @@ public class TouchOrbitControl : UIViewController{
                                     break;
                                 }
                             }
-                            _previousMeanFingersPos = \u91cd\u5fc3;
+                            _previousMeanFingersPos = meanFingerPos;
                             break;
                         case ManiputeMode.Zoom:
                             float currentSqrDist = Vector3.SqrMagnitude(Input.touches[0].position - Input.touches[1].position);

@@ -314,11 +314,11 @@ public class TweenController : MonoBehaviour
             List<TweenController> deleteList = GlobalControlTable[key];
             // Destroy is deferred to frame end, so later callbacks in this frame still find these
             // objects.
-            foreach (TweenController obj in deleteList)
+            foreach (TweenController controller in deleteList)
             {
-                if (obj.gameObject != null)
+                if (controller.gameObject != null)
                 {
-                    Destroy(obj.gameObject);
+                    Destroy(controller.gameObject);
                 }
             }
 

@@ -149,17 +149,17 @@ public class VIPDialogController : MonoBehaviour
 
         for (int i = 0; i < numOfVIPPage; i++)
         {
-            GameObject createdPage;
+            GameObject pageIconPrefab;
             if (i == currentPage)
             {
-                createdPage = displaySelectPageIcon;
+                pageIconPrefab = displaySelectPageIcon;
             }
             else
             {
-                createdPage = displayPageIcon;
+                pageIconPrefab = displayPageIcon;
             }
 
-            GameObject temp = Instantiate(createdPage) as GameObject;
+            GameObject temp = Instantiate(pageIconPrefab) as GameObject;
             temp.transform.parent = displayBar.transform;
             temp.transform.localPosition = new Vector3((midpoint - i * btnDistance), displayBar.transform.localPosition.y, 0.5f);
         }

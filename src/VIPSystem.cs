@@ -100,14 +100,13 @@ public class VIPSystem : MonoBehaviour {
     }
 
     /// <summary>
-    /// Despite its name, minLevel is the upper bound: only VIPs unlocked at or below it qualify;
-    /// null if none.
+    /// Only VIPs unlocked at or below maxLevel qualify; null if none.
     /// </summary>
-    public static VIPData GetRandomVIPData(int minLevel) {
+    public static VIPData GetRandomVIPData(int maxLevel) {
         List<VIPData> temp = new List<VIPData>();
 
         foreach (VIPData d in VIPDatas) {
-            if (d.unlockedLevel <= minLevel) {
+            if (d.unlockedLevel <= maxLevel) {
                 temp.Add(d);
             }
         }

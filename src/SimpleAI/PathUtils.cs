@@ -29,10 +29,10 @@ namespace SimpleAI
 			
 			// Cross(dir1, up) points to dir1's left, so a dir2 on that side gets 2π minus the
 			// unsigned angle.
-			Vector3 rightVec = Vector3.Cross(dir1, Vector3.up);
-			rightVec.Normalize();
+			Vector3 leftVec = Vector3.Cross(dir1, Vector3.up);
+			leftVec.Normalize();
 			
-			float correctAngDot = Vector3.Dot(dir2, rightVec);
+			float correctAngDot = Vector3.Dot(dir2, leftVec);
 			
 			float angleToReturn = 0.0f;
 			float angDot = Vector3.Dot(dir1, dir2);
