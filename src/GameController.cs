@@ -798,7 +798,7 @@ public class GameController : MonoBehaviour {
 				GameData.CurrentPlayerData.FirstLoginTime = DateTime.Now;
 			}
 			
-			DateTime dt = (DateTime)GameData.CurrentPlayerData.FirstLoginTime;
+			DateTime dt = GameData.CurrentPlayerData.FirstLoginTime;
 			
 			int timeSpent = (int)(DateTime.Now - dt).TotalSeconds;
 			

@@ -207,7 +207,7 @@ public class GameView : MonoBehaviour {
 	{
 		int tutorStep = TutorSystem.checkCurrentTutorStep();
 		
-		if(tutorStep>(int)ConstantsTutorial.TUTOR_STAFFBOOK_HIRE)
+		if(tutorStep>ConstantsTutorial.TUTOR_STAFFBOOK_HIRE)
 		{
 			enableBtn(staffBtn,true);			
 			enableBtn(createBtn,true);
@@ -218,12 +218,12 @@ public class GameView : MonoBehaviour {
 			// Stops the repeating createTutor once all buttons are unlocked.
 			CancelInvoke();
 		}
-		else if(tutorStep==ConstantsTutorial.TUTOR_STAFF_TOUCH||tutorStep==(int)ConstantsTutorial.TUTOR_STAFFBOOK_HIRE)
+		else if(tutorStep==ConstantsTutorial.TUTOR_STAFF_TOUCH||tutorStep==ConstantsTutorial.TUTOR_STAFFBOOK_HIRE)
 		{
 			enableBtn(staffBtn,true);	
 			enableBtn(createBtn,false);
 		}
-		else if(tutorStep<(int)ConstantsTutorial.TUTOR_STAFFBOOK_HIRE)
+		else if(tutorStep<ConstantsTutorial.TUTOR_STAFFBOOK_HIRE)
 		{
 			enableBtn(staffBtn,false);
 			enableBtn(createBtn,false);
@@ -240,7 +240,7 @@ public class GameView : MonoBehaviour {
 			
 			GameController.EnableTouchInteraction(true);
 		}
-		else if(tutorStep==ConstantsTutorial.TUTOR_STAFF_TOUCH||tutorStep==(int)ConstantsTutorial.TUTOR_STAFFBOOK_OPEN||tutorStep==ConstantsTutorial.TUTOR_STAFFBOOK_CHOOSE||tutorStep==(int)ConstantsTutorial.TUTOR_STAFFBOOK_HIRE)
+		else if(tutorStep==ConstantsTutorial.TUTOR_STAFF_TOUCH||tutorStep==ConstantsTutorial.TUTOR_STAFFBOOK_OPEN||tutorStep==ConstantsTutorial.TUTOR_STAFFBOOK_CHOOSE||tutorStep==ConstantsTutorial.TUTOR_STAFFBOOK_HIRE)
 		{
 			createTutorBtn(staffBtn);
 			
@@ -250,7 +250,7 @@ public class GameView : MonoBehaviour {
 				// is still running.
 				if(!_isInTutorStep)
 				{
-					StartCoroutine("tutorStep",(int)ConstantsTutorial.TUTOR_STAFFBOOK_OPEN);
+					StartCoroutine("tutorStep",ConstantsTutorial.TUTOR_STAFFBOOK_OPEN);
 					_isInTutorStep = true;
 				}
 				
@@ -266,7 +266,7 @@ public class GameView : MonoBehaviour {
 			
 				if(!_isInTutorStep)
 				{
-					StartCoroutine("tutorStep",(int)ConstantsTutorial.TUTOR_STAFFBOOK_CHOOSE);
+					StartCoroutine("tutorStep",ConstantsTutorial.TUTOR_STAFFBOOK_CHOOSE);
 					_isInTutorStep = true;
 				}
 				
@@ -442,7 +442,7 @@ public class GameView : MonoBehaviour {
 
 		if(!isMax)
 		{
-			float percentage   = Mathf.Clamp(1.0f - (float)(deltaLevelExp - (currentExp - currentLevelExp))/ (float)deltaLevelExp , 0,1);
+			float percentage   = Mathf.Clamp(1.0f - (float)(deltaLevelExp - (currentExp - currentLevelExp))/ deltaLevelExp , 0,1);
 			expBar_percentage.transform.localScale = new Vector3( percentage,1,1);
 		}
 		else

@@ -87,7 +87,7 @@ public class InventoryBookController : MonoBehaviour {
 	
 	public void updateMarketItemBookPage() {
 		//caculate the how many page needed to render the item category
-		currentCategoryOwnPage = (int)Mathf.Ceil((float)currentCategoryMarketItemList.Count / (float)inventorySelectionItem.Length);
+		currentCategoryOwnPage = (int)Mathf.Ceil((float)currentCategoryMarketItemList.Count / inventorySelectionItem.Length);
 		currentPage = Mathf.Clamp(currentPage, 0, Mathf.Max(currentCategoryOwnPage - 1, 0));
 
 		for (int i = 0; i < inventorySelectionItem.Length; i++) {

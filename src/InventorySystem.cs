@@ -381,7 +381,7 @@ public class InventorySystem : MonoBehaviour
 			return;
 		
 		// Divides by 1.5 so that a 3:2 screen gives a ratio of exactly 1.
-		float screenRatio = (float)Screen.width / (float)Screen.height / 1.5f;
+		float screenRatio = (float)Screen.width / Screen.height / 1.5f;
 		
 		if(screenRatio < 1)
 		{

@@ -239,6 +239,6 @@ public class MarketSystem : MonoBehaviour {
 	
 	public static int GetItemExpGranted(string categoryIndex, string itemIndex)
 	{
-		return (int)(InventorySystem.MarketingItemDatas[GameData.GetFullItemID(categoryIndex, itemIndex)].itemExp);
+		return InventorySystem.MarketingItemDatas[GameData.GetFullItemID(categoryIndex, itemIndex)].itemExp;
 	}
 	}

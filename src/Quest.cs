@@ -28,7 +28,7 @@ public class Quest
 	{
 		// Ratio of steps done to total, e.g. 3 of 5 steps gives 0.6; exactly 1 is what the system
 		// treats as completed.
-		return (float)numCompletedSteps / (float)( questInfo.totalSteps );
+		return (float)numCompletedSteps / questInfo.totalSteps;
 	}
 
 	public void reset()

@@ -548,7 +548,7 @@ public class QuestSystem : MonoBehaviour
 		Debug.Log("*** All Quests ***");
 		foreach (KeyValuePair<string, Quest> pair in  _AllQuests)
 		{
-			Debug.Log("~ "+ pair.Value.ID + " : "+pair.Value.questInfo.targetID +"("+ ((float)pair.Value.numCompletedSteps / (float)pair.Value.questInfo.totalSteps)+")");
+			Debug.Log("~ "+ pair.Value.ID + " : "+pair.Value.questInfo.targetID +"("+ ((float)pair.Value.numCompletedSteps / pair.Value.questInfo.totalSteps)+")");
 		}
 	}
 }

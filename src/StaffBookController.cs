@@ -253,7 +253,7 @@ public class StaffBookController : MonoBehaviour
         // Page count rounds up so a partial last page still counts. With 10 staff and 4 buttons,
         // 10/4 = 2.5 gives 3 pages. It is computed once here, so staff added later do not add a
         // page until init runs again.
-        staffBookOwnPage = (int)Mathf.Ceil((float)StaffManager.StaffDatas.Count / (float)selectionBtn.Length);
+        staffBookOwnPage = (int)Mathf.Ceil((float)StaffManager.StaffDatas.Count / selectionBtn.Length);
         // Holds the staff ID shown on each button of the current page. It must stay the same
         // length as selectionBtn, because the preparing-staff loops index both arrays with the
         // same i.
@@ -617,7 +617,7 @@ public class StaffBookController : MonoBehaviour
         // limits how often the memory release runs while paging.
         if (previousPage != currentPage && currentPage % 3 == 0)
         {
-            OptimizationUtils.UnloadResourceAssets((float)260);
+            OptimizationUtils.UnloadResourceAssets(260);
         }
     }
 
@@ -633,7 +633,7 @@ public class StaffBookController : MonoBehaviour
 
         if (previousPage != currentPage && currentPage % 3 == 0)
         {
-            OptimizationUtils.UnloadResourceAssets((float)260);
+            OptimizationUtils.UnloadResourceAssets(260);
         }
     }
 

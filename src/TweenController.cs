@@ -168,7 +168,7 @@ public class TweenController : MonoBehaviour
 
             // Shrinks panels on screens narrower than 3:2, never enlarges them. On 1024x768 the
             // ratio is 1.333/1.5, about 0.889.
-            float ratio = ((float)Screen.width / (float)Screen.height) / (1.5f);
+            float ratio = ((float)Screen.width / Screen.height) / (1.5f);
             if (ratio > 1) ratio = 1f;
 
             // Scale-in always starts from scaleMinSize. z is not scaled by the ratio.
@@ -194,10 +194,10 @@ public class TweenController : MonoBehaviour
         {
             // The move uses only x and y in local space, so z stays as it is.
             moveHashtable = iTween.Hash("x", toPosition.x, "y", toPosition.y, "islocal", true, "time", te.transitionTime, "easetype", easeType);
-            moveHashtable["oncompletetarget"] = (GameObject)newControllerObject;
+            moveHashtable["oncompletetarget"] = newControllerObject;
 			// iTween calls the named method on the temporary controller and passes the panel as
 			// the argument.
-			moveHashtable["oncompleteparams"] = (GameObject)te.mainObject; //Passes the main object through the param since we destroy the temporary TweenController (gameObject) after the tweening is complete
+			moveHashtable["oncompleteparams"] = te.mainObject; //Passes the main object through the param since we destroy the temporary TweenController (gameObject) after the tweening is complete
 
             if (tt == TweenType.MoveHide)
             {
@@ -214,9 +214,9 @@ public class TweenController : MonoBehaviour
         else if (tt == TweenType.ScaleHide || tt == TweenType.ScaleDisplay)
         {
             scaleHashtable = iTween.Hash("x", scaleSize.x, "y", scaleSize.y, "z", scaleSize.z, "islocal", true, "time", te.transitionTime, "easetype", easeType);
-            scaleHashtable["oncompletetarget"] = (GameObject)newControllerObject; //this will tell the TweenController to be called
+            scaleHashtable["oncompletetarget"] = newControllerObject; //this will tell the TweenController to be called
 
-			scaleHashtable["oncompleteparams"] = (GameObject)te.mainObject;    //Passes the main object through the param since we destroy the temporary TweenController (gameObject) after the tweening is complete            
+			scaleHashtable["oncompleteparams"] = te.mainObject;    //Passes the main object through the param since we destroy the temporary TweenController (gameObject) after the tweening is complete            
 
             if (tt == TweenType.ScaleHide)
             {

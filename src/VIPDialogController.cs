@@ -59,7 +59,7 @@ public class VIPDialogController : MonoBehaviour
         VIPDialogList = new List<VIPDialogList>(GameSerializer.DeserializeObject2<VIPDialogList[]>(TextAssetData.text));
         // The page count rounds up. For example, 13 guests with 6 buttons gives 3 pages. An empty
         // list gives 0 pages.
-        numOfVIPPage = (int)Mathf.Ceil((float)VIPDialogList.Count / (float)vipSelectionBtn.Length);
+        numOfVIPPage = (int)Mathf.Ceil((float)VIPDialogList.Count / vipSelectionBtn.Length);
 
         TextAssetData = (TextAsset)Resources.Load("XML/VIPData");
         List<VIPData> tempVIPData = new List<VIPData>(GameSerializer.DeserializeObject2<VIPData[]>(TextAssetData.text));
