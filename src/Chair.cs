@@ -129,8 +129,7 @@ public class Chair : NormalFacility, Enterable{
 			Debug.LogWarning("Is it even possible to have more than 1 table in the same tile?");
 			return null;
 		} else if(tbles.Count == 1){
-			Table t =tbles[0];
-			return t;
+			return tbles[0];
 		} else {
 			return null;
 		}

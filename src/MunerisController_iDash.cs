@@ -113,9 +113,7 @@ public class MunerisController:MonoBehaviour {
 		bool isPrecise = avail.isPrecise();
 		// An imprecise availability counts as available; only a precise count of zero reports
 		// none.
-		bool hasEvent = !isPrecise || (isPrecise && avail.getAvailableCount() > 0);
-
-		return hasEvent;
+		return !isPrecise || (isPrecise && avail.getAvailableCount() > 0);
 	}
 	public static bool HasOfferwallEvent(){
 		return HasEvent(MunerisController.offerwallEv);
@@ -295,9 +293,7 @@ public class MunerisTakeoverCallback : ICallback, ITakeoverCallback
 		// silent.
 		if(takeoverEvent.getEvent().Equals("video")){
 
-			var text = Language.Get("NO_MORE_OFFERS");
-
-			GameController.ShowManagePanel(GameDialogPanelType.MsgDialog2, text);
+			GameController.ShowManagePanel(GameDialogPanelType.MsgDialog2, Language.Get("NO_MORE_OFFERS"));
 
 		}
 		
@@ -388,8 +384,7 @@ ISendVirtualItemBundleAcknowledgmentCallback
 		else
 		{
 			// No coins are added on this branch; the player sees only the transfer-failure notice.
-			String text1 = Language.Get("STORE_TRANSFER_NO_CONNECTION");
-			GameController.ShowManagePanel(GameDialogPanelType.BonusNotice, text1);
+			GameController.ShowManagePanel(GameDialogPanelType.BonusNotice, Language.Get("STORE_TRANSFER_NO_CONNECTION"));
 			
 			Debug.Log (">MUN>>>>>: Exception not null.");
 		}

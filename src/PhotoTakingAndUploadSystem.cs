@@ -155,9 +155,7 @@ public class PhotoTakingAndUploadSystem : MonoBehaviour {
 		
 		_textureBytes = ReadImage(CrossPlatformManager.DocumentRoot() + currentSaveDataName);
 					
-		Texture2D tex = DeserializeImage(_textureBytes);
-
-		DialogDisplay.material.mainTexture = tex;
+		DialogDisplay.material.mainTexture = DeserializeImage(_textureBytes);
 		StartCoroutine("showPhotoDialog");
 	}
 	

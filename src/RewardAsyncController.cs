@@ -15,8 +15,7 @@ public class RewardAsyncController : MonoBehaviour {
 
 	void Awake()
 	{
-		UnityEngine.Object _Object = (UnityEngine.Object)this;
-		DontDestroyOnLoad(_Object);
+		DontDestroyOnLoad(this);
 	}
 	
 	public static void AddAsyncReward(int  value, string rewardText, string messageText)

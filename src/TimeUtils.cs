@@ -17,8 +17,6 @@ public static  class TimeUtils
         int min;
         int sec = 0;
 
-        string ret = string.Empty;
-
         string hrSeparator  = (useTextSeparater)? "h " : " : ";
         string minSeparator = (useTextSeparater)? "m " : " : ";
         string secSeparator = (useTextSeparater)? "s"  : string.Empty;
@@ -33,11 +31,9 @@ public static  class TimeUtils
         }
 
         // Each part is padded to two digits only below 10, so 100 hours prints as "100".
-        ret = (hr  < 10 ? "0":string.Empty) + hr  + hrSeparator 
+        return (hr  < 10 ? "0":string.Empty) + hr  + hrSeparator 
             + (min < 10 ? "0":string.Empty) + min + minSeparator 
             + (sec < 10 ? "0":string.Empty) + sec + secSeparator;
-
-        return ret;
     }
 
     public static string GetHoursMinsString(float seconds)
@@ -70,52 +66,49 @@ public static  class TimeUtils
 
     public static string GetTimeString(int seconds)
     {
-        int integer;
-        string tempString = string.Empty;
-        string result = string.Empty;
+        int count;
+        string unit = string.Empty;
 
         if (seconds >= hourSeconds)
         {
             // Rounds up, so 5400 seconds gives 2 Hours.
-            integer = (int)Mathf.Ceil(seconds/(float)hourSeconds);
-            if (integer > 1)
+            count = (int)Mathf.Ceil(seconds/(float)hourSeconds);
+            if (count > 1)
             {
-                tempString = "Hours";
+                unit = "Hours";
             }
             else
             {
-                tempString = "Hour";
+                unit = "Hour";
             }
         }
         else if (seconds >= minSeconds)
         {
             // Truncates, so 119 seconds gives "1\nMin".
-            integer = seconds/minSeconds;
-            if(integer > 1)
+            count = seconds/minSeconds;
+            if(count > 1)
             {
-                tempString = "Mins";
+                unit = "Mins";
             }
             else
             {
-                tempString = "Min";
+                unit = "Min";
             }
         }
         else
         {
             // Zero and negative counts take the singular, as in "0\nSecond".
-            integer = seconds;
-            if(integer > 1)
+            count = seconds;
+            if(count > 1)
             {
-                tempString = "Seconds";
+                unit = "Seconds";
             }
             else
             {
-                tempString = "Second";
+                unit = "Second";
             }
         }
 
-        result = integer.ToString() + "\n" + tempString;
-
-        return result;
+        return count.ToString() + "\n" + unit;
     }
 }

@@ -34,8 +34,7 @@ public class TweenController : MonoBehaviour
     public static TweenController CreateInstance()
     {
         GameObject go = new GameObject();
-        TweenController t = go.AddComponent<TweenController>();
-        return t;
+        return go.AddComponent<TweenController>();
     }
 
     public static void NoTweenMovementDispaly(TweenElement te, TweenType tt)
