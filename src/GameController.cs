@@ -1806,7 +1806,7 @@ public class GameController : MonoBehaviour {
 	public IEnumerator toNextTutor(float time) {
 		yield return new WaitForSeconds(time);
 
-		finishTutor(12);
+		finishTutor(ConstantsTutorial.TUTOR_STAFF_MOVE);
 		GetInstance().touchOrbit.cameraPanAgent.setReferenceDestination(null);
 		
 		moveCamToTutorStaff();

@@ -498,7 +498,7 @@ public class GameView : MonoBehaviour {
 
 			case GameViewBtnType.DesignMenu:
 
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 
 				// Decorating is allowed only after all props are built and while the bottom panel
 				// is showing.
@@ -526,7 +526,7 @@ public class GameView : MonoBehaviour {
 
 			case GameViewBtnType.MainMenu:
 				
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 				AudioController.PlayOneShot(2);
 
 				MainMenuController.InitMainMenuPage();
@@ -535,7 +535,7 @@ public class GameView : MonoBehaviour {
 			
 			case GameViewBtnType.VIP_OK:
 				
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 				
 				Store.CurrentStore.vipSystem.disableVIPSetting();
 				
@@ -543,7 +543,7 @@ public class GameView : MonoBehaviour {
 			
 			case GameViewBtnType.StaffMenu:
 				
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 				AudioController.PlayOneShot(2);
 				
 				StaffBookController.initStaffBook();
@@ -552,7 +552,7 @@ public class GameView : MonoBehaviour {
 
 			case GameViewBtnType.ToTakePhotoMode:
 
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 				
 				if( TutorSystem.FinishedAllTutor() ){
 					toPhotoMode(true);
@@ -562,7 +562,7 @@ public class GameView : MonoBehaviour {
 
 			case GameViewBtnType.News:
 
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 
 				if( GameController.GetInstance().store.areAllPropsGenerated && isBottomNormalPanelOn)
 				{

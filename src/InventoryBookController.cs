@@ -364,7 +364,7 @@ public class InventoryBookController : MonoBehaviour {
 	public void clickedInventoryBtn(InventoryBtnType ibt) {
 		switch (ibt) {
 		case InventoryBtnType.Close:
-			AudioController.PlayOneShot(0);
+			AudioController.PlayOneShot(AudioType.Button);
 			AudioController.PlayOneShot(2);
 			closeInventoryScreen();
 			break;

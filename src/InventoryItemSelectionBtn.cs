@@ -81,7 +81,7 @@ public class InventoryItemSelectionBtn : GUI3D{
 			//send to InventoryBook to bind the action by Type
 			inventoryBookController.selectedMarketItem(inventoryItemSelectionInfo.inventoryItemInfo);
 			
-			AudioController.PlayOneShot(0);
+			AudioController.PlayOneShot(AudioType.Button);
 		}
 	}
 		

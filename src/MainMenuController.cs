@@ -18,7 +18,7 @@ public class MainMenuController : GUI3D_Button {
 	}
 
 	public override void TouchEndAction() {
-		AudioController.PlayOneShot(0);
+		AudioController.PlayOneShot(AudioType.Button);
 
 		switch (mainMenuBtnType) {
 		case MainMenuBtnType.Options:

@@ -88,7 +88,7 @@ public class NewsSystem : GUI3D_Button {
 	}
 
 	public override void TouchEndAction() {
-		AudioController.PlayOneShot(0);
+		AudioController.PlayOneShot(AudioType.Button);
 
 		switch (newsBtnType) {
 		case NewsBtnType.PrevPage:

@@ -21,7 +21,7 @@ public class OptionsController : GUI3D_Button {
 	}
 
 	public override void TouchEndAction() {
-		AudioController.PlayOneShot(0);
+		AudioController.PlayOneShot(AudioType.Button);
 
 		if (!isNotificationSwitch && optionsBtnType == OptionsBtnType.Support) {
 			MunerisController.ShowCustomerSupport();

@@ -238,7 +238,7 @@ public class PhotoTakingAndUploadSystem : MonoBehaviour {
 		switch(tpmbt)
 		{
 			case TakePhotoModeBtnType.Close:
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 				GameView.ClosePhotoMode();
 				break;
 			case TakePhotoModeBtnType.TakePhoto:
@@ -246,11 +246,11 @@ public class PhotoTakingAndUploadSystem : MonoBehaviour {
 				takePhoto();				
 				break;
 			case TakePhotoModeBtnType.SavePhoto:
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 				savePhoto();
 				break;
 			case TakePhotoModeBtnType.CloseDialog:
-				AudioController.PlayOneShot(0);
+				AudioController.PlayOneShot(AudioType.Button);
 			    GameController.CloseManagePanel(GameDialogPanelType.TookPhotoPanel);
 				// Restores rotation mode only if the free-camera button was active when the shot
 				// was taken.

@@ -359,9 +359,9 @@ public class StaffBookController : MonoBehaviour
         _Instance.loadUI(true);
 
         // Opening the book itself counts as completing tutorial step 7 or 15.
-        if (TutorSystem.checkCurrentTutorStep() == 7)
+        if (TutorSystem.checkCurrentTutorStep() == ConstantsTutorial.TUTOR_STAFF_TOUCH)
         {
-            _Instance.finishTutor(7);
+            _Instance.finishTutor(ConstantsTutorial.TUTOR_STAFF_TOUCH);
         }
         else if (TutorSystem.checkCurrentTutorStep() == 15)
         {
@@ -739,7 +739,7 @@ public class StaffBookController : MonoBehaviour
         {
             case StaffBookBtnType.Close:
                 // The close button plays two sounds before the panel closes.
-                AudioController.PlayOneShot(0);
+                AudioController.PlayOneShot(AudioType.Button);
                 AudioController.PlayOneShot(2);
                 closePanel();
                 break;
